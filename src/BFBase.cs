@@ -1,0 +1,9 @@
+namespace Mellelix.BFImplementation
+{
+    public class BFBase
+    {
+        public BFBase()
+        {
+        }
+    }
+}
