@@ -931,7 +931,7 @@ namespace Mellelix.BFImplementation
 
         public DOProductStocktake GetProductStocktakeLocationByProductLocationID(int productLocationID)
         {
-            return GetProductStocktakeLocationByProductLocationID(productLocationID);
+            return CurrentBRProduct.GetProductStocktakeByProductLocationID(productLocationID);
         }
 
         public DOProductStocktake SaveProductStocktakeLocation(DOProductStocktake stocktakeLocation)

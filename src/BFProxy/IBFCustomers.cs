@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.ServiceModel;
+using Mellelix.CommonUtilities;
+using Mellelix.DataObjects;
+using Mellelix.DataObjects.Customers;
+using Mellelix.DataObjects.Products;
+using Mellelix.DataObjects.Reporting;
+
+namespace Mellelix.BFProxy
+{
+    [ServiceContract]
+    public interface IBFCustomers
+    {
+        [OperationContract] void Ping();
+        [OperationContract] DOCustomer CreateCustomer(bool persist);
+        [OperationContract] DOCustomer GetCustomerByCustomerIDFull(int customerID);
+        [OperationContract] DOCustomer GetCustomerByCustomerIDLite(int customerID);
+        [OperationContract] DOCustomer GetCustomerByCustomerIDNatural(string customerIDNatural);
+        [OperationContract] DOCustomer SaveCustomer(DOCustomer customer);
+        [OperationContract] bool IsCustomerCodeUnique(string customerCode, int customerID);
+        [OperationContract] List<DOCustomerResult> GetCustomersPaged(bool includeActive, bool includeInactive, string filter, int pageIndex, int pageSize, out long totalPageCount);
+        [OperationContract] List<DOCustomer> GetCustomersByRanges(bool includeActive, bool includeInactive, int customerIDFrom, int customerIDTo, string customerCodeFrom, string customerCodeTo, int customerGroupFrom, int customerGroupTo, int customerType);
+        [OperationContract] bool IsCustomerIDNaturalUnique(string customerIDNatural, int customerID);
+        [OperationContract] void PurgeCustomer(DOCustomer customer);
+        [OperationContract] DOCustomerInvoice CreateCustomerInvoice();
+        [OperationContract] DOCustomer GetCustomerByCustomerCode(string customerCode);
+        [OperationContract] List<DOCustomerInvoice> GetCustomerInvoicesPaged(int customerID, bool includeActive, bool includeInactive, string filter, int pageIndex, int pageSize, out long totalPageCount, DateTime dateFrom, DateTime dateTo, InvoiceStatusType status);
+        [OperationContract] DOCustomerInvoice GetCustomerInvoiceByInvoiceNumber(string invoiceNumber);
+        [OperationContract] void PostCustomerInvoicesAtomic(List<int> invoiceIDs);
+        [OperationContract] void SwapCustomerPendingInvoice(int invoiceID, int targetCustomerID);
+        [OperationContract] DOCustomerInvoice DuplicateCustomerInvoice(int invoiceID, int customerID, bool updateCosts);
+        [OperationContract] string EmailCustomerInvoice(DOCustomerInvoice invoice);
+        [OperationContract] string EmailCustomerReceipt(DOReport report, DOCustomerOpen customerOpen);
+        [OperationContract] DOCustomerInvoice SaveCustomerInvoice(DOCustomerInvoice invoice);
+        [OperationContract] DOCustomerInvoice SaveCustomerInvoiceAtomic(DOCustomerInvoice invoice, DOProductTransaction tran, DOContactDetail chargeTo, DOContactDetail deliverTo);
+        [OperationContract] void DeleteCustomerPendingInvoice(int invoiceID);
+        [OperationContract] DOCustomerInvoice PostCustomerInvoiceAtomic(DOCustomerInvoice invoice, DOProductTransaction tran, DOContactDetail chargeTo, DOContactDetail deliverTo);
+        [OperationContract] List<DOCustomerInvoice> GetCustomerInvoicesByCustomerID(int customerID);
+        [OperationContract] List<DOCustomerInvoice> GetCustomerInvoicesPendingByCustomerID(int customerID);
+        [OperationContract] DOCustomerInvoice GetCustomerInvoiceByInvoiceID(int invoiceID);
+        [OperationContract] DOCustomerInvoice GetCustomerInvoiceByAuditNumberID(int auditNumberID);
+        [OperationContract] List<DOCustomerAudit> GetCustomerAuditsByCustomerIDTransactionDate(int customerID, DateTime dateFrom, DateTime dateTo);
+        [OperationContract] bool IsInvoiceNumberUnique(string invoiceNum, int invoiceID);
+        [OperationContract] bool IsInvoiceOrderNumberUnique(string orderNum, int invoiceID, int customerID);
+        [OperationContract] DOCustomerContractRate CreateCustomerContractRate(int customerID);
+        [OperationContract] void SaveCustomerContractRate(DOCustomerContractRate contractRate);
+        [OperationContract] List<DOCustomerContractRate> GetCustomerContractRates(int customerID);
+        [OperationContract] DOCustomerContractRate GetCustomerContractRateByContractRateID(int contractRateID);
+        [OperationContract] DOCustomerContractRate GetCustomerContractRate(int entityID, ProductPricingLevelType rateType, int customerID);
+        [OperationContract] void DeleteCustomerContractRate(int contractRateID);
+        [OperationContract] DOPeriodicCharge CreatePeriodicCharge(PeriodicChargeEntityType entityType, int entityID);
+        [OperationContract] void SavePeriodicCharge(DOPeriodicCharge charge);
+        [OperationContract] List<DOPeriodicCharge> GetPeriodicChargesByEntity(PeriodicChargeEntityType type, int entityID);
+        [OperationContract] DOPeriodicCharge GetPeriodicChargeByPeriodicChargeID(int chargeID);
+        [OperationContract] void DeletePeriodicCharge(int chargeID);
+        [OperationContract] List<DOCustomerProduct> GetCustomerProducts(int customerID);
+        [OperationContract] List<DOCustomerProduct> GetCustomerProductsPaged(int customerID, DateTime dateFrom, DateTime dateTo, string filter, int pageIndex, int pageSize, out long totalPageCount);
+        [OperationContract] DOCustomerBalance GetCustomerBalanceByYear(int customerID, int branchID, DateTime balanceForYear);
+        [OperationContract] DOCustomerQuote CreateCustomerQuote();
+        [OperationContract] bool IsQuoteNumberUnique(string quoteNum, int quoteID);
+        [OperationContract] DOCustomerQuote SaveCustomerQuoteAtomic(DOCustomerQuote quote, DOProductTransaction tran, DOContactDetail chargeTo, DOContactDetail deliverTo);
+        [OperationContract] List<DOCustomerQuote> GetPendingQuotes();
+        [OperationContract] DOCustomerQuote GetCustomerQuoteByQuoteID(int quoteID);
+        [OperationContract] List<DOCustomerQuote> GetPendingQuotesByCustomerID(int customerID);
+        [OperationContract] DOCustomerQuote GetCustomerQuoteByQuoteNumber(string quoteNumber);
+        [OperationContract] void CreateInvoiceFromQuote(DOCustomerQuote quote);
+        [OperationContract] void DeleteCustomerQuote(DOCustomerQuote quote);
+        [OperationContract] int DeleteExpiredCustomerQuotes(DateTime expiryDate);
+        [OperationContract] List<DOCustomerQuote> GetCustomerQuotesPagedByQuoteStatusID(bool includeActive, bool includeInactive, string filter, int pageIndex, int pageSize, out long totalPageCount, int quoteStatusID, DateTime quoteDateFrom, DateTime quoteDateTo);
+        [OperationContract] DOCustomerQuote DuplicateCustomerQuote(int quoteID, int customerID, bool updateCosts);
+        [OperationContract] List<DOCustomerBackorderResult> GetCustomerBackorderResults(int customerID, DateTime dateFrom, DateTime dateTo);
+        [OperationContract] DOCustomerBackorder GetCustomerBackorderByBackorderID(int backorderID);
+        [OperationContract] void SaveCustomerBackorderLine(DOCustomerBackorder backOrder, DOProductTransactionLine line);
+        [OperationContract] void DeleteCustomerBackorderLines(List<int> backorderLineList);
+        [OperationContract] void HoldUnholdBackorderLines(List<int> transactionLineIDList, bool holdLine);
+        [OperationContract] List<DOCustomerBackorder> GenerateFillableBackorders();
+        [OperationContract] void GenerateInvoicesFromFilledBackorders(List<DOCustomerBackorder> backorders, DateTime invoiceDate);
+        [OperationContract] List<DOCustomerOpen> GetCustomerPaymentsOutstanding(int customerID);
+        [OperationContract] DOCustomerOpen GetCustomerPaymentOutstandingByAuditNumber(int customerID, int auditNumber);
+        [OperationContract] List<DOCustomerOpen> GetCustomerOutstandingByCustomerIDTransactionDate(int customerID, DateTime dateFrom, DateTime dateTo);
+        [OperationContract] void SaveCustomerPayments(List<DOCustomerOpen> payments);
+        [OperationContract] void ReceiveCustomerPayments(List<DOCustomerOpen> payments, decimal unAllocatedPayment, DOCustomer customer, int paymentMethod, DateTime paymentDate, int finAccountID);
+        [OperationContract(Name = "ReceiveCustomerPayments2")] void ReceiveCustomerPayments(List<DOCustomerOpen> payments, decimal unAllocatedPayment, DOCustomer customer, int paymentMethod, DateTime paymentDate, int finAccountID, int auditNum, string bankRecPayee, string reference);
+        [OperationContract] DOCustomerBalances GetCustomerBalances(int customerID, DateTime currentDate);
+        [OperationContract] DOCustomerBudget GetCustomerBudget(DateTime financialYear, int customerID);
+        [OperationContract] DOCustomerBudget CreateCustomerBudget(DateTime financialYear, int customerID);
+        [OperationContract] void SaveCustomerBudget(DOCustomerBudget budget);
+        [OperationContract] void PostCustomerAdjustmentAtomic(int taxGroupID, int finAccountID, DateTime transactionDate, decimal totalAmount, decimal taxAmount, DOCustomer customer, string details, string reference);
+        [OperationContract] void PostCustomerFinanceChargesAtomic(DateTime transactionDate, Dictionary<int, decimal> customers, string details);
+        [OperationContract] void PostCustomerMatchInvoiceCreditNoteAtomic(List<DOCustomerOpen> matches);
+        [OperationContract] List<DOCustomer> GetCustomerLabels(IList<DOReportParameter> parameters);
+        [OperationContract] void SaveCustomerLabels(IList<DOCustomer> customers);
+    }
+}

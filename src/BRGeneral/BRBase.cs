@@ -1,0 +1,322 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Configuration;
+using System.IO;
+using System.Linq;
+using System.Linq.Expressions;
+using System.ServiceModel;
+using Mellelix.DataObjects;
+using Mellelix.DataObjects.Transient;
+using NHibernate;
+using NHibernate.Cfg;
+using NHibernate.Cfg.MappingSchema;
+using NHibernate.Dialect;
+using NHibernate.Driver;
+using NHibernate.Linq;
+using NHibernate.Mapping.ByCode;
+using NHibernate.Tool.hbm2ddl;
+
+namespace Mellelix.BRGeneral
+{
+    /// <summary>
+    /// Loads Mono's own SQLite provider from the GAC.
+    /// </summary>
+    public class MonoSqliteDriver : ReflectionBasedDriver
+    {
+        public MonoSqliteDriver()
+            : base("Mono.Data.Sqlite", "Mono.Data.Sqlite", "Mono.Data.Sqlite.SqliteConnection", "Mono.Data.Sqlite.SqliteCommand")
+        {
+        }
+
+        public override bool UseNamedPrefixInSql => true;
+
+        public override bool UseNamedPrefixInParameter => true;
+
+        public override string NamedPrefix => "@";
+
+        public override bool SupportsMultipleOpenReaders => false;
+    }
+
+    public class BRBase
+    {
+        #region Settings
+
+        private static readonly Dictionary<string, string> DefaultSettings = new Dictionary<string, string>
+        {
+            { "BaseAddress", "http://localhost:8731/Mellelix/" }, { "DataFolder", "Data" }, { "DefaultDatabaseKey", "1" },
+            { "BackupFolder", "Backups" }, { "ReportsFolder", "Reports" }, { "SmtpHost", "localhost" }, { "SmtpPort", "2525" },
+            { "LicenceServerAddress", "http://localhost:8740/" }, { "UpdateServerAddress", "http://localhost:8741/" }
+        };
+
+        /// <summary>
+        /// Settings set here win over the config file; the tests run under their own config file.
+        /// </summary>
+        public static readonly ConcurrentDictionary<string, string> SettingOverrides = new ConcurrentDictionary<string, string>();
+
+        public static string GetConfigSetting(string name)
+        {
+            string value;
+            if (SettingOverrides.TryGetValue(name, out value))
+                return value;
+            return ConfigurationManager.AppSettings[name] ?? (DefaultSettings.TryGetValue(name, out value) ? value : null);
+        }
+
+        public static string GetConfigPath(string name)
+        {
+            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, GetConfigSetting(name));
+        }
+
+        #endregion
+
+        #region Persistence
+
+        private static readonly object _factoryLock = new object();
+        private static readonly Dictionary<int, ISessionFactory> _factories = new Dictionary<int, ISessionFactory>();
+        private static HbmMapping _mapping;
+
+        public static bool IsStored(Type type)
+        {
+            return typeof(DOBase).IsAssignableFrom(type) && !type.IsAbstract && type.GetProperty(type.Name.Substring(2) + "ID", typeof(int)) != null;
+        }
+
+        private static bool IsSimple(Type type)
+        {
+            return type.IsValueType || type == typeof(string) || type == typeof(byte[]);
+        }
+
+        private static HbmMapping Mapping
+        {
+            get
+            {
+                if (_mapping == null)
+                {
+                    var types = typeof(DOBase).Assembly.GetTypes().Where(IsStored).ToList();
+                    var mapper = new ConventionModelMapper();
+                    mapper.IsEntity((t, declared) => types.Contains(t));
+                    mapper.IsRootEntity((t, declared) => types.Contains(t));
+                    mapper.IsPersistentId((m, declared) => m.Name == m.DeclaringType.Name.Substring(2) + "ID");
+                    mapper.IsPersistentProperty((m, declared) => m is System.Reflection.PropertyInfo p && p.CanRead && p.CanWrite && IsSimple(p.PropertyType)
+                        && m.Name != m.DeclaringType.Name.Substring(2) + "ID");
+                    mapper.BeforeMapClass += (inspector, type, map) =>
+                    {
+                        map.Table(type.Name.Substring(2));
+                        map.Lazy(false);
+                        map.Id(type.GetProperty(type.Name.Substring(2) + "ID"), id =>
+                        {
+                            id.Generator(Generators.Native);
+                            id.UnsavedValue(int.MinValue);
+                        });
+                    };
+                    _mapping = mapper.CompileMappingFor(types);
+                }
+                return _mapping;
+            }
+        }
+
+        public static string GetDatabaseFile(int databaseKey)
+        {
+            return Path.Combine(GetConfigPath("DataFolder"), "Company" + databaseKey + ".db");
+        }
+
+        /// <summary>
+        /// Opens (and on first use creates and brings up to date) the SQLite file of a company database.
+        /// </summary>
+        protected static ISessionFactory GetSessionFactory(int databaseKey)
+        {
+            lock (_factoryLock)
+            {
+                ISessionFactory factory;
+                if (!_factories.TryGetValue(databaseKey, out factory))
+                {
+                    var file = GetDatabaseFile(databaseKey);
+                    var isNew = !File.Exists(file);
+                    Directory.CreateDirectory(Path.GetDirectoryName(file));
+                    var cfg = new NHibernate.Cfg.Configuration();
+                    cfg.DataBaseIntegration(db =>
+                    {
+                        db.Driver<MonoSqliteDriver>();
+                        db.Dialect<SQLiteDialect>();
+                        db.ConnectionString = "Data Source=" + file + ";Default Timeout=30";
+                        db.KeywordsAutoImport = Hbm2DDLKeyWords.AutoQuote;
+                    });
+                    cfg.AddMapping(Mapping);
+                    new SchemaUpdate(cfg).Execute(false, true);
+                    factory = cfg.BuildSessionFactory();
+                    _factories[databaseKey] = factory;
+                    if (isNew)
+                    {
+                        using (var session = factory.OpenSession())
+                        using (var tx = session.BeginTransaction())
+                        {
+                            CreateCompanyData(session);
+                            tx.Commit();
+                        }
+                    }
+                }
+                return factory;
+            }
+        }
+
+        /// <summary>
+        /// Closes a company database, so its file can be copied over or deleted.
+        /// </summary>
+        protected static void CloseDatabase(int databaseKey)
+        {
+            lock (_factoryLock)
+            {
+                ISessionFactory factory;
+                if (_factories.TryGetValue(databaseKey, out factory))
+                {
+                    factory.Dispose();
+                    _factories.Remove(databaseKey);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The records that a new company database starts with.
+        /// </summary>
+        private static void CreateCompanyData(ISession session)
+        {
+            session.Save(new DOApplicationSetting { SettingConstant = "DatabaseVersion", SettingValue = CommonUtilities.GlobalConstants.ServiceVersion });
+            session.Save(new DOUser { UserName = "Admin", Password = BRSecurity.HashPassword(""), IsActive = true });
+        }
+
+        protected ISession OpenSession(int databaseKey = 0)
+        {
+            return GetSessionFactory(databaseKey > 0 ? databaseKey : CurrentDatabaseKey).OpenSession();
+        }
+
+        /// <summary>
+        /// Runs the work in the given session's transaction, or in a new session and transaction.
+        /// </summary>
+        protected T Run<T>(ISession session, Func<ISession, T> work, int databaseKey = 0)
+        {
+            if (session != null)
+                return work(session);
+            using (var newSession = OpenSession(databaseKey))
+            using (var tx = newSession.BeginTransaction())
+            {
+                var result = work(newSession);
+                tx.Commit();
+                return result;
+            }
+        }
+
+        protected void Run(ISession session, Action<ISession> work, int databaseKey = 0)
+        {
+            Run<object>(session, s => { work(s); return null; }, databaseKey);
+        }
+
+        protected T Get<T>(int id, ISession session = null) where T : DOBase
+        {
+            return Run(session, s => s.Get<T>(id));
+        }
+
+        protected List<T> List<T>(Expression<Func<T, bool>> where = null, ISession session = null) where T : DOBase
+        {
+            return Run(session, s => (where == null ? s.Query<T>() : s.Query<T>().Where(where)).ToList());
+        }
+
+        protected T First<T>(Expression<Func<T, bool>> where, ISession session = null) where T : DOBase
+        {
+            return Run(session, s => s.Query<T>().Where(where).FirstOrDefault());
+        }
+
+        public static int GetID(DOBase item)
+        {
+            return (int)item.GetType().GetProperty(item.GetType().Name.Substring(2) + "ID").GetValue(item);
+        }
+
+        /// <summary>
+        /// Inserts a new object (ID int.MinValue, or 0 from a client's own constructor) or updates a stored one.
+        /// </summary>
+        protected T Save<T>(T item, ISession session = null) where T : DOBase
+        {
+            Run(session, s =>
+            {
+                if (GetID(item) <= 0)
+                    s.Save(item);
+                else
+                    s.Merge(item);
+            });
+            return item;
+        }
+
+        protected void Delete<T>(int id, ISession session = null) where T : DOBase
+        {
+            Run(session, s =>
+            {
+                var item = s.Get<T>(id);
+                if (item != null)
+                    s.Delete(item);
+            });
+        }
+
+        protected static bool Fail(bool suppressExceptions, string message)
+        {
+            if (!suppressExceptions)
+                throw new InvalidOperationException(message);
+            return false;
+        }
+
+        #endregion
+
+        #region Current call
+
+        /// <summary>
+        /// The session of the caller's auth token, or null outside a WCF call.
+        /// </summary>
+        protected static DOUserSession CurrentUserSession
+        {
+            get
+            {
+                object key;
+                var context = OperationContext.Current;
+                if (context == null || !context.IncomingMessageProperties.TryGetValue("AuthTokenKey", out key))
+                    return null;
+                return BRSecurity.FindSession((Guid)key);
+            }
+        }
+
+        protected static int CurrentDatabaseKey
+        {
+            get { return CurrentUserSession?.DatabaseKey ?? int.Parse(GetConfigSetting("DefaultDatabaseKey")); }
+        }
+
+        protected static int CurrentUserID
+        {
+            get { return CurrentUserSession?.UserID ?? 0; }
+        }
+
+        #endregion
+
+        #region Cache
+
+        protected static readonly ConcurrentDictionary<string, object> Cache = new ConcurrentDictionary<string, object>();
+
+        protected T Cached<T>(string key, Func<T> load)
+        {
+            return (T)Cache.GetOrAdd(CurrentDatabaseKey + ":" + key, k => load());
+        }
+
+        /// <summary>
+        /// Clears one cached entry of every database, or all of them when key is null or empty.
+        /// </summary>
+        public void ClearCache(string key)
+        {
+            foreach (var cacheKey in Cache.Keys.Where(k => string.IsNullOrEmpty(key) || k.EndsWith(":" + key)))
+            {
+                object removed;
+                Cache.TryRemove(cacheKey, out removed);
+            }
+        }
+
+        #endregion
+
+        public void Ping()
+        {
+        }
+    }
+}

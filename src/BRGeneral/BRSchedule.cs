@@ -1,0 +1,6 @@
+namespace Mellelix.BRGeneral
+{
+    public class BRSchedule : BRBase
+    {
+    }
+}

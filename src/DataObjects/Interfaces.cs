@@ -1,0 +1,11 @@
+using System;
+
+namespace Mellelix.DataObjects.Interfaces
+{
+    public interface IDOProductComponent
+    {
+        int ProductID { get; set; }
+        int ComponentID { get; set; }
+        double Quantity { get; set; }
+    }
+}
