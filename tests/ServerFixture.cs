@@ -30,12 +30,29 @@ namespace Mellelix.BackEnd.Tests
         {
             foreach (var folder in new[] { "DataFolder", "BackupFolder" })
                 BRBase.SettingOverrides[folder] = Path.Combine(DataFolder, folder);
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            BaseAddress = "http://localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/Mellelix/";
-            listener.Stop();
+            BaseAddress = "http://localhost:" + FreePort() + "/Mellelix/";
             _hosts = BFHost.Open(BaseAddress);
             Session = Channel<IBFSecurity>(Guid.Empty).Login(new DOEnvironment(), ApplicationType.Client, 1, "Admin", "");
+        }
+
+        public static string RepositoryFolder
+        {
+            get
+            {
+                var folder = AppDomain.CurrentDomain.BaseDirectory;
+                while (!Directory.Exists(Path.Combine(folder, "stubs")))
+                    folder = Path.GetDirectoryName(folder.TrimEnd('/'));
+                return folder;
+            }
+        }
+
+        public static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
 
         public T Channel<T>()

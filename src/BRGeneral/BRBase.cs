@@ -181,6 +181,8 @@ namespace Mellelix.BRGeneral
         {
             session.Save(new DOApplicationSetting { SettingConstant = "DatabaseVersion", SettingValue = CommonUtilities.GlobalConstants.ServiceVersion });
             session.Save(new DOUser { UserName = "Admin", Password = BRSecurity.HashPassword(""), IsActive = true });
+            foreach (var line in File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Lists", "Countries.csv")))
+                session.Save(new DOCountry { CountryCode = line.Substring(0, 2), CountryName = line.Substring(3) });
         }
 
         protected ISession OpenSession(int databaseKey = 0)

@@ -186,6 +186,7 @@ namespace Mellelix.DataObjects
     public class DOSecurityRightContext : DOBase
     {
         public List<string> Rights { get; set; }
+        public List<string> Messages { get; set; }
     }
 
     public class DOUser : DOBase
