@@ -256,6 +256,39 @@ namespace Mellelix.BRGeneral
             });
         }
 
+        /// <summary>
+        /// A new, unsaved object: ID int.MinValue and, where it has the property, active.
+        /// </summary>
+        protected static T New<T>(Action<T> init = null) where T : DOBase, new()
+        {
+            var item = new T();
+            typeof(T).GetProperty(typeof(T).Name.Substring(2) + "ID")?.SetValue(item, int.MinValue);
+            typeof(T).GetProperty("IsActive")?.SetValue(item, true);
+            init?.Invoke(item);
+            return item;
+        }
+
+        /// <summary>
+        /// An unsaved shallow copy.
+        /// </summary>
+        protected static T Duplicate<T>(T item) where T : DOBase
+        {
+            var copy = (T)typeof(object).GetMethod("MemberwiseClone", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(item, null);
+            copy.GetType().GetProperty(copy.GetType().Name.Substring(2) + "ID").SetValue(copy, int.MinValue);
+            return copy;
+        }
+
+        protected bool Exists<T>(Expression<Func<T, bool>> where, ISession session = null) where T : DOBase
+        {
+            return Run(session, s => s.Query<T>().Any(where));
+        }
+
+        protected static void Require(bool condition, string message)
+        {
+            if (!condition)
+                throw new InvalidOperationException(message);
+        }
+
         protected static bool Fail(bool suppressExceptions, string message)
         {
             if (!suppressExceptions)

@@ -38,10 +38,17 @@ namespace Mellelix.BRGeneral
             throw new NotImplementedException();
         }
 
-        public DONoteValue CreateNoteValue(int entityID, MellelixEntity entity)
+        /// <summary>
+        /// A customer's note keeps the ID in CustomerEntityID, any other entity's in EntityID.
+        /// </summary>
+        public DONoteValue CreateNoteValue(int entityID, MellelixEntity entity) => New<DONoteValue>(n =>
         {
-            throw new NotImplementedException();
-        }
+            n.Entity = entity;
+            if (entity == MellelixEntity.Customer)
+                n.CustomerEntityID = entityID;
+            else
+                n.EntityID = entityID;
+        });
 
         public DOReportParameter CreateReportParameter()
         {

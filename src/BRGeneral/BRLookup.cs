@@ -1,145 +1,139 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
-using System.IO;
 using System.Linq;
-using System.Net.Mail;
 using Mellelix.CommonUtilities;
 using Mellelix.DataObjects;
-using Mellelix.DataObjects.Common;
-using Mellelix.DataObjects.Customers;
-using Mellelix.DataObjects.Financials;
-using Mellelix.DataObjects.FixedAsset;
-using Mellelix.DataObjects.ImportExport;
-using Mellelix.DataObjects.Interfaces;
-using Mellelix.DataObjects.Products;
-using Mellelix.DataObjects.Reporting;
-using Mellelix.DataObjects.Staff;
-using Mellelix.DataObjects.Transient;
-using NHibernate;
 
 namespace Mellelix.BRGeneral
 {
     public class BRLookup : BRBase
     {
-        public void CanDeleteLookupExternal(LookupExternal lookupType, DOLookupExternal lookup)
+        #region Standard notes
+
+        public DONoteValue CreateStandardNote(MellelixEntity entity) => New<DONoteValue>(n => { n.Entity = entity; n.IsStandard = true; });
+
+        public List<DONoteValue> GetStandardNotes(MellelixEntity entity) => List<DONoteValue>(n => n.IsStandard && n.Entity == entity);
+
+        public DONoteValue GetStandardNote(int noteValueId) => Get<DONoteValue>(noteValueId);
+
+        public void SaveStandardNote(DONoteValue noteValue)
         {
-            throw new NotImplementedException();
+            Require(!string.IsNullOrWhiteSpace(noteValue.Note), "A standard note needs a text.");
+            Save(noteValue);
         }
 
-        public bool CanDeleteStaffDepartment(int departmentID)
-        {
-            throw new NotImplementedException();
-        }
+        public void DeleteStandardNote(DONoteValue noteValue) => Delete<DONoteValue>(noteValue.NoteValueID);
 
-        public DOLookupExternal CreateLookupExternal(LookupExternal collectionType)
-        {
-            throw new NotImplementedException();
-        }
+        public List<DOCountry> GetCountries() => List<DOCountry>().OrderBy(c => c.CountryName).ToList();
 
-        public DONoteValue CreateStandardNote(MellelixEntity entity)
-        {
-            throw new NotImplementedException();
-        }
+        #endregion
 
-        public void DeleteLookupExternalByDescription(LookupExternal collectionType, string description, bool invalidateCacheList, string cacheConstant)
-        {
-            throw new NotImplementedException();
-        }
+        #region External lookups
 
-        public void DeleteLookupExternalByLookupID(int lookupExternalID)
+        // The records that point at a lookup of each type, as "class.property".
+        private static readonly Dictionary<LookupExternal, string[]> _lookupUses = new Dictionary<LookupExternal, string[]>
         {
-            throw new NotImplementedException();
-        }
+            { LookupExternal.Branch, new[] { "DOFinJournal.BranchID", "DOFinAccountBudget.BranchID" } },
+            { LookupExternal.Department, new[] { "DOFixedAsset.DepartmentID" } },
+            { LookupExternal.StaffDepartment, new[] { "DOStaffMember.DepartmentID" } },
+            { LookupExternal.CustomerGroup, new[] { "DOCustomer.CustomerGroupID" } },
+            { LookupExternal.CustomerType, new[] { "DOCustomer.CustomerTypeID" } },
+            { LookupExternal.PaymentMethod, new[] { "DOFinDailyBanking.PaymentMethodID" } },
+            { LookupExternal.PaymentGroup, new[] { "DOFinDailyBanking.PaymentGroupID" } },
+            { LookupExternal.Depreciation, new[] { "DOFixedAssetTransaction.DepreciationID" } },
+            { LookupExternal.BudgetType, new[] { "DOFinAccountBudget.BudgetTypeID" } }
+        };
 
-        public void DeleteStandardNote(DONoteValue noteValue)
-        {
-            throw new NotImplementedException();
-        }
+        public DOLookupExternal CreateLookupExternal(LookupExternal collectionType) => New<DOLookupExternal>(l => l.LookupType = collectionType);
 
-        public List<DOCountry> GetCountries()
-        {
-            throw new NotImplementedException();
-        }
+        public DOLookupExternal GetLookupExternalByCode(LookupExternal lookupType, string code, bool fromCache, bool includeInactive) =>
+            (fromCache ? GetLookupExternalsCached(lookupType, includeInactive) : GetLookupExternals(lookupType).Where(l => l.IsActive || includeInactive)).FirstOrDefault(l => l.Code == code);
 
-        public DOLookupExternal GetLookupExternal(LookupExternal collectionType, string description)
-        {
-            throw new NotImplementedException();
-        }
+        public DOLookupExternal GetLookupExternalByID(int lookupExternalID, bool fromCache) =>
+            fromCache ? Cached("LookupExternal", () => List<DOLookupExternal>()).FirstOrDefault(l => l.LookupExternalID == lookupExternalID) : Get<DOLookupExternal>(lookupExternalID);
 
-        public DOLookupExternal GetLookupExternalByCode(LookupExternal lookupType, string code, bool fromCache, bool includeInactive)
-        {
-            throw new NotImplementedException();
-        }
+        public DOLookupExternal GetLookupExternal(LookupExternal collectionType, string description) => First<DOLookupExternal>(l => l.LookupType == collectionType && l.Description == description);
 
-        public DOLookupExternal GetLookupExternalByID(int lookupExternalID, bool fromCache)
-        {
-            throw new NotImplementedException();
-        }
+        public List<DOLookupExternal> GetLookupExternals(LookupExternal collectionID) => List<DOLookupExternal>(l => l.LookupType == collectionID).OrderBy(l => l.Description).ToList();
 
-        public List<DOLookupExternal> GetLookupExternals(LookupExternal collectionID)
-        {
-            throw new NotImplementedException();
-        }
+        public List<DOLookupExternal> GetLookupExternalsCached(LookupExternal collectionType, bool includeInactive) =>
+            Cached("LookupExternal", () => List<DOLookupExternal>()).Where(l => l.LookupType == collectionType && (l.IsActive || includeInactive)).OrderBy(l => l.Description).ToList();
 
-        public List<DOLookupExternal> GetLookupExternalsCached(LookupExternal collectionType, bool includeInactive)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOLookupExternal> GetLookupExternalsCachedByParentID(LookupExternal collectionType, bool includeInactive, int parentID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOLookupInternal> GetLookupInternals(LookupInternal collectionID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOLookupInternal> GetLookupInternalsCached(LookupInternal collectionID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DONoteValue GetStandardNote(int noteValueId)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DONoteValue> GetStandardNotes(MellelixEntity entity)
-        {
-            throw new NotImplementedException();
-        }
-
-        public bool IsLookupExternalCodeUnique(LookupExternal lookupType, string codeToCheck, int lookupID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOLookupExternal SaveLookupExternal(DOLookupExternal lookup, LookupExternal lookupType)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOLookupExternal SaveLookupExternalNew(string description, LookupExternal lookupType)
-        {
-            throw new NotImplementedException();
-        }
+        public List<DOLookupExternal> GetLookupExternalsCachedByParentID(LookupExternal collectionType, bool includeInactive, int parentID) =>
+            GetLookupExternalsCached(collectionType, includeInactive).Where(l => l.ParentID == parentID).ToList();
 
         public void SaveLookupExternals(LookupExternal collectionType, List<DOLookupExternal> lookups, int parentID)
         {
-            throw new NotImplementedException();
+            foreach (var lookup in lookups)
+            {
+                if (parentID > 0)
+                    lookup.ParentID = parentID;
+                SaveLookupExternal(lookup, collectionType);
+            }
         }
 
         public void SaveLookupExternalsCache(LookupExternal collectionType, List<DOLookupExternal> lookups, string cacheConstant, int parentID)
         {
-            throw new NotImplementedException();
+            SaveLookupExternals(collectionType, lookups, parentID);
+            ClearCache(cacheConstant);
         }
 
-        public void SaveStandardNote(DONoteValue noteValue)
+        public DOLookupExternal SaveLookupExternal(DOLookupExternal lookup, LookupExternal lookupType)
         {
-            throw new NotImplementedException();
+            lookup.LookupType = lookupType;
+            Require(!string.IsNullOrWhiteSpace(lookup.Description), "A lookup needs a description.");
+            Require(string.IsNullOrEmpty(lookup.Code) || IsLookupExternalCodeUnique(lookupType, lookup.Code, lookup.LookupExternalID), "The code " + lookup.Code + " is already in use.");
+            Save(lookup);
+            ClearCache("LookupExternal");
+            return lookup;
         }
+
+        public DOLookupExternal SaveLookupExternalNew(string description, LookupExternal lookupType) => SaveLookupExternal(New<DOLookupExternal>(l => l.Description = description), lookupType);
+
+        public void DeleteLookupExternalByLookupID(int lookupExternalID)
+        {
+            var lookup = Get<DOLookupExternal>(lookupExternalID);
+            CanDeleteLookupExternal(lookup.LookupType, lookup);
+            Delete<DOLookupExternal>(lookupExternalID);
+            ClearCache("LookupExternal");
+        }
+
+        public void DeleteLookupExternalByDescription(LookupExternal collectionType, string description, bool invalidateCacheList, string cacheConstant)
+        {
+            DeleteLookupExternalByLookupID(GetLookupExternal(collectionType, description).LookupExternalID);
+            if (invalidateCacheList)
+                ClearCache(cacheConstant);
+        }
+
+        /// <summary>
+        /// Throws when a record or a child lookup still uses the lookup.
+        /// </summary>
+        public void CanDeleteLookupExternal(LookupExternal lookupType, DOLookupExternal lookup)
+        {
+            string[] uses;
+            var inUse = Exists<DOLookupExternal>(l => l.ParentID == lookup.LookupExternalID) || _lookupUses.TryGetValue(lookupType, out uses) && uses.Any(use => Run(null, s =>
+                s.CreateQuery("select count(*) from " + use.Replace(".", " where ") + " = :id").SetParameter("id", lookup.LookupExternalID).UniqueResult<long>() > 0));
+            Require(!inUse, "The lookup " + lookup.Description + " is in use and cannot be deleted.");
+        }
+
+        public bool IsLookupExternalCodeUnique(LookupExternal lookupType, string codeToCheck, int lookupID) =>
+            !Exists<DOLookupExternal>(l => l.LookupType == lookupType && l.Code == codeToCheck && l.LookupExternalID != lookupID);
+
+        public bool CanDeleteStaffDepartment(int departmentID) => !Exists<DataObjects.Staff.DOStaffMember>(s => s.DepartmentID == departmentID);
+
+        #endregion
+
+        #region Internal lookups
+
+        /// <summary>
+        /// The values of the enumeration that the LookupInternal value names.
+        /// </summary>
+        public List<DOLookupInternal> GetLookupInternals(LookupInternal collectionID) =>
+            Enum.GetValues(typeof(GlobalConstants).Assembly.GetType("Mellelix.CommonUtilities." + collectionID)).Cast<object>()
+                .Select(v => new DOLookupInternal { Value = (int)v, Description = v.ToString() }).ToList();
+
+        public List<DOLookupInternal> GetLookupInternalsCached(LookupInternal collectionID) => Cached("LookupInternal." + collectionID, () => GetLookupInternals(collectionID));
+
+        #endregion
     }
 }

@@ -1,145 +1,137 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
-using System.IO;
 using System.Linq;
-using System.Net.Mail;
 using Mellelix.CommonUtilities;
 using Mellelix.DataObjects;
-using Mellelix.DataObjects.Common;
-using Mellelix.DataObjects.Customers;
-using Mellelix.DataObjects.Financials;
-using Mellelix.DataObjects.FixedAsset;
-using Mellelix.DataObjects.ImportExport;
-using Mellelix.DataObjects.Interfaces;
-using Mellelix.DataObjects.Products;
-using Mellelix.DataObjects.Reporting;
 using Mellelix.DataObjects.Staff;
-using Mellelix.DataObjects.Transient;
-using NHibernate;
 
 namespace Mellelix.BRGeneral
 {
     public class BRStaff : BRBase
     {
-        public DOResource CreateResource(ResourceType type, MellelixEntity entity)
+        #region Staff members
+
+        public DOStaffMember CreateStaffMember() => New<DOStaffMember>(s => s.EmergencyContacts = new List<DOStaffEmergencyContact>());
+
+        public DOStaffEmergencyContact CreateStaffEmergencyContact(int staffMemberID) => New<DOStaffEmergencyContact>(c => c.StaffMemberID = staffMemberID);
+
+        private DOStaffMember Full(DOStaffMember staff)
         {
-            throw new NotImplementedException();
+            if (staff != null)
+                staff.EmergencyContacts = List<DOStaffEmergencyContact>(c => c.StaffMemberID == staff.StaffMemberID);
+            return staff;
         }
 
-        public DOStaffEmergencyContact CreateStaffEmergencyContact(int staffMemberID)
-        {
-            throw new NotImplementedException();
-        }
+        public DOStaffMember GetStaffMember(int id) => Full(Get<DOStaffMember>(id));
 
-        public DOStaffMember CreateStaffMember()
-        {
-            throw new NotImplementedException();
-        }
+        public DOStaffMember GetStaffMemberByUserIDLite(int userID) => First<DOStaffMember>(s => s.UserID == userID);
 
-        public DOStaffMemberBudget CreateStaffMemberBudget(DateTime financialYear, int staffMemberID)
-        {
-            throw new NotImplementedException();
-        }
+        public DOStaffMember GetStaffMemberByCode(string staffCode) => Full(First<DOStaffMember>(s => s.StaffCode == staffCode));
 
-        public DOStaffMember DuplicateStaffMemberByCode(string staffCode, bool shallow)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOStaffMember DuplicateStaffMemberByID(int staffMemberID, bool shallow)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOStaffResult> GetAssignedToStaffResult()
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOStaffMember> GetAvailableStaffMembersByGroupID(int securityGroupID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOResource> GetDocuments(int entityID, MellelixEntity entity)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOResource> GetImageThumbnails(int entityID, MellelixEntity entity)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOResource GetResource(DOResource resource)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOStaffMember GetStaffMember(int id)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOStaffMemberBudget GetStaffMemberBudget(DateTime financialYear, int staffMemberID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOStaffMember GetStaffMemberByCode(string staffCode)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOStaffMember GetStaffMemberByUserIDLite(int userID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOStaffMember> GetStaffMembersByGroupID(int groupID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOStaffMember> GetStaffMembersWithUsers(bool includeInactive)
-        {
-            throw new NotImplementedException();
-        }
-
-        public bool IsStaffCodeUnique(string staffCode)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void PurgeResource(DOResource resource)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void PurgeStaffMember(String staffCode)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOResource SaveResource(DOResource resource)
-        {
-            throw new NotImplementedException();
-        }
+        public bool IsStaffCodeUnique(string staffCode) => !Exists<DOStaffMember>(s => s.StaffCode == staffCode);
 
         public DOStaffMember SaveStaffMember(DOStaffMember staffMember)
         {
-            throw new NotImplementedException();
+            Require(!string.IsNullOrWhiteSpace(staffMember.StaffCode), "A staff member needs a code.");
+            Require(!Exists<DOStaffMember>(s => s.StaffCode == staffMember.StaffCode && s.StaffMemberID != staffMember.StaffMemberID), "The staff code " + staffMember.StaffCode + " is already in use.");
+            Run(null, s =>
+            {
+                Save(staffMember, s);
+                foreach (var contact in staffMember.EmergencyContacts ?? new List<DOStaffEmergencyContact>())
+                {
+                    contact.StaffMemberID = staffMember.StaffMemberID;
+                    Save(contact, s);
+                }
+            });
+            return GetStaffMember(staffMember.StaffMemberID);
         }
 
-        public void SaveStaffMemberBudget(DOStaffMemberBudget budget)
+        /// <summary>
+        /// An unsaved copy without code or user, with copies of its emergency contacts unless shallow.
+        /// </summary>
+        public DOStaffMember DuplicateStaffMemberByID(int staffMemberID, bool shallow)
         {
-            throw new NotImplementedException();
+            var copy = Duplicate(GetStaffMember(staffMemberID));
+            copy.StaffCode = null;
+            copy.UserID = 0;
+            copy.EmergencyContacts = shallow ? new List<DOStaffEmergencyContact>() : copy.EmergencyContacts.Select(Duplicate).ToList();
+            return copy;
+        }
+
+        public DOStaffMember DuplicateStaffMemberByCode(string staffCode, bool shallow) => DuplicateStaffMemberByID(GetStaffMemberByCode(staffCode).StaffMemberID, shallow);
+
+        public void PurgeStaffMember(String staffCode)
+        {
+            var staff = GetStaffMemberByCode(staffCode);
+            Run(null, s =>
+            {
+                staff.EmergencyContacts.ForEach(c => Delete<DOStaffEmergencyContact>(c.StaffEmergencyContactID, s));
+                s.Query<DOStaffMemberBudget>().Where(b => b.StaffMemberID == staff.StaffMemberID).ToList().ForEach(s.Delete);
+                Delete<DOStaffMember>(staff.StaffMemberID, s);
+            });
         }
 
         public List<DOStaffResult> SearchStaffMembers(bool includeActive, bool includeInactive)
         {
-            throw new NotImplementedException();
+            var users = List<DOUser>().ToDictionary(u => u.UserID, u => u.UserName);
+            return List<DOStaffMember>(s => s.IsActive ? includeActive : includeInactive).OrderBy(s => s.StaffCode).Select(s => new DOStaffResult
+            {
+                StaffMemberID = s.StaffMemberID, StaffCode = s.StaffCode, Name = s.FirstName + " " + s.LastName, IsActive = s.IsActive,
+                UserName = users.ContainsKey(s.UserID) ? users[s.UserID] : null
+            }).ToList();
         }
+
+        public List<DOStaffResult> GetAssignedToStaffResult() => SearchStaffMembers(true, false);
+
+        public List<DOStaffMember> GetStaffMembersWithUsers(bool includeInactive) => List<DOStaffMember>(s => s.UserID > 0 && (s.IsActive || includeInactive));
+
+        private List<int> GroupUserIDs(int groupID) => List<DOSecurityUserGroup>(x => x.SecurityGroupID == groupID).Select(x => x.UserID).ToList();
+
+        public List<DOStaffMember> GetStaffMembersByGroupID(int groupID)
+        {
+            var ids = GroupUserIDs(groupID);
+            return List<DOStaffMember>(s => ids.Contains(s.UserID));
+        }
+
+        public List<DOStaffMember> GetAvailableStaffMembersByGroupID(int securityGroupID)
+        {
+            var ids = GroupUserIDs(securityGroupID);
+            return GetStaffMembersWithUsers(false).Where(s => !ids.Contains(s.UserID)).ToList();
+        }
+
+        #endregion
+
+        #region Budgets
+
+        public DOStaffMemberBudget GetStaffMemberBudget(DateTime financialYear, int staffMemberID) => First<DOStaffMemberBudget>(b => b.StaffMemberID == staffMemberID && b.FinancialYear == financialYear);
+
+        public DOStaffMemberBudget CreateStaffMemberBudget(DateTime financialYear, int staffMemberID) => New<DOStaffMemberBudget>(b => { b.FinancialYear = financialYear; b.StaffMemberID = staffMemberID; });
+
+        public void SaveStaffMemberBudget(DOStaffMemberBudget budget) => Save(budget);
+
+        #endregion
+
+        #region Resources
+
+        public DOResource CreateResource(ResourceType type, MellelixEntity entity) => New<DOResource>(r => { r.Type = type; r.Entity = entity; });
+
+        public DOResource SaveResource(DOResource resource) => Save(resource);
+
+        public DOResource GetResource(DOResource resource) => Get<DOResource>(resource.ResourceID);
+
+        public void PurgeResource(DOResource resource) => Delete<DOResource>(resource.ResourceID);
+
+        private static DOResource Lite(DOResource r) => new DOResourceLite { ResourceID = r.ResourceID, Type = r.Type, Entity = r.Entity, EntityID = r.EntityID, FileName = r.FileName, Description = r.Description };
+
+        /// <summary>
+        /// Thumbnails with their content, and the images they stand for without it.
+        /// </summary>
+        public List<DOResource> GetImageThumbnails(int entityID, MellelixEntity entity) =>
+            List<DOResource>(r => r.EntityID == entityID && r.Entity == entity && r.Type != ResourceType.Document).Select(r => r.Type == ResourceType.Image ? Lite(r) : r).ToList();
+
+        public List<DOResource> GetDocuments(int entityID, MellelixEntity entity) =>
+            List<DOResource>(r => r.EntityID == entityID && r.Entity == entity && r.Type == ResourceType.Document).Select(Lite).ToList();
+
+        #endregion
     }
 }
