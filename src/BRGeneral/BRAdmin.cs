@@ -22,6 +22,72 @@ namespace Mellelix.BRGeneral
 {
     public class BRAdmin : BRBase
     {
+        #region Audit numbers and year end
+
+        public int GetNextAuditNumAndUpdate(AuditNumType type) => NextAuditNum(type);
+
+        public int GetCurrentAuditNum(AuditNumType type) => GetAuditNum(type);
+
+        public void UpdateAuditNum(AuditNumType type, int auditNumber, bool allowNumberReduction)
+        {
+            Require(allowNumberReduction || auditNumber >= GetAuditNum(type), "The audit number cannot be reduced.");
+            SetSetting("AuditNum." + type, auditNumber);
+        }
+
+        /// <summary>
+        /// Gives the number back only when it is the last one handed out.
+        /// </summary>
+        public void AttemptAuditNumRollback(AuditNumType type, int auditNumToRollBack)
+        {
+            Run(null, s =>
+            {
+                if (GetAuditNum(type, s) == auditNumToRollBack)
+                    SetSetting("AuditNum." + type, auditNumToRollBack - 1, s);
+            });
+        }
+
+        /// <summary>
+        /// Closes the income and expense balances of the financial year that starts at finYear to retained earnings.
+        /// </summary>
+        public bool CloseFinancialYear(bool closeConfirmed, bool forceRecloseOfLastYear, DateTime finYear)
+        {
+            if (!closeConfirmed)
+                return false;
+            var financial = new BRFinancial();
+            Run(null, s =>
+            {
+                var closed = s.Query<DOFinJournal>().Where(j => j.Source == FinJournalSource.YearEnd && j.TransactionDate == finYear.AddYears(1).AddDays(-1)).ToList();
+                Require(!closed.Any() || forceRecloseOfLastYear, "The financial year is already closed.");
+                closed.ForEach(s.Delete);
+                s.Flush();
+                var journals = new List<DOFinJournal>();
+                foreach (var account in s.Query<DOFinAccountGL>().Where(a => !a.IsGroup && (a.AccountType == GLAccountType.Income || a.AccountType == GLAccountType.Expense)).ToList())
+                {
+                    var balance = financial.GetAccountBalanceByYear(account.FinAccountGLID, 0, finYear, s).Movement;
+                    if (balance != 0)
+                        journals.Add(financial.Journal(account, -balance, finYear.AddYears(1).AddDays(-1), FinJournalSource.YearEnd, "Year end"));
+                }
+                if (journals.Any())
+                {
+                    journals.Add(financial.Journal(financial.GetControlAccount("RetainedEarnings", s), journals.Sum(j => j.Credit - j.Debit), finYear.AddYears(1).AddDays(-1), FinJournalSource.YearEnd, "Year end"));
+                    financial.PostJournals(journals, AuditNumType.Journal, s);
+                }
+            });
+            return true;
+        }
+
+        /// <summary>
+        /// The rate in force on the date of the country's tax regions, or of the tax group without a region.
+        /// </summary>
+        public double GetCurrentTaxRate(DateTime date, DOCountry country)
+        {
+            var financial = new BRFinancial();
+            var region = List<DOFinTaxRegion>(r => r.CountryID == country.CountryID).FirstOrDefault();
+            return financial.GetTaxGroups(false).Select(g => financial.GetTaxRateByTaxGroupIDAndTaxRegionID(g.FinTaxGroupID, date, region?.FinTaxRegionID ?? 0)).FirstOrDefault(r => r != null)?.Rate ?? 0;
+        }
+
+        #endregion
+
         public DOAdminBackupSchedule AddAdminBackupSchedule(DOAdminBackupSchedule adminBackupSchedule)
         {
             throw new NotImplementedException();
@@ -32,17 +98,7 @@ namespace Mellelix.BRGeneral
             throw new NotImplementedException();
         }
 
-        public void AttemptAuditNumRollback(AuditNumType type, int auditNumToRollBack)
-        {
-            throw new NotImplementedException();
-        }
-
         public string CheckServiceUpdates()
-        {
-            throw new NotImplementedException();
-        }
-
-        public bool CloseFinancialYear(bool closeConfirmed, bool forceRecloseOfLastYear, DateTime finYear)
         {
             throw new NotImplementedException();
         }
@@ -122,17 +178,7 @@ namespace Mellelix.BRGeneral
             throw new NotImplementedException();
         }
 
-        public int GetCurrentAuditNum(AuditNumType type)
-        {
-            throw new NotImplementedException();
-        }
-
         public string GetCurrentDatabaseName()
-        {
-            throw new NotImplementedException();
-        }
-
-        public double GetCurrentTaxRate(DateTime date, DOCountry country)
         {
             throw new NotImplementedException();
         }
@@ -183,11 +229,6 @@ namespace Mellelix.BRGeneral
         }
 
         public List<DOImportExportRoutine> GetImportExportRoutines(ImportExportType type)
-        {
-            throw new NotImplementedException();
-        }
-
-        public int GetNextAuditNumAndUpdate(AuditNumType type)
         {
             throw new NotImplementedException();
         }
@@ -298,11 +339,6 @@ namespace Mellelix.BRGeneral
         }
 
         public void TestCleanUp(string securityCode)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void UpdateAuditNum(AuditNumType type, int auditNumber, bool allowNumberReduction)
         {
             throw new NotImplementedException();
         }

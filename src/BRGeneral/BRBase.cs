@@ -2,10 +2,12 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Configuration;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Linq.Expressions;
 using System.ServiceModel;
+using Mellelix.CommonUtilities;
 using Mellelix.DataObjects;
 using Mellelix.DataObjects.Transient;
 using NHibernate;
@@ -36,6 +38,19 @@ namespace Mellelix.BRGeneral
         public override string NamedPrefix => "@";
 
         public override bool SupportsMultipleOpenReaders => false;
+    }
+
+    /// <summary>
+    /// Mono's provider reads REAL as float: doubles and decimals get column types that it reads whole.
+    /// </summary>
+    public class MonoSqliteDialect : SQLiteDialect
+    {
+        protected override void RegisterColumnTypes()
+        {
+            base.RegisterColumnTypes();
+            RegisterColumnType(System.Data.DbType.Double, "DOUBLE");
+            RegisterColumnType(System.Data.DbType.Decimal, "DECIMAL");
+        }
     }
 
     public class BRBase
@@ -136,7 +151,7 @@ namespace Mellelix.BRGeneral
                     cfg.DataBaseIntegration(db =>
                     {
                         db.Driver<MonoSqliteDriver>();
-                        db.Dialect<SQLiteDialect>();
+                        db.Dialect<MonoSqliteDialect>();
                         db.ConnectionString = "Data Source=" + file + ";Default Timeout=30";
                         db.KeywordsAutoImport = Hbm2DDLKeyWords.AutoQuote;
                     });
@@ -179,10 +194,11 @@ namespace Mellelix.BRGeneral
         /// </summary>
         private static void CreateCompanyData(ISession session)
         {
-            session.Save(new DOApplicationSetting { SettingConstant = "DatabaseVersion", SettingValue = CommonUtilities.GlobalConstants.ServiceVersion });
+            session.Save(new DOApplicationSetting { SettingConstant = "DatabaseVersion", SettingValue = GlobalConstants.ServiceVersion });
             session.Save(new DOUser { UserName = "Admin", Password = BRSecurity.HashPassword(""), IsActive = true });
             foreach (var line in File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Lists", "Countries.csv")))
                 session.Save(new DOCountry { CountryCode = line.Substring(0, 2), CountryName = line.Substring(3) });
+            new BRFinancial().CreateCompanyData(session);
         }
 
         protected ISession OpenSession(int databaseKey = 0)
@@ -190,19 +206,32 @@ namespace Mellelix.BRGeneral
             return GetSessionFactory(databaseKey > 0 ? databaseKey : CurrentDatabaseKey).OpenSession();
         }
 
+        [ThreadStatic]
+        private static ISession _callSession;
+
         /// <summary>
-        /// Runs the work in the given session's transaction, or in a new session and transaction.
+        /// Runs the work in the given session's transaction, else in the one already open on this call,
+        /// else in a new session and transaction (SQLite lets one writer at a time, so a call never opens two).
         /// </summary>
         protected T Run<T>(ISession session, Func<ISession, T> work, int databaseKey = 0)
         {
+            session = session ?? (databaseKey == 0 ? _callSession : null);
             if (session != null)
                 return work(session);
             using (var newSession = OpenSession(databaseKey))
             using (var tx = newSession.BeginTransaction())
             {
-                var result = work(newSession);
-                tx.Commit();
-                return result;
+                _callSession = newSession;
+                try
+                {
+                    var result = work(newSession);
+                    tx.Commit();
+                    return result;
+                }
+                finally
+                {
+                    _callSession = null;
+                }
             }
         }
 
@@ -282,6 +311,46 @@ namespace Mellelix.BRGeneral
         {
             return Run(session, s => s.Query<T>().Any(where));
         }
+
+        #region Settings and audit numbers
+
+        protected string GetSetting(string constant, ISession session = null)
+        {
+            return Run(session, s => s.Query<DOApplicationSetting>().FirstOrDefault(x => x.SettingConstant == constant)?.SettingValue);
+        }
+
+        protected void SetSetting(string constant, object value, ISession session = null)
+        {
+            Run(session, s =>
+            {
+                var setting = s.Query<DOApplicationSetting>().FirstOrDefault(x => x.SettingConstant == constant) ?? new DOApplicationSetting { SettingConstant = constant };
+                setting.SettingValue = value is DateTime ? ((DateTime)value).ToString("yyyy-MM-dd") : Convert.ToString(value, CultureInfo.InvariantCulture);
+                Save(setting, s);
+            });
+        }
+
+        protected DateTime GetSettingDate(string constant, ISession session = null)
+        {
+            var value = GetSetting(constant, session);
+            return value == null ? GlobalConstants.MinimumDate : DateTime.Parse(value, CultureInfo.InvariantCulture);
+        }
+
+        protected int GetAuditNum(AuditNumType type, ISession session = null) => int.Parse(GetSetting("AuditNum." + type, session) ?? "0");
+
+        /// <summary>
+        /// Hands out the next audit number of the type.
+        /// </summary>
+        protected int NextAuditNum(AuditNumType type, ISession session = null)
+        {
+            return Run(session, s =>
+            {
+                var next = GetAuditNum(type, s) + 1;
+                SetSetting("AuditNum." + type, next, s);
+                return next;
+            });
+        }
+
+        #endregion
 
         protected static void Require(bool condition, string message)
         {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Linq.Expressions;
 using System.Linq;
 using System.Net.Mail;
 using Mellelix.CommonUtilities;
@@ -22,27 +23,678 @@ namespace Mellelix.BRGeneral
 {
     public class BRFinancial : BRBase
     {
-        public bool BankStatementImportExists(DOFinBankStatementImport importLine)
+        #region New company
+
+        private static string ListFile(string name) => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Lists", name);
+
+        /// <summary>
+        /// The base currency, the chart with its control accounts, a branch and a tax group of a new company.
+        /// </summary>
+        internal void CreateCompanyData(ISession s)
         {
-            throw new NotImplementedException();
+            foreach (var line in File.ReadAllLines(ListFile("Currencies.csv")).Select(l => l.Split(',')))
+                s.Save(New<DOCurrency>(c => { c.CurrencyCode = line[0]; c.Description = line[1]; c.IsBase = line[2] == "base"; c.IsMajor = line[2] != ""; }));
+            var baseCurrency = s.Query<DOCurrency>().Single(c => c.IsBase).CurrencyID;
+            var sort = 0;
+            foreach (var line in File.ReadAllLines(ListFile("Chart.csv")).Select(l => l.Split(',')))
+            {
+                s.Save(New<DOFinAccountGL>(a =>
+                {
+                    a.AccountCode = line[0];
+                    a.AccountName = line[1];
+                    a.AccountType = (GLAccountType)Enum.Parse(typeof(GLAccountType), line[2]);
+                    a.ParentID = line[3] == "" ? 0 : s.Query<DOFinAccountGL>().Single(p => p.AccountCode == line[3]).FinAccountGLID;
+                    a.IsGroup = line[4] == "G";
+                    a.IsBank = line[4] == "B";
+                    a.IsControl = line[4] == "C";
+                    a.SortNumber = ++sort;
+                    a.CurrencyID = baseCurrency;
+                }));
+                if (line[5] != "")
+                    SetSetting("Account." + line[5], line[0], s);
+            }
+            s.Save(New<DOLookupExternal>(l => { l.LookupType = LookupExternal.Branch; l.Code = "MAIN"; l.Description = "Main"; }));
+            var rate = New<DOFinTaxRate>(r => { r.Description = "GST"; r.Rate = 15; r.EffectiveDate = new DateTime(2000, 1, 1); });
+            s.Save(rate);
+            var group = New<DOFinTaxGroup>(g => { g.GroupCode = "GST"; g.Description = "Goods and services tax"; });
+            s.Save(group);
+            s.Save(New<DOFinTaxGroupRate>(r => { r.FinTaxGroupID = group.FinTaxGroupID; r.FinTaxRateID = rate.FinTaxRateID; }));
+            SetSetting("FinancialYearStart", new DateTime(DateTime.Today.Year - (DateTime.Today.Month < 4 ? 1 : 0), 4, 1), s);
         }
 
-        public decimal CalculateTaxAmount(int taxGroupID, int taxRegionID, decimal totalAmount, DateTime transactionDate, TaxModeType taxModeType)
+        /// <summary>
+        /// The account that the setting Account.name points at (Debtors, Sales, Tax, Stock, ...).
+        /// </summary>
+        public DOFinAccountGL GetControlAccount(string name, ISession session = null)
         {
-            throw new NotImplementedException();
+            var code = GetSetting("Account." + name, session);
+            return Run(session, s => s.Query<DOFinAccountGL>().First(a => a.AccountCode == code));
+        }
+
+        #endregion
+
+        #region Posting
+
+        /// <summary>
+        /// Posts a balanced set of journals under one new audit number; every area posts to the ledger through here.
+        /// </summary>
+        public int PostJournals(List<DOFinJournal> journals, AuditNumType auditNumType, ISession session = null)
+        {
+            return Run(session, s =>
+            {
+                ValidateJournals(journals, s);
+                var auditNumber = NextAuditNum(auditNumType, s);
+                foreach (var journal in journals)
+                {
+                    journal.AuditNumber = auditNumber;
+                    journal.IsPosted = true;
+                    journal.PostedDate = DateTime.Now;
+                    Save(journal, s);
+                }
+                return auditNumber;
+            });
+        }
+
+        private void ValidateJournals(List<DOFinJournal> journals, ISession s)
+        {
+            Require(journals.Any(), "There are no journals to post.");
+            Require(journals.Sum(j => j.Debit) == journals.Sum(j => j.Credit), "The debits and credits do not balance.");
+            var lockOut = GetSettingDate("LockOutDate", s);
+            foreach (var journal in journals)
+            {
+                var account = s.Get<DOFinAccountGL>(journal.FinAccountGLID);
+                Require(account != null && !account.IsGroup, "A journal's account does not exist or is a group account.");
+                Require(journal.TransactionDate >= lockOut, "The date " + journal.TransactionDate.ToShortDateString() + " is before the lock-out date.");
+            }
+        }
+
+        /// <summary>
+        /// A journal line: a positive amount is a debit, a negative one a credit.
+        /// </summary>
+        public DOFinJournal Journal(DOFinAccountGL account, decimal amount, DateTime date, FinJournalSource source, string description, int taxGroupID = 0) => New<DOFinJournal>(j =>
+        {
+            j.FinAccountGLID = account.FinAccountGLID;
+            j.Debit = Math.Max(amount, 0);
+            j.Credit = Math.Max(-amount, 0);
+            j.TransactionDate = j.EnteredDate = date;
+            j.Source = source;
+            j.Description = description;
+            j.TaxGroupID = taxGroupID;
+        });
+
+        private List<DOFinJournal> Posted(Expression<Func<DOFinJournal, bool>> where, ISession session = null) => List<DOFinJournal>(j => j.IsPosted).AsQueryable().Where(where).ToList();
+
+        #endregion
+
+        #region Currencies
+
+        public List<DOCurrency> GetAllCurrencies(bool includeObselete) => List<DOCurrency>(c => c.IsActive || includeObselete);
+
+        public List<DOCurrency> GetMajorCurrencies() => List<DOCurrency>(c => c.IsMajor && c.IsActive);
+
+        public DOCurrency GetCurrencyByID(int currencyID) => Get<DOCurrency>(currencyID);
+
+        public List<DOCurrency> GetCurrencies(bool getActive) => GetAllCurrencies(!getActive);
+
+        public DOCurrency GetBaseCurrency() => First<DOCurrency>(c => c.IsBase);
+
+        public void SaveCurrency(DOCurrency currency)
+        {
+            Require(currency.CurrencyCode?.Length == 3, "A currency needs a three-letter code.");
+            Require(!Exists<DOCurrency>(c => c.CurrencyCode == currency.CurrencyCode && c.CurrencyID != currency.CurrencyID), "The currency " + currency.CurrencyCode + " already exists.");
+            Save(currency);
+        }
+
+        public DOCurrencyRate CreateCurrencyRate(DOCurrency currency, DateTime rateDate, double exRate) =>
+            New<DOCurrencyRate>(r => { r.CurrencyID = currency.CurrencyID; r.RateDate = rateDate; r.ExchangeRate = exRate; });
+
+        public void SaveCurrencyRate(DOCurrencyRate rate)
+        {
+            Require(rate.ExchangeRate > 0, "An exchange rate must be more than zero.");
+            Save(rate);
+        }
+
+        public DOCurrencyRate GetCurrencyRateLatestAvailable(int currencyID, DateTime date) =>
+            List<DOCurrencyRate>(r => r.CurrencyID == currencyID && r.RateDate <= date).OrderByDescending(r => r.RateDate).FirstOrDefault();
+
+        public List<DOCurrency> GetCurrenciesWithRates(DateTime date, DateTime todaysDate)
+        {
+            var currencies = GetAllCurrencies(false);
+            currencies.ForEach(c => c.LatestRate = GetCurrencyRateLatestAvailable(c.CurrencyID, date) ?? GetCurrencyRateLatestAvailable(c.CurrencyID, todaysDate));
+            return currencies;
+        }
+
+        #endregion
+
+        #region Chart of accounts
+
+        public List<DOFinAccountGL> GetGLAccounts() => List<DOFinAccountGL>().OrderBy(a => a.SortNumber).ToList();
+
+        public DOFinAccountGL GetGLAccount(int accountID)
+        {
+            var account = Get<DOFinAccountGL>(accountID);
+            if (account != null)
+                account.Consolidations = List<DOFinAccountConsolidation>(c => c.FinAccountGLID == accountID);
+            return account;
+        }
+
+        public DOFinAccountGL GetGLAccountCached(int accountID) => Cached("GLAccounts", GetGLAccounts).FirstOrDefault(a => a.FinAccountGLID == accountID);
+
+        public DOFinAccountGL GetGLAccountCachedLite(int accountID) => GetGLAccountCached(accountID);
+
+        public DOFinAccountGL GetGLAccountByCode(string accountCode) => First<DOFinAccountGL>(a => a.AccountCode == accountCode);
+
+        public string GetGLAccountCode(int accountID) => Get<DOFinAccountGL>(accountID)?.AccountCode;
+
+        public DOFinAccountGL CreateGLAccount() => New<DOFinAccountGL>(a => { a.CurrencyID = GetBaseCurrency().CurrencyID; a.Consolidations = new List<DOFinAccountConsolidation>(); });
+
+        public bool IsGLAccountCodeUnique(DOFinAccountGL account) => !Exists<DOFinAccountGL>(a => a.AccountCode == account.AccountCode && a.FinAccountGLID != account.FinAccountGLID);
+
+        public bool ValidateGLAccount(DOFinAccountGL account, bool suppressExceptions)
+        {
+            var parent = Get<DOFinAccountGL>(account.ParentID);
+            if (string.IsNullOrWhiteSpace(account.AccountCode) || string.IsNullOrWhiteSpace(account.AccountName))
+                return Fail(suppressExceptions, "An account needs a code and a name.");
+            if (!IsGLAccountCodeUnique(account))
+                return Fail(suppressExceptions, "The account code " + account.AccountCode + " is already in use.");
+            if (account.ParentID != 0 && (parent == null || !parent.IsGroup || parent.FinAccountGLID == account.FinAccountGLID))
+                return Fail(suppressExceptions, "An account's parent must be another group account.");
+            return true;
+        }
+
+        public DOFinAccountGL SaveGLAccount(DOFinAccountGL account, bool suppressValidation)
+        {
+            if (!suppressValidation)
+                ValidateGLAccount(account, false);
+            if (account.SortNumber == 0)
+                account.SortNumber = GetGLAccounts().Select(a => a.SortNumber).DefaultIfEmpty().Max() + 1;
+            Run(null, s =>
+            {
+                Save(account, s);
+                foreach (var item in account.Consolidations ?? new List<DOFinAccountConsolidation>())
+                {
+                    item.FinAccountGLID = account.FinAccountGLID;
+                    Save(item, s);
+                }
+            });
+            ClearCache("GLAccounts");
+            return GetGLAccount(account.FinAccountGLID);
         }
 
         public bool CanDeleteGLAccount(bool suppressExceptions, int accountID)
         {
-            throw new NotImplementedException();
+            if (Exists<DOFinJournal>(j => j.FinAccountGLID == accountID) || Exists<DOFinAccountGL>(a => a.ParentID == accountID))
+                return Fail(suppressExceptions, "The account has journals or child accounts.");
+            return !Get<DOFinAccountGL>(accountID).IsControl || Fail(suppressExceptions, "A control account cannot be deleted.");
         }
 
-        public void ChangeFinancialYear(DateTime newFinYear)
+        public void DeleteGLAccount(int accountID)
         {
-            throw new NotImplementedException();
+            CanDeleteGLAccount(false, accountID);
+            Delete<DOFinAccountGL>(accountID);
+            ClearCache("GLAccounts");
         }
 
+        /// <summary>
+        /// The accounts in chart order with their posted balances; a group's balance is the total of the accounts under it.
+        /// </summary>
+        public List<DOFinAccountGLResult> GetAccountTree(bool getActive)
+        {
+            var accounts = GetGLAccounts();
+            var own = Posted(j => true).GroupBy(j => j.FinAccountGLID).ToDictionary(g => g.Key, g => g.Sum(j => j.Debit - j.Credit));
+            Func<DOFinAccountGL, decimal> balance = null;
+            balance = a => (own.ContainsKey(a.FinAccountGLID) ? own[a.FinAccountGLID] : 0) + accounts.Where(c => c.ParentID == a.FinAccountGLID).Sum(balance);
+            return accounts.Where(a => a.IsActive || !getActive).Select(a => new DOFinAccountGLResult
+            {
+                FinAccountGLID = a.FinAccountGLID, AccountCode = a.AccountCode, AccountName = a.AccountName, ParentID = a.ParentID,
+                SortNumber = a.SortNumber, IsGroup = a.IsGroup, Balance = balance(a)
+            }).ToList();
+        }
+
+        public List<DOFinAccountGLResult> GetGLChartAccountsResult(int viewDefID, bool includeActive, bool includeInactive) => GetGLChartAccountsResult(viewDefID, includeActive, includeInactive, true);
+
+        /// <summary>
+        /// Without includeForeignCurrencyBankAccPairs the bank accounts in a foreign currency are left out.
+        /// </summary>
+        public List<DOFinAccountGLResult> GetGLChartAccountsResult(int viewDefID, bool includeActive, bool includeInactive, bool includeForeignCurrencyBankAccPairs)
+        {
+            var baseCurrency = GetBaseCurrency().CurrencyID;
+            var accounts = GetGLAccounts().Where(a => (a.IsActive ? includeActive : includeInactive) && (includeForeignCurrencyBankAccPairs || !a.IsBank || a.CurrencyID == baseCurrency))
+                .Select(a => a.FinAccountGLID).ToList();
+            return GetAccountTree(false).Where(r => accounts.Contains(r.FinAccountGLID)).ToList();
+        }
+
+        public void UpdateSortNumber(int accountID, double newSortNumber, int parentID)
+        {
+            Run(null, s =>
+            {
+                var account = s.Get<DOFinAccountGL>(accountID);
+                account.SortNumber = newSortNumber;
+                account.ParentID = parentID;
+            });
+            ClearCache("GLAccounts");
+        }
+
+        /// <summary>
+        /// Half way between the nearest account and the one after it.
+        /// </summary>
+        public double GetNewSortNumber(int selectedAccountID, int nearestAccountID)
+        {
+            var accounts = GetGLAccounts().Where(a => a.FinAccountGLID != selectedAccountID).ToList();
+            var nearest = accounts.Single(a => a.FinAccountGLID == nearestAccountID).SortNumber;
+            var next = accounts.Where(a => a.SortNumber > nearest).Select(a => a.SortNumber).DefaultIfEmpty(nearest + 2).Min();
+            return (nearest + next) / 2;
+        }
+
+        public void ReSortChartOfAccounts(List<DOFinAccountGL> accounts, bool suppressValidation)
+        {
+            for (var i = 0; i < accounts.Count; i++)
+                UpdateSortNumber(accounts[i].FinAccountGLID, i + 1, accounts[i].ParentID);
+        }
+
+        public void MoveGLAccount(DOFinAccountGLResult droppedAtAccount, DOFinAccountGLResult nearestAccount, DOFinAccountGLResult droppedAccount) =>
+            UpdateSortNumber(droppedAccount.FinAccountGLID, GetNewSortNumber(droppedAccount.FinAccountGLID, nearestAccount.FinAccountGLID),
+                droppedAtAccount.IsGroup ? droppedAtAccount.FinAccountGLID : droppedAtAccount.ParentID);
+
+        public DOFinAccountGL GetHiddenTotalingAccount(int groupAccountID) => First<DOFinAccountGL>(a => a.ParentID == groupAccountID && a.IsHidden);
+
+        /// <summary>
+        /// The hidden account under a group that holds its total, made when the group has none.
+        /// </summary>
+        public DOFinAccountGL GetTotalingAccount(DOFinAccountGL groupAccount)
+        {
+            return GetHiddenTotalingAccount(groupAccount.FinAccountGLID) ?? SaveGLAccount(New<DOFinAccountGL>(a =>
+            {
+                a.AccountCode = groupAccount.AccountCode + "T";
+                a.AccountName = "Total " + groupAccount.AccountName;
+                a.ParentID = groupAccount.FinAccountGLID;
+                a.AccountType = groupAccount.AccountType;
+                a.CurrencyID = groupAccount.CurrencyID;
+                a.IsHidden = true;
+            }), false);
+        }
+
+        public DOFinAccountConsolidation CreateConsolidationAccountItem(string accountCode) => New<DOFinAccountConsolidation>(c => c.ConsolidationCode = accountCode);
+
+        public DOFinAccountConsolidation CreateAndValidateConsolidationItem(string conAccItemCode, DOFinAccountGL account)
+        {
+            Require(!string.IsNullOrWhiteSpace(conAccItemCode), "A consolidation item needs a code.");
+            Require(!Exists<DOFinAccountConsolidation>(c => c.ConsolidationCode == conAccItemCode && c.FinAccountGLID != account.FinAccountGLID), "The consolidation code " + conAccItemCode + " is used by another account.");
+            var item = CreateConsolidationAccountItem(conAccItemCode);
+            item.FinAccountGLID = account.FinAccountGLID;
+            return item;
+        }
+
+        public DOFinAccountGL GetGLForeignCurrencyAdjustAccount(int accountID) =>
+            Get<DOFinAccountGL>(accountID).CurrencyID == GetBaseCurrency().CurrencyID ? null : GetControlAccount("ForeignExchange");
+
+        /// <summary>
+        /// Makes the currency the base currency and moves the accounts of the old base currency to it; false when it already is.
+        /// </summary>
+        public bool UpdateGLAccountsCurrencies(int currencyID)
+        {
+            var changed = Run(null, s =>
+            {
+                var oldBase = s.Query<DOCurrency>().Single(c => c.IsBase);
+                if (oldBase.CurrencyID == currencyID)
+                    return false;
+                s.Query<DOFinAccountGL>().Where(a => a.CurrencyID == oldBase.CurrencyID).ToList().ForEach(a => a.CurrencyID = currencyID);
+                oldBase.IsBase = false;
+                s.Get<DOCurrency>(currencyID).IsBase = true;
+                return true;
+            });
+            ClearCache("GLAccounts");
+            return changed;
+        }
+
+        /// <summary>
+        /// A row (AccountCode, Problem) for each account that breaks the chart's rules.
+        /// </summary>
+        public DataTable GetChartCheckExceptions()
+        {
+            var table = new DataTable("Exceptions");
+            table.Columns.Add("AccountCode");
+            table.Columns.Add("Problem");
+            var accounts = GetGLAccounts();
+            var used = List<DOFinJournal>().Select(j => j.FinAccountGLID).Distinct().ToList();
+            foreach (var a in accounts)
+            {
+                var parent = accounts.FirstOrDefault(p => p.FinAccountGLID == a.ParentID);
+                if (a.ParentID != 0 && (parent == null || !parent.IsGroup))
+                    table.Rows.Add(a.AccountCode, "The parent is missing or not a group.");
+                if (accounts.Count(o => o.AccountCode == a.AccountCode) > 1)
+                    table.Rows.Add(a.AccountCode, "The code is used twice.");
+                if (a.IsGroup && used.Contains(a.FinAccountGLID))
+                    table.Rows.Add(a.AccountCode, "A group account has journals.");
+            }
+            return table;
+        }
+
+        public DOLookupExternal GetDefaultBranch() => List<DOLookupExternal>(l => l.LookupType == LookupExternal.Branch && l.IsActive).OrderBy(l => l.LookupExternalID).FirstOrDefault();
+
+        #endregion
+
+        #region Journals
+
+        public DOFinJournal CreateFinJournal(DateTime enteredDate, FinJournalSource source) =>
+            New<DOFinJournal>(j => { j.EnteredDate = j.TransactionDate = enteredDate; j.Source = source; j.BranchID = GetDefaultBranch()?.LookupExternalID ?? 0; });
+
+        public void SaveFinJournalsWithValidate(List<DOFinJournal> journals) => PostJournals(journals, AuditNumType.Journal);
+
+        public DOFinJournalBatch CreateJournalBatch() => New<DOFinJournalBatch>(b => b.Journals = new List<DOFinJournal>());
+
+        public bool IsJournalBatchCodeUnique(string batchCode) => !Exists<DOFinJournalBatch>(b => b.BatchCode == batchCode);
+
+        public void SaveJournalBatch(DOFinJournalBatch journalBatch, bool suppressValidation)
+        {
+            Require(!string.IsNullOrWhiteSpace(journalBatch.BatchCode), "A journal batch needs a code.");
+            Require(!Exists<DOFinJournalBatch>(b => b.BatchCode == journalBatch.BatchCode && b.FinJournalBatchID != journalBatch.FinJournalBatchID), "The batch code " + journalBatch.BatchCode + " is already in use.");
+            Require(!journalBatch.IsPosted, "A posted batch cannot be changed.");
+            Run(null, s =>
+            {
+                Save(journalBatch, s);
+                var kept = journalBatch.Journals.Select(j => j.FinJournalID).ToList();
+                s.Query<DOFinJournal>().Where(j => j.FinJournalBatchID == journalBatch.FinJournalBatchID && !kept.Contains(j.FinJournalID)).ToList().ForEach(s.Delete);
+                foreach (var journal in journalBatch.Journals)
+                {
+                    journal.FinJournalBatchID = journalBatch.FinJournalBatchID;
+                    Save(journal, s);
+                }
+            });
+        }
+
+        public List<DOFinJournalBatch> GetJournalBatches() => List<DOFinJournalBatch>();
+
+        public DOFinJournalBatch GetJournalBatchByID(int batchID)
+        {
+            var batch = Get<DOFinJournalBatch>(batchID);
+            batch.Journals = List<DOFinJournal>(j => j.FinJournalBatchID == batchID);
+            return batch;
+        }
+
+        public void PostJournalBatch(int batchID, DateTime postDate)
+        {
+            var batch = GetJournalBatchByID(batchID);
+            Require(!batch.IsPosted, "The batch is already posted.");
+            Run(null, s =>
+            {
+                batch.Journals.ForEach(j => j.TransactionDate = postDate);
+                PostJournals(batch.Journals, AuditNumType.Journal, s);
+                batch.IsPosted = true;
+                Save(batch, s);
+            });
+        }
+
+        public void DeleteJournalBatch(int batchID)
+        {
+            var batch = GetJournalBatchByID(batchID);
+            Require(!batch.IsPosted, "A posted batch cannot be deleted.");
+            Run(null, s =>
+            {
+                batch.Journals.ForEach(j => Delete<DOFinJournal>(j.FinJournalID, s));
+                Delete<DOFinJournalBatch>(batchID, s);
+            });
+        }
+
+        public List<DOFinJournal> GetAccountTransactionsByDatePosted(int accountID, DateTime startDate, DateTime endDate, bool includeUnposted) =>
+            List<DOFinJournal>(j => j.FinAccountGLID == accountID && (j.IsPosted ? j.PostedDate >= startDate && j.PostedDate <= endDate : includeUnposted));
+
+        public List<DOFinJournal> GetJournalsByAccountForDatesInclusive(int accountID, DateTime startDate, DateTime endDate, bool includeUnposted, int branchID)
+        {
+            var end = endDate.Date.AddDays(1);
+            return List<DOFinJournal>(j => j.FinAccountGLID == accountID && j.TransactionDate >= startDate && j.TransactionDate < end && (j.IsPosted || includeUnposted) && (branchID <= 0 || j.BranchID == branchID));
+        }
+
+        /// <summary>
+        /// The balance brought forward to the financial year that starts at balanceForYear, its movement and its closing balance.
+        /// </summary>
+        public DOFinAccountBalance GetAccountBalanceByYear(int accountID, int branchID, DateTime balanceForYear, ISession session)
+        {
+            var journals = Run(session, s => s.Query<DOFinJournal>().Where(j => j.IsPosted && j.FinAccountGLID == accountID && j.TransactionDate < balanceForYear.AddYears(1)
+                && (branchID <= 0 || j.BranchID == branchID)).ToList());
+            var opening = journals.Where(j => j.TransactionDate < balanceForYear).Sum(j => j.Debit - j.Credit);
+            var closing = journals.Sum(j => j.Debit - j.Credit);
+            return new DOFinAccountBalance { FinAccountGLID = accountID, OpeningBalance = opening, Movement = closing - opening, ClosingBalance = closing };
+        }
+
+        public List<DOFinAccountGLResult> GetOpeningBalanceFinancialAccounts(DateTime startDate, int branchID) =>
+            GetAccountTree(true).Where(r => !r.IsGroup).Select(r =>
+            {
+                r.Balance = GetAccountBalanceByYear(r.FinAccountGLID, branchID, startDate, null).OpeningBalance;
+                return r;
+            }).ToList();
+
+        /// <summary>
+        /// Adds the account's opening journal to the list; the warning says the account is a control account.
+        /// </summary>
+        public List<DOFinJournal> CreateOpenConversionJournals(DOFinAccountGLResult finAccountGLResult, DateTime conversionDate, List<DOFinJournal> journals, out bool showControlLinkWarning, int branchID)
+        {
+            var account = Get<DOFinAccountGL>(finAccountGLResult.FinAccountGLID);
+            showControlLinkWarning = account.IsControl;
+            var journal = Journal(account, finAccountGLResult.Balance, conversionDate, FinJournalSource.Opening, "Opening balance");
+            journal.BranchID = branchID;
+            journals.Add(journal);
+            return journals;
+        }
+
+        public List<DOFinJournal> CreateOpenBalanceJournal(DOFinAccountGLResult finAccountGLResult, DateTime financialYearStart, DateTime financialYearEnd, List<DOFinJournal> journals, out bool showControlLinkWarning, int branchID) =>
+            CreateOpenConversionJournals(finAccountGLResult, financialYearStart, journals, out showControlLinkWarning, branchID);
+
+        #endregion
+
+        #region Budgets
+
+        public List<int> GetAllAccountBudgetYears() => List<DOFinAccountBudget>().Select(b => b.FinancialYear.Year).Distinct().OrderBy(y => y).ToList();
+
+        public List<DOFinAccountBudget> GetAllAccountBudgets(DateTime financialYear, DOLookupExternal budgetType, DOLookupExternal branch) =>
+            List<DOFinAccountBudget>(b => b.FinancialYear == financialYear && b.BudgetTypeID == budgetType.LookupExternalID && b.BranchID == branch.LookupExternalID);
+
+        public List<DOFinAccountBudget> GetEmptyAccountBudgets(DateTime financialYear, DOLookupExternal budgetType, DOLookupExternal branch)
+        {
+            var budgeted = GetAllAccountBudgets(financialYear, budgetType, branch).Select(b => b.FinAccountGLID).ToList();
+            return GetGLAccounts().Where(a => !a.IsGroup && !budgeted.Contains(a.FinAccountGLID)).Select(a => CreateAccountBudget(financialYear, budgetType, branch, a)).ToList();
+        }
+
+        public DOFinAccountBudget GetAccountBudget(DateTime financialYear, DOLookupExternal budgetType, DOLookupExternal branch, int accountID) =>
+            GetAllAccountBudgets(financialYear, budgetType, branch).FirstOrDefault(b => b.FinAccountGLID == accountID);
+
+        public DOFinAccountBudget CreateAccountBudget(DateTime financialYear, DOLookupExternal budgetType, DOLookupExternal branch, DOFinAccountGL account) => New<DOFinAccountBudget>(b =>
+        {
+            b.FinancialYear = financialYear;
+            b.BudgetTypeID = budgetType.LookupExternalID;
+            b.BranchID = branch.LookupExternalID;
+            b.FinAccountGLID = account.FinAccountGLID;
+        });
+
+        public void SaveAccountBudget(DOFinAccountBudget budget) => Save(budget);
+
+        public void SaveAllAccountBudgets(List<DOFinAccountBudget> budgets) => Run(null, s => budgets.ForEach(b => Save(b, s)));
+
+        #endregion
+
+        #region Tax
+
+        public List<DOFinTaxRate> GetTaxRates(bool includeInactive) => List<DOFinTaxRate>(r => r.IsActive || includeInactive);
+
+        public DOFinTaxRate CreateTaxRate() => New<DOFinTaxRate>(r => r.EffectiveDate = DateTime.Today);
+
+        public void SaveTaxRate(DOFinTaxRate taxRate)
+        {
+            Require(!string.IsNullOrWhiteSpace(taxRate.Description) && taxRate.Rate >= 0 && taxRate.Rate <= 100, "A tax rate needs a description and a rate from 0 to 100.");
+            Save(taxRate);
+        }
+
+        public void DeleteTaxRate(DOFinTaxRate taxRate)
+        {
+            Require(!Exists<DOFinTaxGroupRate>(r => r.FinTaxRateID == taxRate.FinTaxRateID), "A tax group uses the tax rate.");
+            Delete<DOFinTaxRate>(taxRate.FinTaxRateID);
+        }
+
+        public List<DOFinTaxGroup> GetTaxGroups(bool includeInactive) => List<DOFinTaxGroup>(g => g.IsActive || includeInactive);
+
+        public DOFinTaxGroup CreateTaxGroup() => New<DOFinTaxGroup>(g => g.Rates = new List<DOFinTaxGroupRate>());
+
+        public int SaveTaxGroup(DOFinTaxGroup taxGroup)
+        {
+            Require(!string.IsNullOrWhiteSpace(taxGroup.GroupCode), "A tax group needs a code.");
+            Require(!Exists<DOFinTaxGroup>(g => g.GroupCode == taxGroup.GroupCode && g.FinTaxGroupID != taxGroup.FinTaxGroupID), "The tax group " + taxGroup.GroupCode + " already exists.");
+            Run(null, s =>
+            {
+                Save(taxGroup, s);
+                foreach (var rate in taxGroup.Rates ?? new List<DOFinTaxGroupRate>())
+                {
+                    rate.FinTaxGroupID = taxGroup.FinTaxGroupID;
+                    Save(rate, s);
+                }
+            });
+            return taxGroup.FinTaxGroupID;
+        }
+
+        public void DeleteTaxGroup(DOFinTaxGroup taxGroup)
+        {
+            Require(!Exists<DOFinJournal>(j => j.TaxGroupID == taxGroup.FinTaxGroupID), "Journals use the tax group.");
+            Run(null, s =>
+            {
+                s.Query<DOFinTaxGroupRate>().Where(r => r.FinTaxGroupID == taxGroup.FinTaxGroupID).ToList().ForEach(s.Delete);
+                Delete<DOFinTaxGroup>(taxGroup.FinTaxGroupID, s);
+            });
+        }
+
+        public List<DOFinTaxGroupRate> GetTaxGroupRates(int taxGroupID) => List<DOFinTaxGroupRate>(r => r.FinTaxGroupID == taxGroupID);
+
+        public DOFinTaxRegion CreateTaxRegion() => New<DOFinTaxRegion>();
+
+        public void SaveTaxRegion(DOFinTaxRegion taxRegion)
+        {
+            Require(!string.IsNullOrWhiteSpace(taxRegion.RegionName), "A tax region needs a name.");
+            Require(taxRegion.ParentRegionID <= 0 || taxRegion.FinTaxRegionID <= 0 || !IsTaxRegionContainedWithin(taxRegion.ParentRegionID, taxRegion), "A tax region cannot be inside itself.");
+            Save(taxRegion);
+        }
+
+        public List<DOFinTaxRegion> GetTaxRegions() => List<DOFinTaxRegion>();
+
+        public void DeleteTaxRegion(DOFinTaxRegion taxRegion)
+        {
+            Require(!Exists<DOFinTaxRegion>(r => r.ParentRegionID == taxRegion.FinTaxRegionID) && !Exists<DOFinTaxGroupRate>(r => r.FinTaxRegionID == taxRegion.FinTaxRegionID), "The tax region is in use.");
+            Delete<DOFinTaxRegion>(taxRegion.FinTaxRegionID);
+        }
+
+        /// <summary>
+        /// True when the region is the parent region or lies inside it at any depth.
+        /// </summary>
+        public bool IsTaxRegionContainedWithin(int taxRegionID, DOFinTaxRegion parentRegion)
+        {
+            var regions = GetTaxRegions();
+            for (var region = regions.FirstOrDefault(r => r.FinTaxRegionID == taxRegionID); region != null; region = regions.FirstOrDefault(r => r.FinTaxRegionID == region.ParentRegionID))
+                if (region.FinTaxRegionID == parentRegion.FinTaxRegionID)
+                    return true;
+            return false;
+        }
+
+        public DOFinTaxRate GetTaxRateByTaxGroupID(int taxGroupID, DateTime transactionDate) => GetTaxRateByTaxGroupIDAndTaxRegionID(taxGroupID, transactionDate, 0);
+
+        /// <summary>
+        /// The group's rate in force on the date for the region (or a region containing it), else for no region.
+        /// </summary>
+        public DOFinTaxRate GetTaxRateByTaxGroupIDAndTaxRegionID(int taxGroupID, DateTime transactionDate, int regionID)
+        {
+            var groupRates = GetTaxGroupRates(taxGroupID);
+            var inRegion = groupRates.Where(r => r.FinTaxRegionID > 0 && regionID > 0 && IsTaxRegionContainedWithin(regionID, new DOFinTaxRegion { FinTaxRegionID = r.FinTaxRegionID })).ToList();
+            var rateIDs = (inRegion.Any() ? inRegion : groupRates.Where(r => r.FinTaxRegionID <= 0)).Select(r => r.FinTaxRateID).ToList();
+            return List<DOFinTaxRate>(r => rateIDs.Contains(r.FinTaxRateID) && r.EffectiveDate <= transactionDate).OrderByDescending(r => r.EffectiveDate).FirstOrDefault();
+        }
+
+        public decimal CalculateTaxAmount(int taxGroupID, int taxRegionID, decimal totalAmount, DateTime transactionDate, TaxModeType taxModeType)
+        {
+            var rate = (decimal)(GetTaxRateByTaxGroupIDAndTaxRegionID(taxGroupID, transactionDate, taxRegionID)?.Rate ?? 0);
+            return Math.Round(taxModeType == TaxModeType.Inclusive ? totalAmount * rate / (100 + rate) : totalAmount * rate / 100, 2);
+        }
+
+        /// <summary>
+        /// Tax collected (credits) and paid (debits) on the tax account by tax group since the last close-off.
+        /// </summary>
+        public void GetTaxDetails(DateTime endDate, ref List<DOFinTaxDetail> taxDetailsList, int taxGroupID)
+        {
+            var from = GetSettingDate("TaxClosedDate");
+            var taxAccount = GetControlAccount("Tax").FinAccountGLID;
+            var groups = GetTaxGroups(true);
+            taxDetailsList = Posted(j => j.FinAccountGLID == taxAccount && j.TaxGroupID > 0 && j.TransactionDate > from && j.TransactionDate <= endDate && (taxGroupID <= 0 || j.TaxGroupID == taxGroupID))
+                .GroupBy(j => j.TaxGroupID).Select(g => new DOFinTaxDetail
+                {
+                    FinTaxGroupID = g.Key, Description = groups.FirstOrDefault(t => t.FinTaxGroupID == g.Key)?.Description, TaxCollected = g.Sum(j => j.Credit), TaxPaid = g.Sum(j => j.Debit)
+                }).ToList();
+        }
+
+        public bool CloseOffTax(DateTime closeDate)
+        {
+            if (closeDate <= GetSettingDate("TaxClosedDate"))
+                return false;
+            SetSetting("TaxClosedDate", closeDate);
+            return true;
+        }
+
+        #endregion
+
+        #region Year end and checks
+
+        public void ChangeFinancialYear(DateTime newFinYear) => SetSetting("FinancialYearStart", newFinYear);
+
+        /// <summary>
+        /// Moves the budgets' financial years to the new start month, and the setting with them.
+        /// </summary>
+        public void UpdateForChangeOfFinancialYearMonthStart(DateTime newFinYear)
+        {
+            Run(null, s =>
+            {
+                foreach (var budget in s.Query<DOMonthlyBudget>().ToList())
+                {
+                    var property = budget.GetType().GetProperty("FinancialYear");
+                    property.SetValue(budget, new DateTime(((DateTime)property.GetValue(budget)).Year, newFinYear.Month, 1));
+                }
+                SetSetting("FinancialYearStart", newFinYear, s);
+            });
+        }
+
+        /// <summary>
+        /// Values each foreign-currency account's foreign balance at the rate of the date and posts the difference.
+        /// </summary>
+        public void PerformForeignCurrencyRevaluations(DateTime revaluationDate)
+        {
+            var baseCurrency = GetBaseCurrency().CurrencyID;
+            Run(null, s =>
+            {
+                foreach (var account in s.Query<DOFinAccountGL>().Where(a => a.CurrencyID != baseCurrency && !a.IsGroup).ToList())
+                {
+                    var rate = GetCurrencyRateLatestAvailable(account.CurrencyID, revaluationDate);
+                    var journals = s.Query<DOFinJournal>().Where(j => j.IsPosted && j.FinAccountGLID == account.FinAccountGLID && j.TransactionDate <= revaluationDate).ToList();
+                    if (rate == null || !journals.Any())
+                        continue;
+                    var difference = Math.Round(journals.Sum(j => j.ForeignAmount) / (decimal)rate.ExchangeRate - journals.Sum(j => j.Debit - j.Credit), 2);
+                    if (difference != 0)
+                        PostJournals(new List<DOFinJournal>
+                        {
+                            Journal(account, difference, revaluationDate, FinJournalSource.Revaluation, "Revaluation"),
+                            Journal(GetControlAccount("ForeignExchange", s), -difference, revaluationDate, FinJournalSource.Revaluation, "Revaluation")
+                        }, AuditNumType.General, s);
+                }
+            });
+        }
+
+        /// <summary>
+        /// A line for each audit number that does not balance and each journal whose account is missing.
+        /// </summary>
         public DOReportDto CheckGLIntegrity()
+        {
+            var accounts = List<DOFinAccountGL>().Select(a => a.FinAccountGLID).ToList();
+            var posted = Posted(j => true);
+            var lines = posted.GroupBy(j => j.AuditNumber).Where(g => g.Sum(j => j.Debit) != g.Sum(j => j.Credit)).Select(g => "Audit number " + g.Key + " does not balance.")
+                .Concat(posted.Where(j => !accounts.Contains(j.FinAccountGLID)).Select(j => "Journal " + j.FinJournalID + " has no account.")).ToList();
+            return new DOReportDto { Title = "General ledger integrity", Lines = lines };
+        }
+
+        #endregion
+
+        public bool BankStatementImportExists(DOFinBankStatementImport importLine)
         {
             throw new NotImplementedException();
         }
@@ -53,21 +705,6 @@ namespace Mellelix.BRGeneral
         }
 
         public bool CloseOffBankRec(List<DOFinBankStatementTran> statementLines, DateTime closedDate, out int recAuditNum, string bankStatementReference)
-        {
-            throw new NotImplementedException();
-        }
-
-        public bool CloseOffTax(DateTime closeDate)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOFinAccountBudget CreateAccountBudget(DateTime financialYear, DOLookupExternal budgetType, DOLookupExternal branch, DOFinAccountGL account)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOFinAccountConsolidation CreateAndValidateConsolidationItem(string conAccItemCode, DOFinAccountGL account)
         {
             throw new NotImplementedException();
         }
@@ -92,42 +729,7 @@ namespace Mellelix.BRGeneral
             throw new NotImplementedException();
         }
 
-        public DOFinAccountConsolidation CreateConsolidationAccountItem(string accountCode)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOCurrencyRate CreateCurrencyRate(DOCurrency currency, DateTime rateDate, double exRate)
-        {
-            throw new NotImplementedException();
-        }
-
         public DOFinDailyBanking CreateDailyBanking(DateTime transactionDate, int bankAccountID, int paymentMethodID, int paymentGroupID, int auditNumber, decimal amount, string description, string reference, string notes, string bankRef, string bankBranchRef, int customerID, int supplierID, string details2)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOFinJournal CreateFinJournal(DateTime enteredDate, FinJournalSource source)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOFinAccountGL CreateGLAccount()
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOFinJournalBatch CreateJournalBatch()
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOFinJournal> CreateOpenBalanceJournal(DOFinAccountGLResult finAccountGLResult, DateTime financialYearStart, DateTime financialYearEnd, List<DOFinJournal> journals, out bool showControlLinkWarning, int branchID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOFinJournal> CreateOpenConversionJournals(DOFinAccountGLResult finAccountGLResult, DateTime conversionDate, List<DOFinJournal> journals, out bool showControlLinkWarning, int branchID)
         {
             throw new NotImplementedException();
         }
@@ -142,47 +744,7 @@ namespace Mellelix.BRGeneral
             throw new NotImplementedException();
         }
 
-        public DOFinTaxGroup CreateTaxGroup()
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOFinTaxRate CreateTaxRate()
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOFinTaxRegion CreateTaxRegion()
-        {
-            throw new NotImplementedException();
-        }
-
-        public void DeleteGLAccount(int accountID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void DeleteJournalBatch(int batchID)
-        {
-            throw new NotImplementedException();
-        }
-
         public void DeleteStatementImport(int importLineID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void DeleteTaxGroup(DOFinTaxGroup taxGroup)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void DeleteTaxRate(DOFinTaxRate taxRate)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void DeleteTaxRegion(DOFinTaxRegion taxRegion)
         {
             throw new NotImplementedException();
         }
@@ -197,42 +759,7 @@ namespace Mellelix.BRGeneral
             throw new NotImplementedException();
         }
 
-        public DOFinAccountBalance GetAccountBalanceByYear(int accountID, int branchID, DateTime balanceForYear, ISession session)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOFinAccountBudget GetAccountBudget(DateTime financialYear, DOLookupExternal budgetType, DOLookupExternal branch, int accountID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOFinJournal> GetAccountTransactionsByDatePosted(int accountID, DateTime startDate, DateTime endDate, bool includeUnposted)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOFinAccountGLResult> GetAccountTree(bool getActive)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<int> GetAllAccountBudgetYears()
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOFinAccountBudget> GetAllAccountBudgets(DateTime financialYear, DOLookupExternal budgetType, DOLookupExternal branch)
-        {
-            throw new NotImplementedException();
-        }
-
         public List<DOFinAccountGL> GetAllBankAccounts()
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOCurrency> GetAllCurrencies(bool includeObselete)
         {
             throw new NotImplementedException();
         }
@@ -277,127 +804,7 @@ namespace Mellelix.BRGeneral
             throw new NotImplementedException();
         }
 
-        public DOCurrency GetBaseCurrency()
-        {
-            throw new NotImplementedException();
-        }
-
-        public DataTable GetChartCheckExceptions()
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOCurrency> GetCurrencies(bool getActive)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOCurrency> GetCurrenciesWithRates(DateTime date, DateTime todaysDate)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOCurrency GetCurrencyByID(int currencyID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOCurrencyRate GetCurrencyRateLatestAvailable(int currencyID, DateTime date)
-        {
-            throw new NotImplementedException();
-        }
-
         public List<DOFinDailyBanking> GetDailyBankings(int bankAccountID, int paymentGroupID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOLookupExternal GetDefaultBranch()
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOFinAccountBudget> GetEmptyAccountBudgets(DateTime financialYear, DOLookupExternal budgetType, DOLookupExternal branch)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOFinAccountGL GetGLAccount(int accountID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOFinAccountGL GetGLAccountByCode(string accountCode)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOFinAccountGL GetGLAccountCached(int accountID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOFinAccountGL GetGLAccountCachedLite(int accountID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public string GetGLAccountCode(int accountID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOFinAccountGL> GetGLAccounts()
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOFinAccountGLResult> GetGLChartAccountsResult(int viewDefID, bool includeActive, bool includeInactive)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOFinAccountGLResult> GetGLChartAccountsResult(int viewDefID, bool includeActive, bool includeInactive, bool includeForeignCurrencyBankAccPairs)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOFinAccountGL GetGLForeignCurrencyAdjustAccount(int accountID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOFinAccountGL GetHiddenTotalingAccount(int groupAccountID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOFinJournalBatch GetJournalBatchByID(int batchID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOFinJournalBatch> GetJournalBatches()
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOFinJournal> GetJournalsByAccountForDatesInclusive(int accountID, DateTime startDate, DateTime endDate, bool includeUnposted, int branchID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOCurrency> GetMajorCurrencies()
-        {
-            throw new NotImplementedException();
-        }
-
-        public double GetNewSortNumber(int selectedAccountID, int nearestAccountID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOFinAccountGLResult> GetOpeningBalanceFinancialAccounts(DateTime startDate, int branchID)
         {
             throw new NotImplementedException();
         }
@@ -417,71 +824,6 @@ namespace Mellelix.BRGeneral
             throw new NotImplementedException();
         }
 
-        public void GetTaxDetails(DateTime endDate, ref List<DOFinTaxDetail> taxDetailsList, int taxGroupID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOFinTaxGroupRate> GetTaxGroupRates(int taxGroupID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOFinTaxGroup> GetTaxGroups(bool includeInactive)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOFinTaxRate GetTaxRateByTaxGroupID(int taxGroupID, DateTime transactionDate)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOFinTaxRate GetTaxRateByTaxGroupIDAndTaxRegionID(int taxGroupID, DateTime transactionDate, int regionID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOFinTaxRate> GetTaxRates(bool includeInactive)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOFinTaxRegion> GetTaxRegions()
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOFinAccountGL GetTotalingAccount(DOFinAccountGL groupAccount)
-        {
-            throw new NotImplementedException();
-        }
-
-        public bool IsGLAccountCodeUnique(DOFinAccountGL account)
-        {
-            throw new NotImplementedException();
-        }
-
-        public bool IsJournalBatchCodeUnique(string batchCode)
-        {
-            throw new NotImplementedException();
-        }
-
-        public bool IsTaxRegionContainedWithin(int taxRegionID, DOFinTaxRegion parentRegion)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void MoveGLAccount(DOFinAccountGLResult droppedAtAccount, DOFinAccountGLResult nearestAccount, DOFinAccountGLResult droppedAccount)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void PerformForeignCurrencyRevaluations(DateTime revaluationDate)
-        {
-            throw new NotImplementedException();
-        }
-
         public void PostBankStatementTrans(List<DOFinBankStatementTran> statementTransactions)
         {
             throw new NotImplementedException();
@@ -497,27 +839,7 @@ namespace Mellelix.BRGeneral
             throw new NotImplementedException();
         }
 
-        public void PostJournalBatch(int batchID, DateTime postDate)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void ReSortChartOfAccounts(List<DOFinAccountGL> accounts, bool suppressValidation)
-        {
-            throw new NotImplementedException();
-        }
-
         public void ReverseTransaction(DOFinBankStatementTran original)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void SaveAccountBudget(DOFinAccountBudget budget)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void SaveAllAccountBudgets(List<DOFinAccountBudget> budgets)
         {
             throw new NotImplementedException();
         }
@@ -547,37 +869,12 @@ namespace Mellelix.BRGeneral
             throw new NotImplementedException();
         }
 
-        public void SaveCurrency(DOCurrency currency)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void SaveCurrencyRate(DOCurrencyRate rate)
-        {
-            throw new NotImplementedException();
-        }
-
         public void SaveDailyBankings(List<DOFinDailyBanking> dbs)
         {
             throw new NotImplementedException();
         }
 
-        public void SaveFinJournalsWithValidate(List<DOFinJournal> journals)
-        {
-            throw new NotImplementedException();
-        }
-
         public void SaveFundsTransfer(DateTime transactionDate, int sourceAccountID, int targetAccountID, decimal fromAmount, decimal toAmount, string reference, string notes)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOFinAccountGL SaveGLAccount(DOFinAccountGL account, bool suppressValidation)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void SaveJournalBatch(DOFinJournalBatch journalBatch, bool suppressValidation)
         {
             throw new NotImplementedException();
         }
@@ -592,42 +889,7 @@ namespace Mellelix.BRGeneral
             throw new NotImplementedException();
         }
 
-        public int SaveTaxGroup(DOFinTaxGroup taxGroup)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void SaveTaxRate(DOFinTaxRate taxRate)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void SaveTaxRegion(DOFinTaxRegion taxRegion)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void UpdateForChangeOfFinancialYearMonthStart(DateTime newFinYear)
-        {
-            throw new NotImplementedException();
-        }
-
-        public bool UpdateGLAccountsCurrencies(int currencyID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void UpdateSortNumber(int accountID, double newSortNumber, int parentID)
-        {
-            throw new NotImplementedException();
-        }
-
         public bool ValidateBankAccountNumber(string bankAccountNumber, int countryID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public bool ValidateGLAccount(DOFinAccountGL account, bool suppressExceptions)
         {
             throw new NotImplementedException();
         }

@@ -322,15 +322,7 @@ namespace Mellelix.BRGeneral
 
         public void SaveApplicationSetting(DOApplicationSetting appSetting) => UpdateApplicationSettingValue(appSetting.SettingConstant, appSetting.SettingValue);
 
-        public void UpdateApplicationSettingValue(String appSettingConstant, String appSettingValue)
-        {
-            Run(null, s =>
-            {
-                var setting = s.Query<DOApplicationSetting>().FirstOrDefault(x => x.SettingConstant == appSettingConstant) ?? new DOApplicationSetting { SettingConstant = appSettingConstant };
-                setting.SettingValue = appSettingValue;
-                Save(setting, s);
-            });
-        }
+        public void UpdateApplicationSettingValue(String appSettingConstant, String appSettingValue) => SetSetting(appSettingConstant, appSettingValue);
 
         public void SaveUserPreferences(DOUserPreferenceContext userPreferenceContext)
         {
@@ -349,7 +341,7 @@ namespace Mellelix.BRGeneral
 
         public DOCountry GetDefaultCountry()
         {
-            var code = GetApplicationSetting("DefaultCountry")?.SettingValue ?? "NZ";
+            var code = GetSetting("DefaultCountry") ?? "NZ";
             return First<DOCountry>(c => c.CountryCode == code);
         }
 

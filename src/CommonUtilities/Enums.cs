@@ -1,5 +1,6 @@
 namespace Mellelix.CommonUtilities
 {
+    public enum GLAccountType { Asset, Liability, Equity, Income, Expense }
     public enum ApplicationType { Client, Service, Web }
     public enum EventLogEntryTypeMellelix { Information, Warning, Error }
     public enum EventCategory { General, Security, Customers, Products, Financial, FixedAsset, Admin, Schedule, Email }

@@ -35,7 +35,9 @@ namespace Mellelix.DataObjects.Financials
         public bool IsControl { get; set; }
         public double SortNumber { get; set; }
         public int CurrencyID { get; set; }
+        public GLAccountType AccountType { get; set; }
         public bool IsActive { get; set; }
+        public List<DOFinAccountConsolidation> Consolidations { get; set; }
     }
 
     public class DOFinAccountBank : DOBase
@@ -92,6 +94,7 @@ namespace Mellelix.DataObjects.Financials
         public DateTime PostedDate { get; set; }
         public decimal Debit { get; set; }
         public decimal Credit { get; set; }
+        public decimal ForeignAmount { get; set; }
         public FinJournalSource Source { get; set; }
         public int AuditNumber { get; set; }
         public int BranchID { get; set; }
@@ -212,6 +215,7 @@ namespace Mellelix.DataObjects.Financials
         public string GroupCode { get; set; }
         public string Description { get; set; }
         public bool IsActive { get; set; }
+        public List<DOFinTaxGroupRate> Rates { get; set; }
     }
 
     public class DOFinTaxGroupRate : DOBase
