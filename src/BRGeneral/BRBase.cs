@@ -352,6 +352,35 @@ namespace Mellelix.BRGeneral
 
         #endregion
 
+        protected static object Value(object item, string property) => item.GetType().GetProperty(property).GetValue(item);
+
+        protected bool IsUnique<T>(string property, object value, int id, Func<T, bool> scope = null) where T : DOBase =>
+            !List<T>().Any(x => Equals(Value(x, property), value) && GetID(x) != id && (scope == null || scope(x)));
+
+        /// <summary>
+        /// Checks that the named text property of the item is filled and unique (within the scope).
+        /// </summary>
+        protected bool ValidateUnique<T>(T item, string property, bool suppressExceptions, Func<T, bool> scope = null) where T : DOBase
+        {
+            var value = Value(item, property) as string;
+            if (string.IsNullOrWhiteSpace(value))
+                return Fail(suppressExceptions, "The " + typeof(T).Name.Substring(2) + " needs a " + property + ".");
+            return IsUnique(property, value, GetID(item), scope) || Fail(suppressExceptions, "The " + property + " " + value + " is already in use.");
+        }
+
+        /// <summary>
+        /// True when a stored record points at the ID; use is "class.property".
+        /// </summary>
+        protected bool IsUsed(string use, int id) =>
+            Run(null, s => s.CreateQuery("select count(*) from " + use.Replace(".", " where ") + " = :id").SetParameter("id", id).UniqueResult<long>() > 0);
+
+        protected static List<T> Page<T>(IEnumerable<T> items, int pageIndex, int pageSize, out long totalPageCount)
+        {
+            var list = items.ToList();
+            totalPageCount = pageSize > 0 ? (list.Count + pageSize - 1) / pageSize : 1;
+            return pageSize > 0 ? list.Skip(pageIndex * pageSize).Take(pageSize).ToList() : list;
+        }
+
         protected static void Require(bool condition, string message)
         {
             if (!condition)

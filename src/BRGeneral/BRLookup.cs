@@ -111,8 +111,7 @@ namespace Mellelix.BRGeneral
         public void CanDeleteLookupExternal(LookupExternal lookupType, DOLookupExternal lookup)
         {
             string[] uses;
-            var inUse = Exists<DOLookupExternal>(l => l.ParentID == lookup.LookupExternalID) || _lookupUses.TryGetValue(lookupType, out uses) && uses.Any(use => Run(null, s =>
-                s.CreateQuery("select count(*) from " + use.Replace(".", " where ") + " = :id").SetParameter("id", lookup.LookupExternalID).UniqueResult<long>() > 0));
+            var inUse = Exists<DOLookupExternal>(l => l.ParentID == lookup.LookupExternalID) || _lookupUses.TryGetValue(lookupType, out uses) && uses.Any(use => IsUsed(use, lookup.LookupExternalID));
             Require(!inUse, "The lookup " + lookup.Description + " is in use and cannot be deleted.");
         }
 

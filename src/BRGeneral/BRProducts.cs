@@ -22,6 +22,278 @@ namespace Mellelix.BRGeneral
 {
     public class BRProducts : BRBase
     {
+        #region Products
+
+        public DOProduct CreateProduct(bool persistProduct)
+        {
+            var product = New<DOProduct>(p => { p.Barcodes = new List<DOProductBarcode>(); p.PricingLevels = new List<DOProductPricingLevel>(); p.Components = new List<IDOProductComponent>(); });
+            return persistProduct ? Save(product) : product;
+        }
+
+        public DOProduct GetProductByProductIDLite(int productID) => Get<DOProduct>(productID);
+
+        /// <summary>
+        /// The product with its barcodes, pricing levels and components.
+        /// </summary>
+        public DOProduct GetProductByProductIDFull(int productID)
+        {
+            var product = Get<DOProduct>(productID);
+            if (product == null)
+                return null;
+            product.Barcodes = GetProductBarcodes(productID, true);
+            product.PricingLevels = List<DOProductPricingLevel>(l => l.EntityType == ProductPricingLevelType.EntityProduct && l.EntityID == productID);
+            product.Components = List<DOProductComponent>(c => c.ProductID == productID).Cast<IDOProductComponent>().ToList();
+            return product;
+        }
+
+        public DOProduct GetProductByProductCode(string productCode) => GetProductByProductIDFull(First<DOProduct>(p => p.ProductCode == productCode)?.ProductID ?? 0);
+
+        public bool IsProductCodeUnique(string productCode, int productID) => IsUnique<DOProduct>("ProductCode", productCode, productID);
+
+        public DOProduct SaveProduct(DOProduct product)
+        {
+            ValidateUnique(product, "ProductCode", false);
+            Run(null, s =>
+            {
+                Save(product, s);
+                foreach (var barcode in product.Barcodes ?? new List<DOProductBarcode>())
+                {
+                    barcode.ProductID = product.ProductID;
+                    SaveBarcode(barcode);
+                }
+                foreach (var level in product.PricingLevels ?? new List<DOProductPricingLevel>())
+                {
+                    level.EntityType = ProductPricingLevelType.EntityProduct;
+                    level.EntityID = product.ProductID;
+                    Save(level, s);
+                }
+            });
+            return GetProductByProductIDFull(product.ProductID);
+        }
+
+        /// <summary>
+        /// An unsaved copy without code; unless shallow, with copies of its pricing levels and components (barcodes stay unique).
+        /// </summary>
+        public DOProduct DuplicateProductByProductCode(string productCode, bool shallow)
+        {
+            var copy = Duplicate(GetProductByProductCode(productCode));
+            copy.ProductCode = null;
+            copy.Barcodes = new List<DOProductBarcode>();
+            copy.PricingLevels = shallow ? new List<DOProductPricingLevel>() : copy.PricingLevels.Select(Duplicate).ToList();
+            copy.Components = shallow ? new List<IDOProductComponent>() : copy.Components.Select(c => (IDOProductComponent)Duplicate((DOProductComponent)c)).ToList();
+            return copy;
+        }
+
+        private static bool IsShown(bool isActive, bool includeActive, bool includeInactive) => isActive ? includeActive : includeInactive;
+
+        private IEnumerable<DOProduct> FindProducts(bool includeActive, bool includeInactive, string filter) =>
+            List<DOProduct>().Where(p => IsShown(p.IsActive, includeActive, includeInactive) && (string.IsNullOrEmpty(filter)
+                || (p.ProductCode + " " + p.Description).IndexOf(filter, StringComparison.OrdinalIgnoreCase) >= 0)).OrderBy(p => p.ProductCode);
+
+        public List<DOProductResult> SearchProducts(ProductGridViewDef gridDef, bool includeActive, bool includeInactive, string filter, int pageIndex, int pageSize, out long totalPageCount) =>
+            Page(FindProducts(includeActive, includeInactive, filter).Select(p => new DOProductResult
+            {
+                ProductID = p.ProductID, ProductCode = p.ProductCode, Description = p.Description, CostPrice = p.CostPrice, IsActive = p.IsActive
+            }), pageIndex, pageSize, out totalPageCount);
+
+        public IList<DOProduct> SearchProductsPaged(bool includeActive, bool includeInactive, string filter, int pageIndex, int pageSize, out long totalPageCount, LookupGridType lookupGridType) =>
+            Page(FindProducts(includeActive, includeInactive, filter).Where(p => lookupGridType == LookupGridType.Products || (lookupGridType == LookupGridType.Kitsets ? p.IsKitset : p.IsSerialised)),
+                pageIndex, pageSize, out totalPageCount);
+
+        public int GetProductsCount(bool showActive, bool showDeleted) => List<DOProduct>().Count(p => IsShown(p.IsActive, showActive, showDeleted));
+
+        public DOProductInfo GetProductInfoByProductID(int productID) => First<DOProductInfo>(i => i.ProductID == productID) ?? New<DOProductInfo>(i => i.ProductID = productID);
+
+        public DOProductInfo SaveProductInfo(DOProductInfo prodInfo) => Save(prodInfo);
+
+        public List<DOProduct> GetProductsByBarcode(string barcode)
+        {
+            var ids = List<DOProductBarcode>(b => b.Barcode == barcode && b.IsActive).Select(b => b.ProductID).ToList();
+            return List<DOProduct>(p => ids.Contains(p.ProductID));
+        }
+
+        protected static string Parameter(IList<DOReportParameter> parameters, string name) => parameters.FirstOrDefault(p => p.Name == name)?.Value;
+
+        /// <summary>
+        /// The products that the parameters ProductCodeFrom, ProductCodeTo, ProductGroupID and IncludeInactive pick.
+        /// </summary>
+        public List<DOProduct> GetProductLabels(IList<DOReportParameter> parameters)
+        {
+            var from = Parameter(parameters, "ProductCodeFrom") ?? "";
+            var to = Parameter(parameters, "ProductCodeTo") ?? "\uffff";
+            var group = int.Parse(Parameter(parameters, "ProductGroupID") ?? "0");
+            return FindProducts(true, Parameter(parameters, "IncludeInactive") == "true", null)
+                .Where(p => string.CompareOrdinal(p.ProductCode, from) >= 0 && string.CompareOrdinal(p.ProductCode, to) <= 0 && (group <= 0 || p.ProductGroupID == group)).ToList();
+        }
+
+        public void SaveProductLabels(IList<DOProduct> products) => Run(null, s =>
+        {
+            foreach (var product in products)
+                s.Get<DOProduct>(product.ProductID).LabelQuantity = product.LabelQuantity;
+        });
+
+        #endregion
+
+        #region Barcodes
+
+        public DOProductBarcode CreateBarcode(int productID) => New<DOProductBarcode>(b => b.ProductID = productID);
+
+        public DOProductBarcode SaveBarcode(DOProductBarcode barcode)
+        {
+            ValidateBarcode(barcode, false);
+            return Save(barcode);
+        }
+
+        public List<DOProductBarcode> GetProductBarcodes(int productID, bool includeInactive) => List<DOProductBarcode>(b => b.ProductID == productID && (b.IsActive || includeInactive));
+
+        public bool ValidateBarcode(DOProductBarcode barcode, bool suppressExceptions) => ValidateUnique(barcode, "Barcode", suppressExceptions);
+
+        public bool IsBarcodeUnique(string code, int id) => IsUnique<DOProductBarcode>("Barcode", code, id);
+
+        public DOProductBarcode GetProductBarcodeByCode(string code) => First<DOProductBarcode>(b => b.Barcode == code);
+
+        public DOProductBarcode GetProductBarcodeByBarcodeID(int barcodeID) => Get<DOProductBarcode>(barcodeID);
+
+        public IList<DOProductBarcode> SearchProductBarcodesPaged(bool includeActive, bool includeInactive, string filter, int pageIndex, int pageSize, out long totalPageCount) =>
+            Page(List<DOProductBarcode>().Where(b => IsShown(b.IsActive, includeActive, includeInactive) && (string.IsNullOrEmpty(filter) || b.Barcode.Contains(filter))).OrderBy(b => b.Barcode),
+                pageIndex, pageSize, out totalPageCount);
+
+        #endregion
+
+        #region Types, groups and sub-groups
+
+        private T SaveCoded<T>(T item) where T : DOBase
+        {
+            ValidateUnique(item, "Code", false);
+            return Save(item);
+        }
+
+        private List<T> GetCoded<T>(bool includeInactive) where T : DOBase => List<T>().Where(x => includeInactive || (bool)Value(x, "IsActive")).OrderBy(x => Value(x, "Code")).ToList();
+
+        private T GetByCode<T>(string code) where T : DOBase => List<T>().FirstOrDefault(x => (string)Value(x, "Code") == code);
+
+        /// <summary>
+        /// Refused while a product points at it through the property.
+        /// </summary>
+        private bool CanDeleteCoded<T>(T item, string productProperty, bool suppressExceptions) where T : DOBase =>
+            !IsUsed("DOProduct." + productProperty, GetID(item)) || Fail(suppressExceptions, "Products use the " + typeof(T).Name.Substring(9) + " " + Value(item, "Code") + ".");
+
+        private void DeleteCoded<T>(T item, string productProperty) where T : DOBase
+        {
+            CanDeleteCoded(item, productProperty, false);
+            Run(null, s => s.Delete(s.Get<T>(GetID(item))));
+        }
+
+        public DOProductType CreateProductType(bool withDefaults) => New<DOProductType>();
+
+        public List<DOProductType> GetProductTypes(bool includeInactive) => GetCoded<DOProductType>(includeInactive);
+
+        public DOProductType GetProductTypeByCode(string code) => GetByCode<DOProductType>(code);
+
+        public DOProductType GetProductTypeByTypeID(int typeID) => Get<DOProductType>(typeID);
+
+        public DOProductType SaveProductType(DOProductType type) => SaveCoded(type);
+
+        public bool IsProductTypeCodeUnique(string code, int typeID) => IsUnique<DOProductType>("Code", code, typeID);
+
+        public bool ValidateProductType(DOProductType type, bool suppressExceptions) => ValidateUnique(type, "Code", suppressExceptions);
+
+        public void DeleteProductType(DOProductType type) => DeleteCoded(type, "ProductTypeID");
+
+        public bool CanDeleteProductType(DOProductType type, bool suppressExceptions) => CanDeleteCoded(type, "ProductTypeID", suppressExceptions);
+
+        public DOProductGroup CreateProductGroup() => New<DOProductGroup>();
+
+        public List<DOProductGroup> GetProductGroups(bool includeInactive) => GetCoded<DOProductGroup>(includeInactive);
+
+        public DOProductGroup GetProductGroupByCode(string code) => GetByCode<DOProductGroup>(code);
+
+        public DOProductGroup GetProductGroupByGroupID(int groupID) => Get<DOProductGroup>(groupID);
+
+        public DOProductGroup SaveProductGroup(DOProductGroup group) => SaveCoded(group);
+
+        public bool IsProductGroupCodeUnique(string code, int groupID) => IsUnique<DOProductGroup>("Code", code, groupID);
+
+        public bool ValidateProductGroup(DOProductGroup group, bool suppressExceptions) => ValidateUnique(group, "Code", suppressExceptions);
+
+        public void DeleteProductGroup(DOProductGroup group) => DeleteCoded(group, "ProductGroupID");
+
+        public bool CanDeleteProductGroup(DOProductGroup group, bool suppressExceptions) => CanDeleteCoded(group, "ProductGroupID", suppressExceptions);
+
+        public DOProductSubGroup CreateProductSubGroup() => New<DOProductSubGroup>();
+
+        public List<DOProductSubGroup> GetProductSubGroups(bool includeInactive) => GetCoded<DOProductSubGroup>(includeInactive);
+
+        public DOProductSubGroup GetProductSubGroupByCode(string code) => GetByCode<DOProductSubGroup>(code);
+
+        public DOProductSubGroup GetProductSubGroupBySubGroupID(int subGroupID) => Get<DOProductSubGroup>(subGroupID);
+
+        public DOProductSubGroup SaveProductSubGroup(DOProductSubGroup subGroup) => SaveCoded(subGroup);
+
+        public bool IsProductSubGroupCodeUnique(string code, int subGroupID) => IsUnique<DOProductSubGroup>("Code", code, subGroupID);
+
+        public bool ValidateProductSubGroup(DOProductSubGroup subGroup, bool suppressExceptions) => ValidateUnique(subGroup, "Code", suppressExceptions);
+
+        public void DeleteProductSubGroup(DOProductSubGroup subGroup) => DeleteCoded(subGroup, "ProductSubGroupID");
+
+        public bool CanDeleteProductSubGroup(DOProductSubGroup subGroup, bool suppressExceptions) => CanDeleteCoded(subGroup, "ProductSubGroupID", suppressExceptions);
+
+        #endregion
+
+        #region Locations and bins
+
+        public DOProductLocation CreateProductLocation() => New<DOProductLocation>();
+
+        public List<DOProductLocation> GetProductLocations(bool includeInactive) => List<DOProductLocation>(l => l.IsActive || includeInactive);
+
+        public DOProductLocation GetProductLocationByDescription(string description) => First<DOProductLocation>(l => l.Description == description);
+
+        public DOProductLocation GetProductLocationByProductLocationID(int productLocationID) => Get<DOProductLocation>(productLocationID);
+
+        public DOProductLocation SaveProductLocation(DOProductLocation loc)
+        {
+            ValidateProductLocation(loc, false);
+            return Save(loc);
+        }
+
+        public bool IsProductLocationDescriptionUnique(string description, int locationID) => IsUnique<DOProductLocation>("Description", description, locationID);
+
+        public bool ValidateProductLocation(DOProductLocation loc, bool suppressExceptions) => ValidateUnique(loc, "Description", suppressExceptions);
+
+        public DOProductLocationBin CreateProductLocationBin(DOProductLocation location) => New<DOProductLocationBin>(b => b.ProductLocationID = location.ProductLocationID);
+
+        public DOProductLocationBin CreateProductLocationBinEmpty() => New<DOProductLocationBin>();
+
+        public List<DOProductLocationBin> GetProductLocationBinsByLocation(bool includeInactive, int locationID) => List<DOProductLocationBin>(b => b.ProductLocationID == locationID && (b.IsActive || includeInactive));
+
+        public DOProductLocationBin GetProductLocationBinByDescriptionAndLocation(string description, int locationID) =>
+            First<DOProductLocationBin>(b => b.Description == description && b.ProductLocationID == locationID);
+
+        public DOProductLocationBin GetProductLocationBinByBinID(int binID) => Get<DOProductLocationBin>(binID);
+
+        public DOProductLocationBin SaveProductLocationBin(DOProductLocationBin bin)
+        {
+            ValidateProductLocationBin(bin, false);
+            return Save(bin);
+        }
+
+        public bool IsProductLocationBinDescriptionUnique(int locationID, string description, int binID) =>
+            IsUnique<DOProductLocationBin>("Description", description, binID, b => b.ProductLocationID == locationID);
+
+        public bool ValidateProductLocationBin(DOProductLocationBin bin, bool suppressExceptions) =>
+            ValidateUnique(bin, "Description", suppressExceptions, b => b.ProductLocationID == bin.ProductLocationID);
+
+        public bool CanDeleteProductLocationBin(DOProductLocationBin bin, bool suppressExceptions) =>
+            !IsUsed("DOProductStock.ProductLocationBinID", bin.ProductLocationBinID) || Fail(suppressExceptions, "Stock is kept in the bin " + bin.Description + ".");
+
+        public void DeleteProductLocationBin(DOProductLocationBin bin)
+        {
+            CanDeleteProductLocationBin(bin, false);
+            Delete<DOProductLocationBin>(bin.ProductLocationBinID);
+        }
+
+        #endregion
+
         public void AssembleKitset(DOProduct kitset, int locationID, double quantity, List<DOProductStockSerial> stockSerials, DateTime transactionDate)
         {
             throw new NotImplementedException();
@@ -52,32 +324,12 @@ namespace Mellelix.BRGeneral
             throw new NotImplementedException();
         }
 
-        public bool CanDeleteProductGroup(DOProductGroup group, bool suppressExceptions)
-        {
-            throw new NotImplementedException();
-        }
-
-        public bool CanDeleteProductLocationBin(DOProductLocationBin bin, bool suppressExceptions)
-        {
-            throw new NotImplementedException();
-        }
-
         public bool CanDeleteProductPriceRule(DOProductPricingRule rule, bool suppressExceptions)
         {
             throw new NotImplementedException();
         }
 
         public bool CanDeleteProductPricingMethod(DOProductPricingMethod method, bool suppressExceptions)
-        {
-            throw new NotImplementedException();
-        }
-
-        public bool CanDeleteProductSubGroup(DOProductSubGroup subGroup, bool suppressExceptions)
-        {
-            throw new NotImplementedException();
-        }
-
-        public bool CanDeleteProductType(DOProductType type, bool suppressExceptions)
         {
             throw new NotImplementedException();
         }
@@ -92,42 +344,12 @@ namespace Mellelix.BRGeneral
             throw new NotImplementedException();
         }
 
-        public DOProductBarcode CreateBarcode(int productID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOProduct CreateProduct(bool persistProduct)
-        {
-            throw new NotImplementedException();
-        }
-
         public DOProductComponent CreateProductComponent(int productID, int componentID)
         {
             throw new NotImplementedException();
         }
 
         public DOProductComponentCustom CreateProductComponentCustom(int productID, int componentID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOProductGroup CreateProductGroup()
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOProductLocation CreateProductLocation()
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOProductLocationBin CreateProductLocationBin(DOProductLocation location)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOProductLocationBin CreateProductLocationBinEmpty()
         {
             throw new NotImplementedException();
         }
@@ -172,22 +394,12 @@ namespace Mellelix.BRGeneral
             throw new NotImplementedException();
         }
 
-        public DOProductSubGroup CreateProductSubGroup()
-        {
-            throw new NotImplementedException();
-        }
-
         public DOProductTransaction CreateProductTransaction(ProductTransactionType type)
         {
             throw new NotImplementedException();
         }
 
         public DOProductTransactionLine CreateProductTransactionLine(int transactionID, int productID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOProductType CreateProductType(bool withDefaults)
         {
             throw new NotImplementedException();
         }
@@ -217,16 +429,6 @@ namespace Mellelix.BRGeneral
             throw new NotImplementedException();
         }
 
-        public void DeleteProductGroup(DOProductGroup group)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void DeleteProductLocationBin(DOProductLocationBin bin)
-        {
-            throw new NotImplementedException();
-        }
-
         public void DeleteProductPriceRule(DOProductPricingRule rule)
         {
             throw new NotImplementedException();
@@ -252,27 +454,12 @@ namespace Mellelix.BRGeneral
             throw new NotImplementedException();
         }
 
-        public void DeleteProductSubGroup(DOProductSubGroup subGroup)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void DeleteProductType(DOProductType type)
-        {
-            throw new NotImplementedException();
-        }
-
         public void DeleteQuantityBuildup(DOProductQuantityBuildup quantityBuildup)
         {
             throw new NotImplementedException();
         }
 
         public void DisassembleKitset(DOProduct kitset, int locationID, double quantity, List<DOProductStockSerial> stockSerials, DateTime transactionDate)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOProduct DuplicateProductByProductCode(string productCode, bool shallow)
         {
             throw new NotImplementedException();
         }
@@ -292,97 +479,12 @@ namespace Mellelix.BRGeneral
             throw new NotImplementedException();
         }
 
-        public DOProductBarcode GetProductBarcodeByBarcodeID(int barcodeID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOProductBarcode GetProductBarcodeByCode(string code)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOProductBarcode> GetProductBarcodes(int productID, bool includeInactive)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOProduct GetProductByProductCode(string productCode)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOProduct GetProductByProductIDFull(int productID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOProduct GetProductByProductIDLite(int productID)
-        {
-            throw new NotImplementedException();
-        }
-
         public List<IDOProductComponent> GetProductComponentsByProductID(bool includeInactive, int productID)
         {
             throw new NotImplementedException();
         }
 
         public List<IDOProductComponent> GetProductComponentsCustomByProductID(bool includeInactive, int productID, int transactionLineID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOProductGroup GetProductGroupByCode(string code)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOProductGroup GetProductGroupByGroupID(int groupID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOProductGroup> GetProductGroups(bool includeInactive)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOProductInfo GetProductInfoByProductID(int productID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOProduct> GetProductLabels(IList<DOReportParameter> parameters)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOProductLocationBin GetProductLocationBinByBinID(int binID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOProductLocationBin GetProductLocationBinByDescriptionAndLocation(string description, int locationID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOProductLocationBin> GetProductLocationBinsByLocation(bool includeInactive, int locationID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOProductLocation GetProductLocationByDescription(string description)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOProductLocation GetProductLocationByProductLocationID(int productLocationID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOProductLocation> GetProductLocations(bool includeInactive)
         {
             throw new NotImplementedException();
         }
@@ -522,21 +624,6 @@ namespace Mellelix.BRGeneral
             throw new NotImplementedException();
         }
 
-        public DOProductSubGroup GetProductSubGroupByCode(string code)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOProductSubGroup GetProductSubGroupBySubGroupID(int subGroupID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOProductSubGroup> GetProductSubGroups(bool includeInactive)
-        {
-            throw new NotImplementedException();
-        }
-
         public DOProductTransaction GetProductTransactionByID(int productTransactionID)
         {
             throw new NotImplementedException();
@@ -552,31 +639,6 @@ namespace Mellelix.BRGeneral
             throw new NotImplementedException();
         }
 
-        public DOProductType GetProductTypeByCode(string code)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOProductType GetProductTypeByTypeID(int typeID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOProductType> GetProductTypes(bool includeInactive)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOProduct> GetProductsByBarcode(string barcode)
-        {
-            throw new NotImplementedException();
-        }
-
-        public int GetProductsCount(bool showActive, bool showDeleted)
-        {
-            throw new NotImplementedException();
-        }
-
         public List<DOProductQuantityBuildup> GetQuantityBuildups(int productTransactionLineID)
         {
             throw new NotImplementedException();
@@ -587,32 +649,7 @@ namespace Mellelix.BRGeneral
             throw new NotImplementedException();
         }
 
-        public bool IsBarcodeUnique(string code, int id)
-        {
-            throw new NotImplementedException();
-        }
-
         public bool IsProductAllocated(int productID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public bool IsProductCodeUnique(string productCode, int productID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public bool IsProductGroupCodeUnique(string code, int groupID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public bool IsProductLocationBinDescriptionUnique(int locationID, string description, int binID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public bool IsProductLocationDescriptionUnique(string description, int locationID)
         {
             throw new NotImplementedException();
         }
@@ -623,16 +660,6 @@ namespace Mellelix.BRGeneral
         }
 
         public bool IsProductStockSerialUnique(string serialNumber, int productID, ISession session)
-        {
-            throw new NotImplementedException();
-        }
-
-        public bool IsProductSubGroupCodeUnique(string code, int subGroupID)
-        {
-            throw new NotImplementedException();
-        }
-
-        public bool IsProductTypeCodeUnique(string code, int typeID)
         {
             throw new NotImplementedException();
         }
@@ -677,17 +704,7 @@ namespace Mellelix.BRGeneral
             throw new NotImplementedException();
         }
 
-        public DOProductBarcode SaveBarcode(DOProductBarcode barcode)
-        {
-            throw new NotImplementedException();
-        }
-
         public DOProductPricingLevel SavePricingLevel(DOProductPricingLevel pricingLevel, bool recalculate, bool suppressValidation)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOProduct SaveProduct(DOProduct product)
         {
             throw new NotImplementedException();
         }
@@ -698,31 +715,6 @@ namespace Mellelix.BRGeneral
         }
 
         public DOProductComponentCustom SaveProductComponentCustom(DOProductComponentCustom customComponent)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOProductGroup SaveProductGroup(DOProductGroup group)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOProductInfo SaveProductInfo(DOProductInfo prodInfo)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void SaveProductLabels(IList<DOProduct> products)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOProductLocation SaveProductLocation(DOProductLocation loc)
-        {
-            throw new NotImplementedException();
-        }
-
-        public DOProductLocationBin SaveProductLocationBin(DOProductLocationBin bin)
         {
             throw new NotImplementedException();
         }
@@ -767,11 +759,6 @@ namespace Mellelix.BRGeneral
             throw new NotImplementedException();
         }
 
-        public DOProductSubGroup SaveProductSubGroup(DOProductSubGroup subGroup)
-        {
-            throw new NotImplementedException();
-        }
-
         public DOProductTransaction SaveProductTransaction(DOProductTransaction tran)
         {
             throw new NotImplementedException();
@@ -792,32 +779,12 @@ namespace Mellelix.BRGeneral
             throw new NotImplementedException();
         }
 
-        public DOProductType SaveProductType(DOProductType type)
-        {
-            throw new NotImplementedException();
-        }
-
         public DOProductQuantityBuildup SaveQuantityBuildup(DOProductQuantityBuildup quantityBuildup)
         {
             throw new NotImplementedException();
         }
 
-        public IList<DOProductBarcode> SearchProductBarcodesPaged(bool includeActive, bool includeInactive, string filter, int pageIndex, int pageSize, out long totalPageCount)
-        {
-            throw new NotImplementedException();
-        }
-
         public IList<DOProductStockSerialResult> SearchProductSerialsPaged(bool includeActive, bool includeInactive, string filter, int pageIndex, int pageSize, out long totalPageCount)
-        {
-            throw new NotImplementedException();
-        }
-
-        public List<DOProductResult> SearchProducts(ProductGridViewDef gridDef, bool includeActive, bool includeInactive, string filter, int pageIndex, int pageSize, out long totalPageCount)
-        {
-            throw new NotImplementedException();
-        }
-
-        public IList<DOProduct> SearchProductsPaged(bool includeActive, bool includeInactive, string filter, int pageIndex, int pageSize, out long totalPageCount, LookupGridType lookupGridType)
         {
             throw new NotImplementedException();
         }
@@ -832,27 +799,7 @@ namespace Mellelix.BRGeneral
             throw new NotImplementedException();
         }
 
-        public bool ValidateBarcode(DOProductBarcode barcode, bool suppressExceptions)
-        {
-            throw new NotImplementedException();
-        }
-
         public bool ValidateProductComponent(IDOProductComponent component, bool suppressExceptions)
-        {
-            throw new NotImplementedException();
-        }
-
-        public bool ValidateProductGroup(DOProductGroup group, bool suppressExceptions)
-        {
-            throw new NotImplementedException();
-        }
-
-        public bool ValidateProductLocation(DOProductLocation loc, bool suppressExceptions)
-        {
-            throw new NotImplementedException();
-        }
-
-        public bool ValidateProductLocationBin(DOProductLocationBin bin, bool suppressExceptions)
         {
             throw new NotImplementedException();
         }
@@ -878,16 +825,6 @@ namespace Mellelix.BRGeneral
         }
 
         public bool ValidateProductStockSerial(DOProductStockSerial stockSerial, bool suppressExceptions, ISession session)
-        {
-            throw new NotImplementedException();
-        }
-
-        public bool ValidateProductSubGroup(DOProductSubGroup subGroup, bool suppressExceptions)
-        {
-            throw new NotImplementedException();
-        }
-
-        public bool ValidateProductType(DOProductType type, bool suppressExceptions)
         {
             throw new NotImplementedException();
         }

@@ -18,6 +18,7 @@ namespace Mellelix.DataObjects.Products
         public bool IsKitset { get; set; }
         public bool IsSerialised { get; set; }
         public bool IsActive { get; set; }
+        public int LabelQuantity { get; set; }
         public List<DOProductBarcode> Barcodes { get; set; }
         public List<DOProductPricingLevel> PricingLevels { get; set; }
         public List<IDOProductComponent> Components { get; set; }
