@@ -31,9 +31,7 @@ namespace Mellelix.BFImplementation
             };
         }
 
-        /// <summary>
-        /// Opens one ServiceHost per BF class at baseAddress + class name.
-        /// </summary>
+        // Opens one ServiceHost per BF class at baseAddress + class name.
         public static List<ServiceHost> Open(string baseAddress)
         {
             var hosts = new List<ServiceHost>();

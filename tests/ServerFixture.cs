@@ -16,9 +16,7 @@ using Xunit;
 
 namespace Mellelix.BackEnd.Tests
 {
-    /// <summary>
-    /// Hosts every service in-process on a free port with a temporary data folder, and logs in as Admin.
-    /// </summary>
+    // Hosts every service in-process on a free port with a temporary data folder, and logs in as Admin.
     public class ServerFixture : IDisposable
     {
         public string DataFolder { get; } = Path.Combine(Path.GetTempPath(), "mellelix-" + Guid.NewGuid().ToString("N"));
@@ -60,9 +58,7 @@ namespace Mellelix.BackEnd.Tests
             return Channel<T>(Session.SessionKey);
         }
 
-        /// <summary>
-        /// A channel that sends the given key in the auth header, or no header when key is null.
-        /// </summary>
+        // A channel that sends the given key in the auth header, or no header when key is null.
         public T Channel<T>(Guid? key)
         {
             var factory = new ChannelFactory<T>(BFHost.CreateBinding(), new EndpointAddress(BaseAddress + typeof(T).Name.Substring(1)));

@@ -3,20 +3,10 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Net.Mail;
 using Mellelix.CommonUtilities;
 using Mellelix.DataObjects;
-using Mellelix.DataObjects.Common;
-using Mellelix.DataObjects.Customers;
 using Mellelix.DataObjects.Financials;
-using Mellelix.DataObjects.FixedAsset;
 using Mellelix.DataObjects.ImportExport;
-using Mellelix.DataObjects.Interfaces;
-using Mellelix.DataObjects.Products;
-using Mellelix.DataObjects.Reporting;
-using Mellelix.DataObjects.Staff;
-using Mellelix.DataObjects.Transient;
-using NHibernate;
 
 namespace Mellelix.BRGeneral
 {
@@ -34,9 +24,7 @@ namespace Mellelix.BRGeneral
             SetSetting("AuditNum." + type, auditNumber);
         }
 
-        /// <summary>
-        /// Gives the number back only when it is the last one handed out.
-        /// </summary>
+        // Gives the number back only when it is the last one handed out.
         public void AttemptAuditNumRollback(AuditNumType type, int auditNumToRollBack)
         {
             Run(null, s =>
@@ -46,9 +34,7 @@ namespace Mellelix.BRGeneral
             });
         }
 
-        /// <summary>
-        /// Closes the income and expense balances of the financial year that starts at finYear to retained earnings.
-        /// </summary>
+        // Closes the income and expense balances of the financial year that starts at finYear to retained earnings.
         public bool CloseFinancialYear(bool closeConfirmed, bool forceRecloseOfLastYear, DateTime finYear)
         {
             if (!closeConfirmed)
@@ -76,9 +62,7 @@ namespace Mellelix.BRGeneral
             return true;
         }
 
-        /// <summary>
-        /// The rate in force on the date of the country's tax regions, or of the tax group without a region.
-        /// </summary>
+        // The rate in force on the date of the country's tax regions, or of the tax group without a region.
         public double GetCurrentTaxRate(DateTime date, DOCountry country)
         {
             var financial = new BRFinancial();
@@ -88,264 +72,108 @@ namespace Mellelix.BRGeneral
 
         #endregion
 
-        public DOAdminBackupSchedule AddAdminBackupSchedule(DOAdminBackupSchedule adminBackupSchedule)
-        {
-            throw new NotImplementedException();
-        }
+        public DOAdminBackupSchedule AddAdminBackupSchedule(DOAdminBackupSchedule adminBackupSchedule) => throw new NotImplementedException();
 
-        public void AddDatabase()
-        {
-            throw new NotImplementedException();
-        }
+        public void AddDatabase() => throw new NotImplementedException();
 
-        public string CheckServiceUpdates()
-        {
-            throw new NotImplementedException();
-        }
+        public string CheckServiceUpdates() => throw new NotImplementedException();
 
-        public DOImportExportRoutine CreateNewImportExportRoutine(ImportExportType importExportType, ImportExportFileType fileType, int dataType, string routineName)
-        {
-            throw new NotImplementedException();
-        }
+        public DOImportExportRoutine CreateNewImportExportRoutine(ImportExportType importExportType, ImportExportFileType fileType, int dataType, string routineName) => throw new NotImplementedException();
 
-        public string DatabaseBackup()
-        {
-            throw new NotImplementedException();
-        }
+        public string DatabaseBackup() => throw new NotImplementedException();
 
-        public string DatabaseBackup(string fileName)
-        {
-            throw new NotImplementedException();
-        }
+        public string DatabaseBackup(string fileName) => throw new NotImplementedException();
 
-        public void DatabaseRestore(string fileName)
-        {
-            throw new NotImplementedException();
-        }
+        public void DatabaseRestore(string fileName) => throw new NotImplementedException();
 
-        public void DatabaseRestoreFromStream(MemoryStream backupStream, string fileName)
-        {
-            throw new NotImplementedException();
-        }
+        public void DatabaseRestoreFromStream(MemoryStream backupStream, string fileName) => throw new NotImplementedException();
 
-        public bool DeleteAdminBackupSchedule(DOAdminBackupSchedule adminBackupSchedule, bool isSystem)
-        {
-            throw new NotImplementedException();
-        }
+        public bool DeleteAdminBackupSchedule(DOAdminBackupSchedule adminBackupSchedule, bool isSystem) => throw new NotImplementedException();
 
-        public void DeleteDatabase(DODatabase myDbo, bool deleteFile)
-        {
-            throw new NotImplementedException();
-        }
+        public void DeleteDatabase(DODatabase myDbo, bool deleteFile) => throw new NotImplementedException();
 
-        public void DeleteImportExportRoutine(DOImportExportRoutine routine)
-        {
-            throw new NotImplementedException();
-        }
+        public void DeleteImportExportRoutine(DOImportExportRoutine routine) => throw new NotImplementedException();
 
-        public int ExecuteNonQueryInfAdmins(string sql)
-        {
-            throw new NotImplementedException();
-        }
+        public int ExecuteNonQueryInfAdmins(string sql) => throw new NotImplementedException();
 
-        public string ExportData(DOImportExportRoutine routine)
-        {
-            throw new NotImplementedException();
-        }
+        public string ExportData(DOImportExportRoutine routine) => throw new NotImplementedException();
 
-        public List<DOAdminBackupSchedule> GetAdminBackupScheduleAll()
-        {
-            throw new NotImplementedException();
-        }
+        public List<DOAdminBackupSchedule> GetAdminBackupScheduleAll() => throw new NotImplementedException();
 
-        public List<DOAdminBackupSchedule> GetAdminBackupScheduleByUser()
-        {
-            throw new NotImplementedException();
-        }
+        public List<DOAdminBackupSchedule> GetAdminBackupScheduleByUser() => throw new NotImplementedException();
 
-        public MemoryStream GetBackupFileFromStream(string backupFile, int chunksize, long offset)
-        {
-            throw new NotImplementedException();
-        }
+        public MemoryStream GetBackupFileFromStream(string backupFile, int chunksize, long offset) => throw new NotImplementedException();
 
-        public long GetBackupFileLength(string fileName)
-        {
-            throw new NotImplementedException();
-        }
+        public long GetBackupFileLength(string fileName) => throw new NotImplementedException();
 
-        public List<string> GetBackupFiles(string myFolderPath)
-        {
-            throw new NotImplementedException();
-        }
+        public List<string> GetBackupFiles(string myFolderPath) => throw new NotImplementedException();
 
-        public string GetCurrentDatabaseName()
-        {
-            throw new NotImplementedException();
-        }
+        public string GetCurrentDatabaseName() => throw new NotImplementedException();
 
-        public DataTable GetDataTable(string sql)
-        {
-            throw new NotImplementedException();
-        }
+        public DataTable GetDataTable(string sql) => throw new NotImplementedException();
 
-        public string GetDefaultBackupFolder()
-        {
-            throw new NotImplementedException();
-        }
+        public string GetDefaultBackupFolder() => throw new NotImplementedException();
 
-        public string GetDefaultFactorySettingsFilename()
-        {
-            throw new NotImplementedException();
-        }
+        public string GetDefaultFactorySettingsFilename() => throw new NotImplementedException();
 
-        public MemoryStream GetFileFromStream(string folderPath, string file, int chunksize, long offset)
-        {
-            throw new NotImplementedException();
-        }
+        public MemoryStream GetFileFromStream(string folderPath, string file, int chunksize, long offset) => throw new NotImplementedException();
 
-        public List<DOImportExportField> GetImportExportAvailableFields(ImportExportType type, int routineDataTypeID)
-        {
-            throw new NotImplementedException();
-        }
+        public List<DOImportExportField> GetImportExportAvailableFields(ImportExportType type, int routineDataTypeID) => throw new NotImplementedException();
 
-        public List<DOImportExportParameter> GetImportExportAvailableParameters(int routineDataTypeID, List<DOImportExportField> selectedFields)
-        {
-            throw new NotImplementedException();
-        }
+        public List<DOImportExportParameter> GetImportExportAvailableParameters(int routineDataTypeID, List<DOImportExportField> selectedFields) => throw new NotImplementedException();
 
-        public List<DOLookupInternal> GetImportExportDataTypes(ImportExportType type)
-        {
-            throw new NotImplementedException();
-        }
+        public List<DOLookupInternal> GetImportExportDataTypes(ImportExportType type) => throw new NotImplementedException();
 
-        public DOImportExportRoutine GetImportExportRoutineByID(int routineID)
-        {
-            throw new NotImplementedException();
-        }
+        public DOImportExportRoutine GetImportExportRoutineByID(int routineID) => throw new NotImplementedException();
 
-        public List<DOImportExportParameter> GetImportExportRoutineParameters(int routineID)
-        {
-            throw new NotImplementedException();
-        }
+        public List<DOImportExportParameter> GetImportExportRoutineParameters(int routineID) => throw new NotImplementedException();
 
-        public List<DOImportExportRoutine> GetImportExportRoutines(ImportExportType type)
-        {
-            throw new NotImplementedException();
-        }
+        public List<DOImportExportRoutine> GetImportExportRoutines(ImportExportType type) => throw new NotImplementedException();
 
-        public string GetServerInstallPath()
-        {
-            throw new NotImplementedException();
-        }
+        public string GetServerInstallPath() => throw new NotImplementedException();
 
-        public string GetServerMachineName()
-        {
-            throw new NotImplementedException();
-        }
+        public string GetServerMachineName() => throw new NotImplementedException();
 
-        public Version GetServiceVersion()
-        {
-            throw new NotImplementedException();
-        }
+        public Version GetServiceVersion() => throw new NotImplementedException();
 
-        public void ImportCashbookCSV(MemoryStream data, CashbookCSVBank bank, DOFinAccountGL bankAccount)
-        {
-            throw new NotImplementedException();
-        }
+        public void ImportCashbookCSV(MemoryStream data, CashbookCSVBank bank, DOFinAccountGL bankAccount) => throw new NotImplementedException();
 
-        public void ImportCashbookOFX(MemoryStream data, DOFinAccountGL bankAccount)
-        {
-            throw new NotImplementedException();
-        }
+        public void ImportCashbookOFX(MemoryStream data, DOFinAccountGL bankAccount) => throw new NotImplementedException();
 
-        public void ImportCashbookQIF(MemoryStream data, DOFinAccountGL bankAccount)
-        {
-            throw new NotImplementedException();
-        }
+        public void ImportCashbookQIF(MemoryStream data, DOFinAccountGL bankAccount) => throw new NotImplementedException();
 
-        public string ImportData(DOImportExportRoutine routine, MemoryStream data)
-        {
-            throw new NotImplementedException();
-        }
+        public string ImportData(DOImportExportRoutine routine, MemoryStream data) => throw new NotImplementedException();
 
-        public MemoryStream PerformDataConversion(DataConverterType type, string connectionString, List<object> parameters, string dataSource, out object userData)
-        {
-            throw new NotImplementedException();
-        }
+        public MemoryStream PerformDataConversion(DataConverterType type, string connectionString, List<object> parameters, string dataSource, out object userData) => throw new NotImplementedException();
 
-        public void PurgeCashbookBankRec()
-        {
-            throw new NotImplementedException();
-        }
+        public void PurgeCashbookBankRec() => throw new NotImplementedException();
 
-        public void PurgeCashbookImportRules()
-        {
-            throw new NotImplementedException();
-        }
+        public void PurgeCashbookImportRules() => throw new NotImplementedException();
 
-        public void PurgeCashbookSavedTrans()
-        {
-            throw new NotImplementedException();
-        }
+        public void PurgeCashbookSavedTrans() => throw new NotImplementedException();
 
-        public void PurgeCashbookTax()
-        {
-            throw new NotImplementedException();
-        }
+        public void PurgeCashbookTax() => throw new NotImplementedException();
 
-        public void PurgeFinancialBudgets()
-        {
-            throw new NotImplementedException();
-        }
+        public void PurgeFinancialBudgets() => throw new NotImplementedException();
 
-        public void PurgeFinancialTransactions()
-        {
-            throw new NotImplementedException();
-        }
+        public void PurgeFinancialTransactions() => throw new NotImplementedException();
 
-        public bool PurgeFixedAssetAll()
-        {
-            throw new NotImplementedException();
-        }
+        public bool PurgeFixedAssetAll() => throw new NotImplementedException();
 
-        public bool PurgeFixedAssetValues()
-        {
-            throw new NotImplementedException();
-        }
+        public bool PurgeFixedAssetValues() => throw new NotImplementedException();
 
-        public void PurgeStaffMember()
-        {
-            throw new NotImplementedException();
-        }
+        public void PurgeStaffMember() => throw new NotImplementedException();
 
-        public void RestoreDatabaseFactoryDefaults(string databaseName)
-        {
-            throw new NotImplementedException();
-        }
+        public void RestoreDatabaseFactoryDefaults(string databaseName) => throw new NotImplementedException();
 
-        public void SaveConfigDefaultBackupPath(string path)
-        {
-            throw new NotImplementedException();
-        }
+        public void SaveConfigDefaultBackupPath(string path) => throw new NotImplementedException();
 
-        public void SaveImportExportRoutine(DOImportExportRoutine routine)
-        {
-            throw new NotImplementedException();
-        }
+        public void SaveImportExportRoutine(DOImportExportRoutine routine) => throw new NotImplementedException();
 
-        public string StartDatabaseRestoreFromStream(string fileExtension)
-        {
-            throw new NotImplementedException();
-        }
+        public string StartDatabaseRestoreFromStream(string fileExtension) => throw new NotImplementedException();
 
-        public void TestCleanUp(string securityCode)
-        {
-            throw new NotImplementedException();
-        }
+        public void TestCleanUp(string securityCode) => throw new NotImplementedException();
 
-        public string UpdateService()
-        {
-            throw new NotImplementedException();
-        }
+        public string UpdateService() => throw new NotImplementedException();
     }
 }

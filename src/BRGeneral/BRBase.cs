@@ -21,9 +21,7 @@ using NHibernate.Tool.hbm2ddl;
 
 namespace Mellelix.BRGeneral
 {
-    /// <summary>
-    /// Loads Mono's own SQLite provider from the GAC.
-    /// </summary>
+    // Loads Mono's own SQLite provider from the GAC.
     public class MonoSqliteDriver : ReflectionBasedDriver
     {
         public MonoSqliteDriver()
@@ -40,9 +38,7 @@ namespace Mellelix.BRGeneral
         public override bool SupportsMultipleOpenReaders => false;
     }
 
-    /// <summary>
-    /// Mono's provider reads REAL as float: doubles and decimals get column types that it reads whole.
-    /// </summary>
+    // Mono's provider reads REAL as float: doubles and decimals get column types that it reads whole.
     public class MonoSqliteDialect : SQLiteDialect
     {
         protected override void RegisterColumnTypes()
@@ -64,9 +60,7 @@ namespace Mellelix.BRGeneral
             { "LicenceServerAddress", "http://localhost:8740/" }, { "UpdateServerAddress", "http://localhost:8741/" }
         };
 
-        /// <summary>
-        /// Settings set here win over the config file; the tests run under their own config file.
-        /// </summary>
+        // Settings set here win over the config file; the tests run under their own config file.
         public static readonly ConcurrentDictionary<string, string> SettingOverrides = new ConcurrentDictionary<string, string>();
 
         public static string GetConfigSetting(string name)
@@ -134,9 +128,7 @@ namespace Mellelix.BRGeneral
             return Path.Combine(GetConfigPath("DataFolder"), "Company" + databaseKey + ".db");
         }
 
-        /// <summary>
-        /// Opens (and on first use creates and brings up to date) the SQLite file of a company database.
-        /// </summary>
+        // Opens (and on first use creates and brings up to date) the SQLite file of a company database.
         protected static ISessionFactory GetSessionFactory(int databaseKey)
         {
             lock (_factoryLock)
@@ -173,9 +165,7 @@ namespace Mellelix.BRGeneral
             }
         }
 
-        /// <summary>
-        /// Closes a company database, so its file can be copied over or deleted.
-        /// </summary>
+        // Closes a company database, so its file can be copied over or deleted.
         protected static void CloseDatabase(int databaseKey)
         {
             lock (_factoryLock)
@@ -189,9 +179,7 @@ namespace Mellelix.BRGeneral
             }
         }
 
-        /// <summary>
-        /// The records that a new company database starts with.
-        /// </summary>
+        // The records that a new company database starts with.
         private static void CreateCompanyData(ISession session)
         {
             session.Save(new DOApplicationSetting { SettingConstant = "DatabaseVersion", SettingValue = GlobalConstants.ServiceVersion });
@@ -209,10 +197,8 @@ namespace Mellelix.BRGeneral
         [ThreadStatic]
         private static ISession _callSession;
 
-        /// <summary>
-        /// Runs the work in the given session's transaction, else in the one already open on this call,
-        /// else in a new session and transaction (SQLite lets one writer at a time, so a call never opens two).
-        /// </summary>
+        // Runs the work in the given session's transaction, else in the one already open on this call,
+        // else in a new session and transaction (SQLite lets one writer at a time, so a call never opens two).
         protected T Run<T>(ISession session, Func<ISession, T> work, int databaseKey = 0)
         {
             session = session ?? (databaseKey == 0 ? _callSession : null);
@@ -260,9 +246,7 @@ namespace Mellelix.BRGeneral
             return (int)item.GetType().GetProperty(item.GetType().Name.Substring(2) + "ID").GetValue(item);
         }
 
-        /// <summary>
-        /// Inserts a new object (ID int.MinValue, or 0 from a client's own constructor) or updates a stored one.
-        /// </summary>
+        // Inserts a new object (ID int.MinValue, or 0 from a client's own constructor) or updates a stored one.
         protected T Save<T>(T item, ISession session = null) where T : DOBase
         {
             Run(session, s =>
@@ -285,9 +269,7 @@ namespace Mellelix.BRGeneral
             });
         }
 
-        /// <summary>
-        /// A new, unsaved object: ID int.MinValue and, where it has the property, active.
-        /// </summary>
+        // A new, unsaved object: ID int.MinValue and, where it has the property, active.
         protected static T New<T>(Action<T> init = null) where T : DOBase, new()
         {
             var item = new T();
@@ -297,9 +279,7 @@ namespace Mellelix.BRGeneral
             return item;
         }
 
-        /// <summary>
-        /// An unsaved shallow copy.
-        /// </summary>
+        // An unsaved shallow copy.
         protected static T Duplicate<T>(T item) where T : DOBase
         {
             var copy = (T)typeof(object).GetMethod("MemberwiseClone", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(item, null);
@@ -337,9 +317,7 @@ namespace Mellelix.BRGeneral
 
         protected int GetAuditNum(AuditNumType type, ISession session = null) => int.Parse(GetSetting("AuditNum." + type, session) ?? "0");
 
-        /// <summary>
-        /// Hands out the next audit number of the type.
-        /// </summary>
+        // Hands out the next audit number of the type.
         protected int NextAuditNum(AuditNumType type, ISession session = null)
         {
             return Run(session, s =>
@@ -357,9 +335,7 @@ namespace Mellelix.BRGeneral
         protected bool IsUnique<T>(string property, object value, int id, Func<T, bool> scope = null) where T : DOBase =>
             !List<T>().Any(x => Equals(Value(x, property), value) && GetID(x) != id && (scope == null || scope(x)));
 
-        /// <summary>
-        /// Checks that the named text property of the item is filled and unique (within the scope).
-        /// </summary>
+        // Checks that the named text property of the item is filled and unique (within the scope).
         protected bool ValidateUnique<T>(T item, string property, bool suppressExceptions, Func<T, bool> scope = null) where T : DOBase
         {
             var value = Value(item, property) as string;
@@ -368,9 +344,7 @@ namespace Mellelix.BRGeneral
             return IsUnique(property, value, GetID(item), scope) || Fail(suppressExceptions, "The " + property + " " + value + " is already in use.");
         }
 
-        /// <summary>
-        /// True when a stored record points at the ID; use is "class.property".
-        /// </summary>
+        // True when a stored record points at the ID; use is "class.property".
         protected bool IsUsed(string use, int id) =>
             Run(null, s => s.CreateQuery("select count(*) from " + use.Replace(".", " where ") + " = :id").SetParameter("id", id).UniqueResult<long>() > 0);
 
@@ -398,9 +372,7 @@ namespace Mellelix.BRGeneral
 
         #region Current call
 
-        /// <summary>
-        /// The session of the caller's auth token, or null outside a WCF call.
-        /// </summary>
+        // The session of the caller's auth token, or null outside a WCF call.
         protected static DOUserSession CurrentUserSession
         {
             get
@@ -434,9 +406,7 @@ namespace Mellelix.BRGeneral
             return (T)Cache.GetOrAdd(CurrentDatabaseKey + ":" + key, k => load());
         }
 
-        /// <summary>
-        /// Clears one cached entry of every database, or all of them when key is null or empty.
-        /// </summary>
+        // Clears one cached entry of every database, or all of them when key is null or empty.
         public void ClearCache(string key)
         {
             foreach (var cacheKey in Cache.Keys.Where(k => string.IsNullOrEmpty(key) || k.EndsWith(":" + key)))

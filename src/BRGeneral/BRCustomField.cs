@@ -20,9 +20,7 @@ namespace Mellelix.BRGeneral
             return Save(customField);
         }
 
-        /// <summary>
-        /// A fixedAssetTypeID of 0 or less takes the fields of every type.
-        /// </summary>
+        // A fixedAssetTypeID of 0 or less takes the fields of every type.
         public IList<DOCustomField> GetCustomFields(MellelixEntity entity, int fixedAssetTypeID, bool includeInactive) =>
             List<DOCustomField>(f => f.Entity == entity && (fixedAssetTypeID <= 0 || f.FixedAssetTypeID == fixedAssetTypeID) && (f.IsActive || includeInactive));
 
@@ -37,9 +35,7 @@ namespace Mellelix.BRGeneral
             });
         }
 
-        /// <summary>
-        /// A value for each active field: the saved one, or (when includeEmpty) a new empty one.
-        /// </summary>
+        // A value for each active field: the saved one, or (when includeEmpty) a new empty one.
         private IList<DOCustomFieldValue> GetValues(IList<DOCustomField> fields, int entityID, MellelixEntity entity, bool includeEmpty)
         {
             var saved = List<DOCustomFieldValue>(v => v.EntityID == entityID && v.Entity == entity);

@@ -4,19 +4,11 @@ using System.Data;
 using System.IO;
 using System.Linq.Expressions;
 using System.Linq;
-using System.Net.Mail;
 using Mellelix.CommonUtilities;
 using Mellelix.DataObjects;
-using Mellelix.DataObjects.Common;
-using Mellelix.DataObjects.Customers;
 using Mellelix.DataObjects.Financials;
-using Mellelix.DataObjects.FixedAsset;
-using Mellelix.DataObjects.ImportExport;
-using Mellelix.DataObjects.Interfaces;
 using Mellelix.DataObjects.Products;
 using Mellelix.DataObjects.Reporting;
-using Mellelix.DataObjects.Staff;
-using Mellelix.DataObjects.Transient;
 using NHibernate;
 
 namespace Mellelix.BRGeneral
@@ -27,9 +19,7 @@ namespace Mellelix.BRGeneral
 
         private static string ListFile(string name) => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Lists", name);
 
-        /// <summary>
-        /// The base currency, the chart with its control accounts, a branch and a tax group of a new company.
-        /// </summary>
+        // The base currency, the chart with its control accounts, a branch and a tax group of a new company.
         internal void CreateCompanyData(ISession s)
         {
             foreach (var line in File.ReadAllLines(ListFile("Currencies.csv")).Select(l => l.Split(',')))
@@ -63,9 +53,7 @@ namespace Mellelix.BRGeneral
             SetSetting("FinancialYearStart", new DateTime(DateTime.Today.Year - (DateTime.Today.Month < 4 ? 1 : 0), 4, 1), s);
         }
 
-        /// <summary>
-        /// The account that the setting Account.name points at (Debtors, Sales, Tax, Stock, ...).
-        /// </summary>
+        // The account that the setting Account.name points at (Debtors, Sales, Tax, Stock, ...).
         public DOFinAccountGL GetControlAccount(string name, ISession session = null)
         {
             var code = GetSetting("Account." + name, session);
@@ -76,9 +64,7 @@ namespace Mellelix.BRGeneral
 
         #region Posting
 
-        /// <summary>
-        /// Posts a balanced set of journals under one new audit number; every area posts to the ledger through here.
-        /// </summary>
+        // Posts a balanced set of journals under one new audit number; every area posts to the ledger through here.
         public int PostJournals(List<DOFinJournal> journals, AuditNumType auditNumType, ISession session = null)
         {
             return Run(session, s =>
@@ -109,9 +95,7 @@ namespace Mellelix.BRGeneral
             }
         }
 
-        /// <summary>
-        /// A journal line: a positive amount is a debit, a negative one a credit.
-        /// </summary>
+        // A journal line: a positive amount is a debit, a negative one a credit.
         public DOFinJournal Journal(DOFinAccountGL account, decimal amount, DateTime date, FinJournalSource source, string description, int taxGroupID = 0) => New<DOFinJournal>(j =>
         {
             j.FinAccountGLID = account.FinAccountGLID;
@@ -236,9 +220,7 @@ namespace Mellelix.BRGeneral
             ClearCache("GLAccounts");
         }
 
-        /// <summary>
-        /// The accounts in chart order with their posted balances; a group's balance is the total of the accounts under it.
-        /// </summary>
+        // The accounts in chart order with their posted balances; a group's balance is the total of the accounts under it.
         public List<DOFinAccountGLResult> GetAccountTree(bool getActive)
         {
             var accounts = GetGLAccounts();
@@ -254,9 +236,7 @@ namespace Mellelix.BRGeneral
 
         public List<DOFinAccountGLResult> GetGLChartAccountsResult(int viewDefID, bool includeActive, bool includeInactive) => GetGLChartAccountsResult(viewDefID, includeActive, includeInactive, true);
 
-        /// <summary>
-        /// Without includeForeignCurrencyBankAccPairs the bank accounts in a foreign currency are left out.
-        /// </summary>
+        // Without includeForeignCurrencyBankAccPairs the bank accounts in a foreign currency are left out.
         public List<DOFinAccountGLResult> GetGLChartAccountsResult(int viewDefID, bool includeActive, bool includeInactive, bool includeForeignCurrencyBankAccPairs)
         {
             var baseCurrency = GetBaseCurrency().CurrencyID;
@@ -276,9 +256,7 @@ namespace Mellelix.BRGeneral
             ClearCache("GLAccounts");
         }
 
-        /// <summary>
-        /// Half way between the nearest account and the one after it.
-        /// </summary>
+        // Half way between the nearest account and the one after it.
         public double GetNewSortNumber(int selectedAccountID, int nearestAccountID)
         {
             var accounts = GetGLAccounts().Where(a => a.FinAccountGLID != selectedAccountID).ToList();
@@ -299,9 +277,7 @@ namespace Mellelix.BRGeneral
 
         public DOFinAccountGL GetHiddenTotalingAccount(int groupAccountID) => First<DOFinAccountGL>(a => a.ParentID == groupAccountID && a.IsHidden);
 
-        /// <summary>
-        /// The hidden account under a group that holds its total, made when the group has none.
-        /// </summary>
+        // The hidden account under a group that holds its total, made when the group has none.
         public DOFinAccountGL GetTotalingAccount(DOFinAccountGL groupAccount)
         {
             return GetHiddenTotalingAccount(groupAccount.FinAccountGLID) ?? SaveGLAccount(New<DOFinAccountGL>(a =>
@@ -329,9 +305,7 @@ namespace Mellelix.BRGeneral
         public DOFinAccountGL GetGLForeignCurrencyAdjustAccount(int accountID) =>
             Get<DOFinAccountGL>(accountID).CurrencyID == GetBaseCurrency().CurrencyID ? null : GetControlAccount("ForeignExchange");
 
-        /// <summary>
-        /// Makes the currency the base currency and moves the accounts of the old base currency to it; false when it already is.
-        /// </summary>
+        // Makes the currency the base currency and moves the accounts of the old base currency to it; false when it already is.
         public bool UpdateGLAccountsCurrencies(int currencyID)
         {
             var changed = Run(null, s =>
@@ -348,9 +322,7 @@ namespace Mellelix.BRGeneral
             return changed;
         }
 
-        /// <summary>
-        /// A row (AccountCode, Problem) for each account that breaks the chart's rules.
-        /// </summary>
+        // A row (AccountCode, Problem) for each account that breaks the chart's rules.
         public DataTable GetChartCheckExceptions()
         {
             var table = new DataTable("Exceptions");
@@ -446,9 +418,7 @@ namespace Mellelix.BRGeneral
             return List<DOFinJournal>(j => j.FinAccountGLID == accountID && j.TransactionDate >= startDate && j.TransactionDate < end && (j.IsPosted || includeUnposted) && (branchID <= 0 || j.BranchID == branchID));
         }
 
-        /// <summary>
-        /// The balance brought forward to the financial year that starts at balanceForYear, its movement and its closing balance.
-        /// </summary>
+        // The balance brought forward to the financial year that starts at balanceForYear, its movement and its closing balance.
         public DOFinAccountBalance GetAccountBalanceByYear(int accountID, int branchID, DateTime balanceForYear, ISession session)
         {
             var journals = Run(session, s => s.Query<DOFinJournal>().Where(j => j.IsPosted && j.FinAccountGLID == accountID && j.TransactionDate < balanceForYear.AddYears(1)
@@ -465,9 +435,7 @@ namespace Mellelix.BRGeneral
                 return r;
             }).ToList();
 
-        /// <summary>
-        /// Adds the account's opening journal to the list; the warning says the account is a control account.
-        /// </summary>
+        // Adds the account's opening journal to the list; the warning says the account is a control account.
         public List<DOFinJournal> CreateOpenConversionJournals(DOFinAccountGLResult finAccountGLResult, DateTime conversionDate, List<DOFinJournal> journals, out bool showControlLinkWarning, int branchID)
         {
             var account = Get<DOFinAccountGL>(finAccountGLResult.FinAccountGLID);
@@ -580,9 +548,7 @@ namespace Mellelix.BRGeneral
             Delete<DOFinTaxRegion>(taxRegion.FinTaxRegionID);
         }
 
-        /// <summary>
-        /// True when the region is the parent region or lies inside it at any depth.
-        /// </summary>
+        // True when the region is the parent region or lies inside it at any depth.
         public bool IsTaxRegionContainedWithin(int taxRegionID, DOFinTaxRegion parentRegion)
         {
             var regions = GetTaxRegions();
@@ -594,9 +560,7 @@ namespace Mellelix.BRGeneral
 
         public DOFinTaxRate GetTaxRateByTaxGroupID(int taxGroupID, DateTime transactionDate) => GetTaxRateByTaxGroupIDAndTaxRegionID(taxGroupID, transactionDate, 0);
 
-        /// <summary>
-        /// The group's rate in force on the date for the region (or a region containing it), else for no region.
-        /// </summary>
+        // The group's rate in force on the date for the region (or a region containing it), else for no region.
         public DOFinTaxRate GetTaxRateByTaxGroupIDAndTaxRegionID(int taxGroupID, DateTime transactionDate, int regionID)
         {
             var groupRates = GetTaxGroupRates(taxGroupID);
@@ -611,9 +575,7 @@ namespace Mellelix.BRGeneral
             return Math.Round(taxModeType == TaxModeType.Inclusive ? totalAmount * rate / (100 + rate) : totalAmount * rate / 100, 2);
         }
 
-        /// <summary>
-        /// Tax collected (credits) and paid (debits) on the tax account by tax group since the last close-off.
-        /// </summary>
+        // Tax collected (credits) and paid (debits) on the tax account by tax group since the last close-off.
         public void GetTaxDetails(DateTime endDate, ref List<DOFinTaxDetail> taxDetailsList, int taxGroupID)
         {
             var from = GetSettingDate("TaxClosedDate");
@@ -640,9 +602,7 @@ namespace Mellelix.BRGeneral
 
         public void ChangeFinancialYear(DateTime newFinYear) => SetSetting("FinancialYearStart", newFinYear);
 
-        /// <summary>
-        /// Moves the budgets' financial years to the new start month, and the setting with them.
-        /// </summary>
+        // Moves the budgets' financial years to the new start month, and the setting with them.
         public void UpdateForChangeOfFinancialYearMonthStart(DateTime newFinYear)
         {
             Run(null, s =>
@@ -656,9 +616,7 @@ namespace Mellelix.BRGeneral
             });
         }
 
-        /// <summary>
-        /// Values each foreign-currency account's foreign balance at the rate of the date and posts the difference.
-        /// </summary>
+        // Values each foreign-currency account's foreign balance at the rate of the date and posts the difference.
         public void PerformForeignCurrencyRevaluations(DateTime revaluationDate)
         {
             var baseCurrency = GetBaseCurrency().CurrencyID;
@@ -681,9 +639,7 @@ namespace Mellelix.BRGeneral
             });
         }
 
-        /// <summary>
-        /// A line for each audit number that does not balance and each journal whose account is missing.
-        /// </summary>
+        // A line for each audit number that does not balance and each journal whose account is missing.
         public DOReportDto CheckGLIntegrity()
         {
             var accounts = List<DOFinAccountGL>().Select(a => a.FinAccountGLID).ToList();
@@ -695,209 +651,86 @@ namespace Mellelix.BRGeneral
 
         #endregion
 
-        public bool BankStatementImportExists(DOFinBankStatementImport importLine)
-        {
-            throw new NotImplementedException();
-        }
+        public bool BankStatementImportExists(DOFinBankStatementImport importLine) => throw new NotImplementedException();
 
-        public DOFinReprintReport CloseDailyBankings(DateTime closeDate, string bankRef, List<DOFinDailyBanking> bankings, DOFinAccountGL bankAccount)
-        {
-            throw new NotImplementedException();
-        }
+        public DOFinReprintReport CloseDailyBankings(DateTime closeDate, string bankRef, List<DOFinDailyBanking> bankings, DOFinAccountGL bankAccount) => throw new NotImplementedException();
 
-        public bool CloseOffBankRec(List<DOFinBankStatementTran> statementLines, DateTime closedDate, out int recAuditNum, string bankStatementReference)
-        {
-            throw new NotImplementedException();
-        }
+        public bool CloseOffBankRec(List<DOFinBankStatementTran> statementLines, DateTime closedDate, out int recAuditNum, string bankStatementReference) => throw new NotImplementedException();
 
-        public DOFinAccountBank CreateBankAccount()
-        {
-            throw new NotImplementedException();
-        }
+        public DOFinAccountBank CreateBankAccount() => throw new NotImplementedException();
 
-        public DOFinBankStatementImport CreateBankStatementImport(DOFinAccountGL bankAccount)
-        {
-            throw new NotImplementedException();
-        }
+        public DOFinBankStatementImport CreateBankStatementImport(DOFinAccountGL bankAccount) => throw new NotImplementedException();
 
-        public DOFinBankStatementImportRule CreateBankStatementImportRule()
-        {
-            throw new NotImplementedException();
-        }
+        public DOFinBankStatementImportRule CreateBankStatementImportRule() => throw new NotImplementedException();
 
-        public DOFinBankStatementTran CreateBankStatementTran(DOFinAccountGL bankAccount)
-        {
-            throw new NotImplementedException();
-        }
+        public DOFinBankStatementTran CreateBankStatementTran(DOFinAccountGL bankAccount) => throw new NotImplementedException();
 
-        public DOFinDailyBanking CreateDailyBanking(DateTime transactionDate, int bankAccountID, int paymentMethodID, int paymentGroupID, int auditNumber, decimal amount, string description, string reference, string notes, string bankRef, string bankBranchRef, int customerID, int supplierID, string details2)
-        {
-            throw new NotImplementedException();
-        }
+        public DOFinDailyBanking CreateDailyBanking(DateTime transactionDate, int bankAccountID, int paymentMethodID, int paymentGroupID, int auditNumber, decimal amount, string description, string reference, string notes, string bankRef, string bankBranchRef, int customerID, int supplierID, string details2) => throw new NotImplementedException();
 
-        public DOFinPaymentReceiptPayee CreatePaymentReceiptPayee(bool isPayment, int bankAccountID)
-        {
-            throw new NotImplementedException();
-        }
+        public DOFinPaymentReceiptPayee CreatePaymentReceiptPayee(bool isPayment, int bankAccountID) => throw new NotImplementedException();
 
-        public DOFinReprintReport CreateReprintReport()
-        {
-            throw new NotImplementedException();
-        }
+        public DOFinReprintReport CreateReprintReport() => throw new NotImplementedException();
 
-        public void DeleteStatementImport(int importLineID)
-        {
-            throw new NotImplementedException();
-        }
+        public void DeleteStatementImport(int importLineID) => throw new NotImplementedException();
 
-        public void DoLockOutDateCheck(DOFinBankStatementTran line)
-        {
-            throw new NotImplementedException();
-        }
+        public void DoLockOutDateCheck(DOFinBankStatementTran line) => throw new NotImplementedException();
 
-        public void FundsTransfer(List<DOFinBankStatementTran> statementLines)
-        {
-            throw new NotImplementedException();
-        }
+        public void FundsTransfer(List<DOFinBankStatementTran> statementLines) => throw new NotImplementedException();
 
-        public List<DOFinAccountGL> GetAllBankAccounts()
-        {
-            throw new NotImplementedException();
-        }
+        public List<DOFinAccountGL> GetAllBankAccounts() => throw new NotImplementedException();
 
-        public List<DOFinBankStatementTran> GetBankStatementByDateRange(DOFinAccountGL bankAccount, DateTime filterDateFrom, DateTime filterDateTo)
-        {
-            throw new NotImplementedException();
-        }
+        public List<DOFinBankStatementTran> GetBankStatementByDateRange(DOFinAccountGL bankAccount, DateTime filterDateFrom, DateTime filterDateTo) => throw new NotImplementedException();
 
-        public List<DOFinBankStatementTran> GetBankStatementCurrent(DOFinAccountGL bankAccount)
-        {
-            throw new NotImplementedException();
-        }
+        public List<DOFinBankStatementTran> GetBankStatementCurrent(DOFinAccountGL bankAccount) => throw new NotImplementedException();
 
-        public List<DOFinBankStatementTran> GetBankStatementCurrentByTransactionDateTo(DOFinAccountGL bankAccount, DateTime dateTo)
-        {
-            throw new NotImplementedException();
-        }
+        public List<DOFinBankStatementTran> GetBankStatementCurrentByTransactionDateTo(DOFinAccountGL bankAccount, DateTime dateTo) => throw new NotImplementedException();
 
-        public List<DOFinBankStatementImportRule> GetBankStatementImportRulesByParentRuleID(int parentRuleID, bool recursive)
-        {
-            throw new NotImplementedException();
-        }
+        public List<DOFinBankStatementImportRule> GetBankStatementImportRulesByParentRuleID(int parentRuleID, bool recursive) => throw new NotImplementedException();
 
-        public List<DOFinBankStatementImportRule> GetBankStatementImportRulesByParentRuleIDAndBankAccountID(int parentRuleID, int bankAccountID, bool includeAll)
-        {
-            throw new NotImplementedException();
-        }
+        public List<DOFinBankStatementImportRule> GetBankStatementImportRulesByParentRuleIDAndBankAccountID(int parentRuleID, int bankAccountID, bool includeAll) => throw new NotImplementedException();
 
-        public List<DOFinBankStatementImport> GetBankStatementImports(int bankAccountID, bool isActive, bool isProcessed)
-        {
-            throw new NotImplementedException();
-        }
+        public List<DOFinBankStatementImport> GetBankStatementImports(int bankAccountID, bool isActive, bool isProcessed) => throw new NotImplementedException();
 
-        public List<DOFinBankStatementTran> GetBankStatementReversableTransactions(DOFinAccountGL bankAccount, DateTime filterDateFrom, DateTime filterDateTo)
-        {
-            throw new NotImplementedException();
-        }
+        public List<DOFinBankStatementTran> GetBankStatementReversableTransactions(DOFinAccountGL bankAccount, DateTime filterDateFrom, DateTime filterDateTo) => throw new NotImplementedException();
 
-        public string GetBankWebsite(string bankAccountNumber)
-        {
-            throw new NotImplementedException();
-        }
+        public string GetBankWebsite(string bankAccountNumber) => throw new NotImplementedException();
 
-        public List<DOFinDailyBanking> GetDailyBankings(int bankAccountID, int paymentGroupID)
-        {
-            throw new NotImplementedException();
-        }
+        public List<DOFinDailyBanking> GetDailyBankings(int bankAccountID, int paymentGroupID) => throw new NotImplementedException();
 
-        public List<DOFinPaymentReceiptPayee> GetPaymentReceiptPayees(bool includePayments, bool includeReceipts)
-        {
-            throw new NotImplementedException();
-        }
+        public List<DOFinPaymentReceiptPayee> GetPaymentReceiptPayees(bool includePayments, bool includeReceipts) => throw new NotImplementedException();
 
-        public List<DOFinReprintReportTransactionAudit> GetReprintReportTransactionsByReprintReportID(int reprintReportID)
-        {
-            throw new NotImplementedException();
-        }
+        public List<DOFinReprintReportTransactionAudit> GetReprintReportTransactionsByReprintReportID(int reprintReportID) => throw new NotImplementedException();
 
-        public List<DOFinReprintReport> GetReprintReports()
-        {
-            throw new NotImplementedException();
-        }
+        public List<DOFinReprintReport> GetReprintReports() => throw new NotImplementedException();
 
-        public void PostBankStatementTrans(List<DOFinBankStatementTran> statementTransactions)
-        {
-            throw new NotImplementedException();
-        }
+        public void PostBankStatementTrans(List<DOFinBankStatementTran> statementTransactions) => throw new NotImplementedException();
 
-        public void PostCashbookPaymentReceipt(List<DOFinBankStatementTran> transactions, DOFinPaymentReceiptPayee payee)
-        {
-            throw new NotImplementedException();
-        }
+        public void PostCashbookPaymentReceipt(List<DOFinBankStatementTran> transactions, DOFinPaymentReceiptPayee payee) => throw new NotImplementedException();
 
-        public void PostFundsTransfer(DateTime transactionDate, int sourceAccountID, int targetAccountID, decimal fromAmount, decimal toAmount, string reference, string notes)
-        {
-            throw new NotImplementedException();
-        }
+        public void PostFundsTransfer(DateTime transactionDate, int sourceAccountID, int targetAccountID, decimal fromAmount, decimal toAmount, string reference, string notes) => throw new NotImplementedException();
 
-        public void ReverseTransaction(DOFinBankStatementTran original)
-        {
-            throw new NotImplementedException();
-        }
+        public void ReverseTransaction(DOFinBankStatementTran original) => throw new NotImplementedException();
 
-        public DOFinAccountBank SaveBankAccount(DOFinAccountBank account)
-        {
-            throw new NotImplementedException();
-        }
+        public DOFinAccountBank SaveBankAccount(DOFinAccountBank account) => throw new NotImplementedException();
 
-        public void SaveBankStatementImport(DOFinBankStatementImport importLine)
-        {
-            throw new NotImplementedException();
-        }
+        public void SaveBankStatementImport(DOFinBankStatementImport importLine) => throw new NotImplementedException();
 
-        public int SaveBankStatementImportRule(DOFinBankStatementImportRule importRule)
-        {
-            throw new NotImplementedException();
-        }
+        public int SaveBankStatementImportRule(DOFinBankStatementImportRule importRule) => throw new NotImplementedException();
 
-        public void SaveBankStatementImportRules(List<DOFinBankStatementImportRule> importRules, int bankAccountID)
-        {
-            throw new NotImplementedException();
-        }
+        public void SaveBankStatementImportRules(List<DOFinBankStatementImportRule> importRules, int bankAccountID) => throw new NotImplementedException();
 
-        public void SaveBankStatementTrans(List<DOFinBankStatementTran> statementTransactions)
-        {
-            throw new NotImplementedException();
-        }
+        public void SaveBankStatementTrans(List<DOFinBankStatementTran> statementTransactions) => throw new NotImplementedException();
 
-        public void SaveDailyBankings(List<DOFinDailyBanking> dbs)
-        {
-            throw new NotImplementedException();
-        }
+        public void SaveDailyBankings(List<DOFinDailyBanking> dbs) => throw new NotImplementedException();
 
-        public void SaveFundsTransfer(DateTime transactionDate, int sourceAccountID, int targetAccountID, decimal fromAmount, decimal toAmount, string reference, string notes)
-        {
-            throw new NotImplementedException();
-        }
+        public void SaveFundsTransfer(DateTime transactionDate, int sourceAccountID, int targetAccountID, decimal fromAmount, decimal toAmount, string reference, string notes) => throw new NotImplementedException();
 
-        public DOFinPaymentReceiptPayee SavePaymentReceiptPayee(DOFinPaymentReceiptPayee payee)
-        {
-            throw new NotImplementedException();
-        }
+        public DOFinPaymentReceiptPayee SavePaymentReceiptPayee(DOFinPaymentReceiptPayee payee) => throw new NotImplementedException();
 
-        public void SaveReprintReport(DOFinReprintReport report)
-        {
-            throw new NotImplementedException();
-        }
+        public void SaveReprintReport(DOFinReprintReport report) => throw new NotImplementedException();
 
-        public bool ValidateBankAccountNumber(string bankAccountNumber, int countryID)
-        {
-            throw new NotImplementedException();
-        }
+        public bool ValidateBankAccountNumber(string bankAccountNumber, int countryID) => throw new NotImplementedException();
 
-        public bool ValidateStatementChildImportRule(DOFinBankStatementImportRule importRule)
-        {
-            throw new NotImplementedException();
-        }
+        public bool ValidateStatementChildImportRule(DOFinBankStatementImportRule importRule) => throw new NotImplementedException();
     }
 }

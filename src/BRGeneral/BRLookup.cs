@@ -105,9 +105,7 @@ namespace Mellelix.BRGeneral
                 ClearCache(cacheConstant);
         }
 
-        /// <summary>
-        /// Throws when a record or a child lookup still uses the lookup.
-        /// </summary>
+        // Throws when a record or a child lookup still uses the lookup.
         public void CanDeleteLookupExternal(LookupExternal lookupType, DOLookupExternal lookup)
         {
             string[] uses;
@@ -124,9 +122,7 @@ namespace Mellelix.BRGeneral
 
         #region Internal lookups
 
-        /// <summary>
-        /// The values of the enumeration that the LookupInternal value names.
-        /// </summary>
+        // The values of the enumeration that the LookupInternal value names.
         public List<DOLookupInternal> GetLookupInternals(LookupInternal collectionID) =>
             Enum.GetValues(typeof(GlobalConstants).Assembly.GetType("Mellelix.CommonUtilities." + collectionID)).Cast<object>()
                 .Select(v => new DOLookupInternal { Value = (int)v, Description = v.ToString() }).ToList();

@@ -1,26 +1,15 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.IO;
 using System.Linq;
-using System.Net.Mail;
 using Mellelix.CommonUtilities;
 using Mellelix.DataObjects;
-using Mellelix.DataObjects.Common;
-using Mellelix.DataObjects.Customers;
-using Mellelix.DataObjects.Financials;
-using Mellelix.DataObjects.FixedAsset;
-using Mellelix.DataObjects.ImportExport;
-using Mellelix.DataObjects.Interfaces;
-using Mellelix.DataObjects.Products;
-using Mellelix.DataObjects.Reporting;
 using Mellelix.DataObjects.Staff;
 using Mellelix.DataObjects.Transient;
 using System.Collections.Concurrent;
 using System.Security.Cryptography;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
-using NHibernate;
 
 namespace Mellelix.BRGeneral
 {
@@ -169,9 +158,7 @@ namespace Mellelix.BRGeneral
 
         public DOUser GetUser(int userID) => WithoutPassword(Get<DOUser>(userID));
 
-        /// <summary>
-        /// A new user's password is stored hashed; an existing user keeps its password (see ChangePassword).
-        /// </summary>
+        // A new user's password is stored hashed; an existing user keeps its password (see ChangePassword).
         public void SaveUser(DOUser user)
         {
             if (string.IsNullOrWhiteSpace(user.UserName))
@@ -262,9 +249,7 @@ namespace Mellelix.BRGeneral
             });
         }
 
-        /// <summary>
-        /// The staff members stand for their users; a staff member without a user is left out.
-        /// </summary>
+        // The staff members stand for their users; a staff member without a user is left out.
         public void SetGroupUsers(DOSecurityGroup securityGroup, List<DOStaffMember> staffMembers)
         {
             Run(null, s =>
@@ -295,9 +280,7 @@ namespace Mellelix.BRGeneral
             Run(null, s => s.Get<DOSecurityGroup>(securityGroupID).Rights = string.Join(",", securityContext.Rights));
         }
 
-        /// <summary>
-        /// The caller's own rights with its groups' rights, and the broadcast messages that are waiting for it.
-        /// </summary>
+        // The caller's own rights with its groups' rights, and the broadcast messages that are waiting for it.
         public DOSecurityRightContext RefreshSecurityRightContext()
         {
             var session = CurrentUserSession;
@@ -349,9 +332,7 @@ namespace Mellelix.BRGeneral
 
         #region Licence
 
-        /// <summary>
-        /// Sends a request to the licence server and returns its answer; a refusal comes back as an exception.
-        /// </summary>
+        // Sends a request to the licence server and returns its answer; a refusal comes back as an exception.
         private static string AskLicenceServer(string request, string content)
         {
             using (var client = new System.Net.WebClient())

@@ -46,9 +46,7 @@ namespace Mellelix.BRGeneral
             return GetStaffMember(staffMember.StaffMemberID);
         }
 
-        /// <summary>
-        /// An unsaved copy without code or user, with copies of its emergency contacts unless shallow.
-        /// </summary>
+        // An unsaved copy without code or user, with copies of its emergency contacts unless shallow.
         public DOStaffMember DuplicateStaffMemberByID(int staffMemberID, bool shallow)
         {
             var copy = Duplicate(GetStaffMember(staffMemberID));
@@ -123,9 +121,7 @@ namespace Mellelix.BRGeneral
 
         private static DOResource Lite(DOResource r) => new DOResourceLite { ResourceID = r.ResourceID, Type = r.Type, Entity = r.Entity, EntityID = r.EntityID, FileName = r.FileName, Description = r.Description };
 
-        /// <summary>
-        /// Thumbnails with their content, and the images they stand for without it.
-        /// </summary>
+        // Thumbnails with their content, and the images they stand for without it.
         public List<DOResource> GetImageThumbnails(int entityID, MellelixEntity entity) =>
             List<DOResource>(r => r.EntityID == entityID && r.Entity == entity && r.Type != ResourceType.Document).Select(r => r.Type == ResourceType.Image ? Lite(r) : r).ToList();
 

@@ -161,9 +161,7 @@ namespace Mellelix.DataObjects
         public byte[] Content { get; set; }
     }
 
-    /// <summary>
-    /// A resource sent without its content.
-    /// </summary>
+    // A resource sent without its content.
     public class DOResourceLite : DOResource
     {
     }

@@ -6,9 +6,7 @@ using System.ServiceModel.Dispatcher;
 
 namespace Mellelix.BFImplementation.WCFExtensions
 {
-    /// <summary>
-    /// Puts an AuthTokenServiceMessageInspector on every endpoint of the service.
-    /// </summary>
+    // Puts an AuthTokenServiceMessageInspector on every endpoint of the service.
     public class AuthTokenServiceBehavior : IServiceBehavior
     {
         public void AddBindingParameters(ServiceDescription serviceDescription, ServiceHostBase serviceHostBase, Collection<ServiceEndpoint> endpoints, BindingParameterCollection bindingParameters)
