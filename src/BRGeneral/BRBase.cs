@@ -187,6 +187,7 @@ namespace Mellelix.BRGeneral
             foreach (var line in File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Lists", "Countries.csv")))
                 session.Save(new DOCountry { CountryCode = line.Substring(0, 2), CountryName = line.Substring(3) });
             new BRFinancial().CreateCompanyData(session);
+            new BRProducts().CreateCompanyData(session);
         }
 
         protected ISession OpenSession(int databaseKey = 0)

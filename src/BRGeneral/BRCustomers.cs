@@ -11,11 +11,30 @@ namespace Mellelix.BRGeneral
 {
     public class BRCustomers : BRBase
     {
+        #region Contract rates
+
+        public DOCustomerContractRate CreateCustomerContractRate(int customerID) => New<DOCustomerContractRate>(r => r.CustomerID = customerID);
+
+        public void SaveCustomerContractRate(DOCustomerContractRate contractRate)
+        {
+            Require(contractRate.EntityID > 0 && contractRate.Price >= 0, "A contract rate needs what it prices and a price of zero or more.");
+            Save(contractRate);
+        }
+
+        public List<DOCustomerContractRate> GetCustomerContractRates(int customerID) => List<DOCustomerContractRate>(r => r.CustomerID == customerID);
+
+        public DOCustomerContractRate GetCustomerContractRateByContractRateID(int contractRateID) => Get<DOCustomerContractRate>(contractRateID);
+
+        public DOCustomerContractRate GetCustomerContractRate(int entityID, ProductPricingLevelType rateType, int customerID) =>
+            First<DOCustomerContractRate>(r => r.EntityID == entityID && r.RateType == rateType && r.CustomerID == customerID);
+
+        public void DeleteCustomerContractRate(int contractRateID) => Delete<DOCustomerContractRate>(contractRateID);
+
+        #endregion
+
         public DOCustomer CreateCustomer(bool persist) => throw new NotImplementedException();
 
         public DOCustomerBudget CreateCustomerBudget(DateTime financialYear, int customerID) => throw new NotImplementedException();
-
-        public DOCustomerContractRate CreateCustomerContractRate(int customerID) => throw new NotImplementedException();
 
         public DOCustomerInvoice CreateCustomerInvoice() => throw new NotImplementedException();
 
@@ -26,8 +45,6 @@ namespace Mellelix.BRGeneral
         public DOPeriodicCharge CreatePeriodicCharge(PeriodicChargeEntityType entityType, int entityID) => throw new NotImplementedException();
 
         public void DeleteCustomerBackorderLines(List<int> backorderLineList) => throw new NotImplementedException();
-
-        public void DeleteCustomerContractRate(int contractRateID) => throw new NotImplementedException();
 
         public void DeleteCustomerPendingInvoice(int invoiceID) => throw new NotImplementedException();
 
@@ -68,12 +85,6 @@ namespace Mellelix.BRGeneral
         public DOCustomer GetCustomerByCustomerIDLite(int customerID) => throw new NotImplementedException();
 
         public DOCustomer GetCustomerByCustomerIDNatural(string customerIDNatural) => throw new NotImplementedException();
-
-        public DOCustomerContractRate GetCustomerContractRate(int entityID, ProductPricingLevelType rateType, int customerID) => throw new NotImplementedException();
-
-        public DOCustomerContractRate GetCustomerContractRateByContractRateID(int contractRateID) => throw new NotImplementedException();
-
-        public List<DOCustomerContractRate> GetCustomerContractRates(int customerID) => throw new NotImplementedException();
 
         public DOCustomerInvoice GetCustomerInvoiceByAuditNumberID(int auditNumberID) => throw new NotImplementedException();
 
@@ -148,8 +159,6 @@ namespace Mellelix.BRGeneral
         public void SaveCustomerBackorderLine(DOCustomerBackorder backOrder, DOProductTransactionLine line) => throw new NotImplementedException();
 
         public void SaveCustomerBudget(DOCustomerBudget budget) => throw new NotImplementedException();
-
-        public void SaveCustomerContractRate(DOCustomerContractRate contractRate) => throw new NotImplementedException();
 
         public DOCustomerInvoice SaveCustomerInvoice(DOCustomerInvoice invoice) => throw new NotImplementedException();
 

@@ -44,7 +44,6 @@ namespace Mellelix.BRGeneral
                     SetSetting("Account." + line[5], line[0], s);
             }
             s.Save(New<DOLookupExternal>(l => { l.LookupType = LookupExternal.Branch; l.Code = "MAIN"; l.Description = "Main"; }));
-            s.Save(New<DataObjects.Products.DOProductLocation>(l => l.Description = "Main"));
             var rate = New<DOFinTaxRate>(r => { r.Description = "GST"; r.Rate = 15; r.EffectiveDate = new DateTime(2000, 1, 1); });
             s.Save(rate);
             var group = New<DOFinTaxGroup>(g => { g.GroupCode = "GST"; g.Description = "Goods and services tax"; });

@@ -12,6 +12,211 @@ namespace Mellelix.BRGeneral
 {
     public class BRProducts : BRBase
     {
+        // A location and the system pricing methods of a new company.
+        internal void CreateCompanyData(ISession s)
+        {
+            s.Save(New<DOProductLocation>(l => l.Description = "Main"));
+            foreach (var markup in new[] { true, false })
+            {
+                var method = New<DOProductPricingMethod>(m => { m.Description = markup ? "Markup 50% on cost" : "Margin 30% on price"; m.IsSystem = true; m.IsMarkup = markup; });
+                s.Save(method);
+                s.Save(New<DOProductPricingRule>(r => { r.ProductPricingMethodID = method.ProductPricingMethodID; r.ValueTo = 1e12; r.Percentage = markup ? 50 : 30; }));
+            }
+        }
+
+        #region Pricing levels
+
+        // The product's own levels, with those of its sub-group, group and type (in that order) for the levels it lacks.
+        public List<DOProductPricingLevel> GetProductPricingLevelDefaults(List<DOProductPricingLevel> productPricingLevels, int typeID, int groupID, int subGroupID)
+        {
+            var levels = productPricingLevels.ToList();
+            var defaults = GetProductPricingLevels(ProductPricingLevelType.EntityProductSubGroup, subGroupID)
+                .Concat(GetProductPricingLevels(ProductPricingLevelType.EntityProductGroup, groupID)).Concat(GetProductPricingLevels(ProductPricingLevelType.EntityProductType, typeID));
+            foreach (var level in defaults.Where(d => levels.All(l => l.PricingLevelID != d.PricingLevelID)))
+            {
+                var copy = Duplicate(level);
+                copy.EntityType = ProductPricingLevelType.EntityProduct;
+                copy.EntityID = 0;
+                levels.Add(copy);
+            }
+            return levels;
+        }
+
+        public DOProductPricingLevel SavePricingLevel(DOProductPricingLevel pricingLevel, bool recalculate, bool suppressValidation) => Save(recalculate ? RecalculatePricingLevel(pricingLevel) : pricingLevel);
+
+        public List<DOProductPricingLevel> GetProductPricingLevels(ProductPricingLevelType entityType, int entityID) => List<DOProductPricingLevel>(l => l.EntityType == entityType && l.EntityID == entityID);
+
+        // The selling price from the product's cost by the rule of the level's method whose band holds the cost.
+        public DOProductPricingLevel RecalculatePricingLevel(DOProductPricingLevel pricingLevel)
+        {
+            var product = Get<DOProduct>(pricingLevel.EntityID);
+            var method = GetProductPricingMethodByID(pricingLevel.ProductPricingMethodID);
+            var rule = method?.Rules.FirstOrDefault(r => (double)product.CostPrice >= r.ValueFrom && (double)product.CostPrice <= r.ValueTo);
+            if (pricingLevel.EntityType == ProductPricingLevelType.EntityProduct && rule != null)
+                pricingLevel.SellingPrice = method.IsMarkup ? CalculateSellingPriceExclusiveFromMarkup((decimal)rule.Percentage, product.CostPrice)
+                    : CalculateSellingPriceExclusiveFromMargin((decimal)rule.Percentage, product.CostPrice);
+            return pricingLevel;
+        }
+
+        public void UpdateStaticProductPrices(List<DOProduct> products, DOApplicationSettingContext appContext) =>
+            Run(null, s => products.ForEach(p => GetProductPricingLevels(ProductPricingLevelType.EntityProduct, p.ProductID).ForEach(l => SavePricingLevel(l, true, false))));
+
+        #endregion
+
+        #region Pricing methods and rules
+
+        public DOProductPricingMethod CreateProductPricingMethod() => New<DOProductPricingMethod>(m => m.Rules = new List<DOProductPricingRule>());
+
+        private List<DOProductPricingMethod> GetMethods(bool includeInactive, bool full, Func<DOProductPricingMethod, bool> where)
+        {
+            var methods = List<DOProductPricingMethod>(m => m.IsActive || includeInactive).Where(where).ToList();
+            if (full)
+                methods.ForEach(m => m.Rules = GetProductPriceRulesByPricingMethodID(m.ProductPricingMethodID));
+            return methods;
+        }
+
+        public List<DOProductPricingMethod> GetProductPricingMethodsAllLite(bool includeInactive) => GetMethods(includeInactive, false, m => true);
+
+        public List<DOProductPricingMethod> GetProductPricingMethodsAllFull(bool includeInactive) => GetMethods(includeInactive, true, m => true);
+
+        public List<DOProductPricingMethod> GetProductPricingMethodsSystem(bool includeInactive) => GetMethods(includeInactive, true, m => m.IsSystem);
+
+        public List<DOProductPricingMethod> GetProductPricingMethodsCustomLite(bool includeInactive) => GetMethods(includeInactive, false, m => !m.IsSystem);
+
+        public List<DOProductPricingMethod> GetProductPricingMethodsCustomFull(bool includeInactive) => GetMethods(includeInactive, true, m => !m.IsSystem);
+
+        public DOProductPricingMethod GetProductPricingMethodByDescription(string description) => GetMethods(true, true, m => m.Description == description).FirstOrDefault();
+
+        public DOProductPricingMethod GetProductPricingMethodByID(int methodID) => GetMethods(true, true, m => m.ProductPricingMethodID == methodID).FirstOrDefault();
+
+        public DOProductPricingMethod SaveProductPricingMethod(DOProductPricingMethod method)
+        {
+            ValidateProductPricingMethod(method, false);
+            Run(null, s =>
+            {
+                Save(method, s);
+                foreach (var rule in method.Rules ?? new List<DOProductPricingRule>())
+                {
+                    rule.ProductPricingMethodID = method.ProductPricingMethodID;
+                    Save(rule, s);
+                }
+            });
+            return GetProductPricingMethodByID(method.ProductPricingMethodID);
+        }
+
+        public bool IsProductPricingMethodDescriptionUnique(string description, int methodID) => IsUnique<DOProductPricingMethod>("Description", description, methodID);
+
+        public bool ValidateProductPricingMethod(DOProductPricingMethod method, bool suppressExceptions)
+        {
+            var rules = method.Rules ?? new List<DOProductPricingRule>();
+            return ValidateUnique(method, "Description", suppressExceptions) && rules.All(r => ValidateRule(r, rules, suppressExceptions));
+        }
+
+        public bool CanDeleteProductPricingMethod(DOProductPricingMethod method, bool suppressExceptions) =>
+            !method.IsSystem && !IsUsed("DOProductPricingLevel.ProductPricingMethodID", method.ProductPricingMethodID) || Fail(suppressExceptions, "The pricing method is a system method or in use.");
+
+        public void DeleteProductPricingMethod(DOProductPricingMethod method)
+        {
+            CanDeleteProductPricingMethod(Get<DOProductPricingMethod>(method.ProductPricingMethodID), false);
+            Run(null, s =>
+            {
+                GetProductPriceRulesByPricingMethodID(method.ProductPricingMethodID).ForEach(s.Delete);
+                Delete<DOProductPricingMethod>(method.ProductPricingMethodID, s);
+            });
+        }
+
+        public DOProductPricingRule CreateProductPriceRule(DOProductPricingMethod method, double valueFrom, double valueTo) =>
+            New<DOProductPricingRule>(r => { r.ProductPricingMethodID = method.ProductPricingMethodID; r.ValueFrom = valueFrom; r.ValueTo = valueTo; });
+
+        public List<DOProductPricingRule> GetProductPriceRulesByPricingMethodID(int pricingMethodID) => List<DOProductPricingRule>(r => r.ProductPricingMethodID == pricingMethodID).OrderBy(r => r.ValueFrom).ToList();
+
+        public DOProductPricingRule SaveProductPriceRule(DOProductPricingRule rule)
+        {
+            ValidateProductPriceRule(rule, false);
+            return Save(rule);
+        }
+
+        // A band runs from its ValueFrom up to its ValueTo and may not overlap another band of the method.
+        private static bool ValidateRule(DOProductPricingRule rule, List<DOProductPricingRule> rules, bool suppressExceptions) =>
+            rule.ValueFrom < rule.ValueTo && !rules.Any(r => r != rule && (r.ProductPricingRuleID <= 0 || r.ProductPricingRuleID != rule.ProductPricingRuleID) && r.ValueFrom < rule.ValueTo && rule.ValueFrom < r.ValueTo)
+            || Fail(suppressExceptions, "A price rule's band must run upwards and not overlap another band.");
+
+        public bool ValidateProductPriceRule(DOProductPricingRule rule, bool suppressExceptions) =>
+            ValidateRule(rule, GetProductPriceRulesByPricingMethodID(rule.ProductPricingMethodID), suppressExceptions);
+
+        public bool CanDeleteProductPriceRule(DOProductPricingRule rule, bool suppressExceptions) =>
+            !Get<DOProductPricingMethod>(rule.ProductPricingMethodID).IsSystem || Fail(suppressExceptions, "The rules of a system method cannot be deleted.");
+
+        public void DeleteProductPriceRule(DOProductPricingRule rule)
+        {
+            CanDeleteProductPriceRule(rule, false);
+            Delete<DOProductPricingRule>(rule.ProductPricingRuleID);
+        }
+
+        #endregion
+
+        #region Promotions
+
+        public DOProductPricingPromo CreateProductPricingPromo(int pricingLevelID) => New<DOProductPricingPromo>(p => { p.PricingLevelID = pricingLevelID; p.DateFrom = DateTime.Today; p.DateTo = DateTime.Today.AddMonths(1); });
+
+        public List<DOProductPricingPromo> GetProductPricingPromosByEntityID(int pricingLevelID, int entityID, ProductPricingLevelType entityType, bool showAllPricingLevels, bool includeInactive) =>
+            List<DOProductPricingPromo>(p => p.EntityID == entityID && p.EntityType == entityType && (showAllPricingLevels || p.PricingLevelID == pricingLevelID) && (p.IsActive || includeInactive));
+
+        public DOProductPricingPromo GetProductPricingPromoByPromoID(int promoID) => Get<DOProductPricingPromo>(promoID);
+
+        public DOProductPricingPromo SaveProductPricingPromo(DOProductPricingPromo promo)
+        {
+            ValidateProductPricingPromo(promo, false);
+            return Save(promo);
+        }
+
+        public bool ValidateProductPricingPromo(DOProductPricingPromo promo, bool suppressExceptions) => promo.DateFrom <= promo.DateTo || Fail(suppressExceptions, "A promotion must end after it starts.");
+
+        public void DeleteProductPricingPromo(DOProductPricingPromo promo) => Delete<DOProductPricingPromo>(promo.ProductPricingPromoID);
+
+        private static bool InRange(string value, string from, string to) =>
+            (string.IsNullOrEmpty(from) || string.CompareOrdinal(value, from) >= 0) && (string.IsNullOrEmpty(to) || string.CompareOrdinal(value, to) <= 0);
+
+        // The product promotions that every range given picks (an empty range picks all) move to the new dates.
+        public void UpdatePromotionalDates(string productCodeFrom, string productCodeTo, string barcodeFrom, string barcodeTo, string productGroupFrom, string productGroupTo, string productSubGroupFrom, string productSubGroupTo, DateTime currentFromDateFrom, DateTime currentFromDateTo, DateTime currentToDateFrom, DateTime currentToDateTo, int productTypeID, int pricingLevelID, bool includeInactive, DateTime newDateFrom, DateTime newDateTo)
+        {
+            var groups = List<DOProductGroup>().ToDictionary(g => g.ProductGroupID, g => g.Code);
+            var subGroups = List<DOProductSubGroup>().ToDictionary(g => g.ProductSubGroupID, g => g.Code);
+            var barcodes = List<DOProductBarcode>();
+            var products = List<DOProduct>().Where(p => InRange(p.ProductCode, productCodeFrom, productCodeTo) && (productTypeID <= 0 || p.ProductTypeID == productTypeID)
+                && (string.IsNullOrEmpty(productGroupFrom + productGroupTo) || groups.ContainsKey(p.ProductGroupID) && InRange(groups[p.ProductGroupID], productGroupFrom, productGroupTo))
+                && (string.IsNullOrEmpty(productSubGroupFrom + productSubGroupTo) || subGroups.ContainsKey(p.ProductSubGroupID) && InRange(subGroups[p.ProductSubGroupID], productSubGroupFrom, productSubGroupTo))
+                && (string.IsNullOrEmpty(barcodeFrom + barcodeTo) || barcodes.Any(b => b.ProductID == p.ProductID && InRange(b.Barcode, barcodeFrom, barcodeTo)))).Select(p => p.ProductID).ToList();
+            Run(null, s =>
+            {
+                foreach (var promo in s.Query<DOProductPricingPromo>().Where(p => p.EntityType == ProductPricingLevelType.EntityProduct && products.Contains(p.EntityID)).ToList()
+                    .Where(p => (pricingLevelID <= 0 || p.PricingLevelID == pricingLevelID) && (p.IsActive || includeInactive) && p.DateFrom >= currentFromDateFrom && p.DateFrom <= currentFromDateTo
+                        && p.DateTo >= currentToDateFrom && p.DateTo <= currentToDateTo))
+                {
+                    promo.DateFrom = newDateFrom;
+                    promo.DateTo = newDateTo;
+                }
+            });
+        }
+
+        #endregion
+
+        #region Price calculations
+
+        public double CalculateMarkupPercentage(double sellingPrice, double costPrice) => costPrice == 0 ? 0 : (sellingPrice - costPrice) / costPrice * 100;
+
+        public double CalculateMarginPercentage(double sellingPrice, double costPrice) => sellingPrice == 0 ? 0 : (sellingPrice - costPrice) / sellingPrice * 100;
+
+        public decimal CalculateSellingPriceExclusiveFromMargin(decimal margin, decimal cost)
+        {
+            Require(margin < 100, "A margin must be under 100%.");
+            return Math.Round(cost / (1 - margin / 100), 2);
+        }
+
+        public decimal CalculateSellingPriceExclusiveFromMarkup(decimal markup, decimal cost) => Math.Round(cost * (1 + markup / 100), 2);
+
+        #endregion
+
         #region Products
 
         public DOProduct CreateProduct(bool persistProduct)
@@ -278,19 +483,7 @@ namespace Mellelix.BRGeneral
 
         public void AssembleKitset(DOProduct kitset, int locationID, double quantity, List<DOProductStockSerial> stockSerials, DateTime transactionDate) => throw new NotImplementedException();
 
-        public double CalculateMarginPercentage(double sellingPrice, double costPrice) => throw new NotImplementedException();
-
-        public double CalculateMarkupPercentage(double sellingPrice, double costPrice) => throw new NotImplementedException();
-
-        public decimal CalculateSellingPriceExclusiveFromMargin(decimal margin, decimal cost) => throw new NotImplementedException();
-
-        public decimal CalculateSellingPriceExclusiveFromMarkup(decimal markup, decimal cost) => throw new NotImplementedException();
-
         public bool CanDeleteProductComponent(DOProductComponent component, bool suppressExceptions) => throw new NotImplementedException();
-
-        public bool CanDeleteProductPriceRule(DOProductPricingRule rule, bool suppressExceptions) => throw new NotImplementedException();
-
-        public bool CanDeleteProductPricingMethod(DOProductPricingMethod method, bool suppressExceptions) => throw new NotImplementedException();
 
         public bool CheckKitsetCircularReferences(int componentID, int productID) => throw new NotImplementedException();
 
@@ -299,12 +492,6 @@ namespace Mellelix.BRGeneral
         public DOProductComponent CreateProductComponent(int productID, int componentID) => throw new NotImplementedException();
 
         public DOProductComponentCustom CreateProductComponentCustom(int productID, int componentID) => throw new NotImplementedException();
-
-        public DOProductPricingRule CreateProductPriceRule(DOProductPricingMethod method, double valueFrom, double valueTo) => throw new NotImplementedException();
-
-        public DOProductPricingMethod CreateProductPricingMethod() => throw new NotImplementedException();
-
-        public DOProductPricingPromo CreateProductPricingPromo(int pricingLevelID) => throw new NotImplementedException();
 
         public DOProductStock CreateProductStock() => throw new NotImplementedException();
 
@@ -330,12 +517,6 @@ namespace Mellelix.BRGeneral
 
         public List<DOProductComponentCustom> DeleteProductComponentCustomRecursive(int transactionLineID, int parentID, int componentID) => throw new NotImplementedException();
 
-        public void DeleteProductPriceRule(DOProductPricingRule rule) => throw new NotImplementedException();
-
-        public void DeleteProductPricingMethod(DOProductPricingMethod method) => throw new NotImplementedException();
-
-        public void DeleteProductPricingPromo(DOProductPricingPromo promo) => throw new NotImplementedException();
-
         public void DeleteProductStocktake(DOProductStocktake stocktakeLocation) => throw new NotImplementedException();
 
         public void DeleteProductStocktakeBatch(DOProductStocktakeBatch stocktakeBatch) => throw new NotImplementedException();
@@ -355,30 +536,6 @@ namespace Mellelix.BRGeneral
         public List<IDOProductComponent> GetProductComponentsCustomByProductID(bool includeInactive, int productID, int transactionLineID) => throw new NotImplementedException();
 
         public List<DOProductTransaction> GetProductPostedTransactions(bool isActive, bool isDeleted, int locationID, bool isLocationFrom) => throw new NotImplementedException();
-
-        public List<DOProductPricingRule> GetProductPriceRulesByPricingMethodID(int pricingMethodID) => throw new NotImplementedException();
-
-        public List<DOProductPricingLevel> GetProductPricingLevelDefaults(List<DOProductPricingLevel> productPricingLevels, int typeID, int groupID, int subGroupID) => throw new NotImplementedException();
-
-        public List<DOProductPricingLevel> GetProductPricingLevels(ProductPricingLevelType productPricingLevelType, int productID) => throw new NotImplementedException();
-
-        public DOProductPricingMethod GetProductPricingMethodByDescription(string description) => throw new NotImplementedException();
-
-        public DOProductPricingMethod GetProductPricingMethodByID(int methodID) => throw new NotImplementedException();
-
-        public List<DOProductPricingMethod> GetProductPricingMethodsAllFull(bool includeInactive) => throw new NotImplementedException();
-
-        public List<DOProductPricingMethod> GetProductPricingMethodsAllLite(bool includeInactive) => throw new NotImplementedException();
-
-        public List<DOProductPricingMethod> GetProductPricingMethodsCustomFull(bool includeInactive) => throw new NotImplementedException();
-
-        public List<DOProductPricingMethod> GetProductPricingMethodsCustomLite(bool includeInactive) => throw new NotImplementedException();
-
-        public List<DOProductPricingMethod> GetProductPricingMethodsSystem(bool includeInactive) => throw new NotImplementedException();
-
-        public DOProductPricingPromo GetProductPricingPromoByPromoID(int promoID) => throw new NotImplementedException();
-
-        public List<DOProductPricingPromo> GetProductPricingPromosByEntityID(int pricingLevelID, int entityID, ProductPricingLevelType entityType, bool showAllPricingLevels, bool includeInactive) => throw new NotImplementedException();
 
         public List<DOProductTransaction> GetProductSavedTransactions(bool isActive, bool isDeleted, int locationID, bool isLocationFrom) => throw new NotImplementedException();
 
@@ -420,8 +577,6 @@ namespace Mellelix.BRGeneral
 
         public bool IsProductAllocated(int productID) => throw new NotImplementedException();
 
-        public bool IsProductPricingMethodDescriptionUnique(string description, int methodID) => throw new NotImplementedException();
-
         public bool IsProductStockSerialUnique(string serialNumber, int productID, ISession session) => throw new NotImplementedException();
 
         public bool PostManualSaleProductAtomic(DOProductTransaction tran) => throw new NotImplementedException();
@@ -434,23 +589,13 @@ namespace Mellelix.BRGeneral
 
         public bool PostWriteOffProductAtomic(DOProductTransaction tran) => throw new NotImplementedException();
 
-        public DOProductPricingLevel RecalculatePricingLevel(DOProductPricingLevel pricingLevel) => throw new NotImplementedException();
-
         public void RecostAndCalculateKitset(bool recost, bool recalculate, DOProduct product) => throw new NotImplementedException();
 
         public void RecostAndCalculateKitsets(bool recost, bool recalculate) => throw new NotImplementedException();
 
-        public DOProductPricingLevel SavePricingLevel(DOProductPricingLevel pricingLevel, bool recalculate, bool suppressValidation) => throw new NotImplementedException();
-
         public DOProductComponent SaveProductComponent(DOProductComponent component) => throw new NotImplementedException();
 
         public DOProductComponentCustom SaveProductComponentCustom(DOProductComponentCustom customComponent) => throw new NotImplementedException();
-
-        public DOProductPricingRule SaveProductPriceRule(DOProductPricingRule rule) => throw new NotImplementedException();
-
-        public DOProductPricingMethod SaveProductPricingMethod(DOProductPricingMethod method) => throw new NotImplementedException();
-
-        public DOProductPricingPromo SaveProductPricingPromo(DOProductPricingPromo promo) => throw new NotImplementedException();
 
         public DOProductStock SaveProductStock(DOProductStock stock) => throw new NotImplementedException();
 
@@ -474,17 +619,7 @@ namespace Mellelix.BRGeneral
 
         public IList<DOProductStockSerialResult> SearchProductSerialsPaged(bool includeActive, bool includeInactive, string filter, int pageIndex, int pageSize, out long totalPageCount) => throw new NotImplementedException();
 
-        public void UpdatePromotionalDates(string productCodeFrom, string productCodeTo, string barcodeFrom, string barcodeTo, string productGroupFrom, string productGroupTo, string productSubGroupFrom, string productSubGroupTo, DateTime currentFromDateFrom, DateTime currentFromDateTo, DateTime currentToDateFrom, DateTime currentToDateTo, int productTypeID, int pricingLevelID, bool includeInactive, DateTime newDateFrom, DateTime newDateTo) => throw new NotImplementedException();
-
-        public void UpdateStaticProductPrices(List<DOProduct> products, DOApplicationSettingContext appContext) => throw new NotImplementedException();
-
         public bool ValidateProductComponent(IDOProductComponent component, bool suppressExceptions) => throw new NotImplementedException();
-
-        public bool ValidateProductPriceRule(DOProductPricingRule rule, bool suppressExceptions) => throw new NotImplementedException();
-
-        public bool ValidateProductPricingMethod(DOProductPricingMethod method, bool suppressExceptions) => throw new NotImplementedException();
-
-        public bool ValidateProductPricingPromo(DOProductPricingPromo promo, bool suppressExceptions) => throw new NotImplementedException();
 
         public bool ValidateProductStock(DOProductStock stock, bool suppressExceptions) => throw new NotImplementedException();
 

@@ -7,7 +7,7 @@ namespace Mellelix.CommonUtilities
     public enum MellelixEntity { None, Customer, Product, StaffMember, FixedAsset, Invoice, Quote, Supplier, Transaction }
     public enum AuditChangeEntityKey { CustomerCode, CustomerName, CreditLimit, ProductCode, ProductDescription, CostPrice, StaffCode, StaffName, AssetCode, AssetDescription, AssetLocation }
     public enum ResourceType { Image, Document, ImageThumbnail }
-    public enum LookupExternal { Branch, Department, CustomerGroup, CustomerType, PaymentMethod, Depreciation, BudgetType, PaymentGroup, StaffDepartment, FixedAssetGroup, Title }
+    public enum LookupExternal { Branch, Department, CustomerGroup, CustomerType, PaymentMethod, Depreciation, BudgetType, PaymentGroup, StaffDepartment, FixedAssetGroup, Title, PricingLevel }
     public enum LookupInternal { AuditNumType, ResourceType, TaxModeType, ProductTransactionType, InvoiceStatusType, ImportExportFileType }
     public enum ImportExportType { Import, Export }
     public enum ImportExportFileType { CSV }
