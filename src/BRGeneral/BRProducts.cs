@@ -12,6 +12,270 @@ namespace Mellelix.BRGeneral
 {
     public class BRProducts : BRBase
     {
+        #region Stock and serial numbers
+
+        public DOProductStock CreateProductStock() => New<DOProductStock>();
+
+        public List<DOProductStock> GetProductStockByLocationID(int locationID, bool includeInactive) => List<DOProductStock>(s => s.ProductLocationID == locationID && (s.IsActive || includeInactive));
+
+        public DOProductStock GetProductStockByStockID(int stockID) => Get<DOProductStock>(stockID);
+
+        public DOProductStock SaveProductStock(DOProductStock stock)
+        {
+            ValidateProductStock(stock, false);
+            return Save(stock);
+        }
+
+        public bool ValidateProductStock(DOProductStock stock, bool suppressExceptions)
+        {
+            if (Get<DOProduct>(stock.ProductID) == null || Get<DOProductLocation>(stock.ProductLocationID) == null)
+                return Fail(suppressExceptions, "A stock record needs a product and a location.");
+            return !Exists<DOProductStock>(s => s.ProductID == stock.ProductID && s.ProductLocationID == stock.ProductLocationID && s.ProductStockID != stock.ProductStockID)
+                || Fail(suppressExceptions, "The product already has stock at the location.");
+        }
+
+        private static DOProductBalance Balance(DOProductStock s) =>
+            new DOProductBalance { ProductID = s.ProductID, ProductLocationID = s.ProductLocationID, OnHand = s.OnHand, OnOrder = s.OnOrder, Allocated = s.Allocated };
+
+        public List<DOProductBalance> GetProductBalances(DOProduct product) => List<DOProductStock>(s => s.ProductID == product.ProductID).Select(Balance).ToList();
+
+        public DOProductBalance GetProductBalanceByProductAndLocation(int productID, int productLocationID) =>
+            Balance(First<DOProductStock>(s => s.ProductID == productID && s.ProductLocationID == productLocationID) ?? new DOProductStock { ProductID = productID, ProductLocationID = productLocationID });
+
+        public bool IsProductAllocated(int productID) => Exists<DOProductStock>(s => s.ProductID == productID && s.Allocated > 0);
+
+        public DOProductStockSerial CreateProductStockSerial(int stockID) => New<DOProductStockSerial>(s => { s.ProductStockID = stockID; s.ProductID = Get<DOProductStock>(stockID)?.ProductID ?? 0; });
+
+        public DOProductStockSerial SaveProductStockSerial(DOProductStockSerial stockSerial)
+        {
+            ValidateProductStockSerial(stockSerial, false, null);
+            return Save(stockSerial);
+        }
+
+        public bool ValidateProductStockSerial(DOProductStockSerial stockSerial, bool suppressExceptions, ISession session) =>
+            ValidateUnique(stockSerial, "SerialNumber", suppressExceptions, s => s.ProductID == stockSerial.ProductID);
+
+        public bool IsProductStockSerialUnique(string serialNumber, int productID, ISession session) => !Exists<DOProductStockSerial>(s => s.SerialNumber == serialNumber && s.ProductID == productID, session);
+
+        public DOProductStockSerial GetProductStockSerialBySerialNumber(string serialNumber) => First<DOProductStockSerial>(s => s.SerialNumber == serialNumber);
+
+        public DOProductStockSerial GetProductStockSerialBySerialNumberAndProductID(string serialNumber, int productID) => First<DOProductStockSerial>(s => s.SerialNumber == serialNumber && s.ProductID == productID);
+
+        public List<DOProductStockSerial> GetProductStockSerialsByStockID(int stockID, bool includeInactive) => List<DOProductStockSerial>(s => s.ProductStockID == stockID && (s.IsActive || includeInactive));
+
+        public List<DOProductStockSerial> GetProductStockSerialByLocationAndProductID(int productLocationID, int productID)
+        {
+            var stock = First<DOProductStock>(s => s.ProductID == productID && s.ProductLocationID == productLocationID);
+            return stock == null ? new List<DOProductStockSerial>() : GetProductStockSerialsByStockID(stock.ProductStockID, false);
+        }
+
+        public IList<DOProductStockSerialResult> SearchProductSerialsPaged(bool includeActive, bool includeInactive, string filter, int pageIndex, int pageSize, out long totalPageCount)
+        {
+            var codes = List<DOProduct>().ToDictionary(p => p.ProductID, p => p.ProductCode);
+            return Page(List<DOProductStockSerial>().Where(s => IsShown(s.IsActive, includeActive, includeInactive) && (string.IsNullOrEmpty(filter) || s.SerialNumber.Contains(filter))).OrderBy(s => s.SerialNumber)
+                .Select(s => new DOProductStockSerialResult { ProductStockSerialID = s.ProductStockSerialID, ProductID = s.ProductID, ProductCode = codes[s.ProductID], SerialNumber = s.SerialNumber, IsActive = s.IsActive }),
+                pageIndex, pageSize, out totalPageCount);
+        }
+
+        public List<DOProductSerialHistory> GetProductSerialHistoryList(int productStockSerialID, DateTime minDate, DateTime maxDate)
+        {
+            var serial = Get<DOProductStockSerial>(productStockSerialID);
+            return List<DOProductAudit>(a => a.ProductID == serial.ProductID && a.SerialNumber == serial.SerialNumber && a.TransactionDate >= minDate && a.TransactionDate <= maxDate)
+                .OrderBy(a => a.ProductAuditID).Select(a => new DOProductSerialHistory { ProductTransactionID = a.ProductTransactionID, TransactionDate = a.TransactionDate, Type = a.Type, ProductLocationID = a.ProductLocationID }).ToList();
+        }
+
+        #endregion
+
+        #region Transactions
+
+        public DOProductTransaction CreateProductTransaction(ProductTransactionType type) => New<DOProductTransaction>(t => { t.Type = type; t.TransactionDate = DateTime.Today; t.Lines = new List<DOProductTransactionLine>(); });
+
+        public DOProductTransactionLine CreateProductTransactionLine(int transactionID, int productID)
+        {
+            var product = Get<DOProduct>(productID);
+            return New<DOProductTransactionLine>(l => { l.ProductTransactionID = transactionID; l.ProductID = productID; l.UnitCost = product.AverageCost > 0 ? product.AverageCost : product.CostPrice; l.Serials = new List<DOProductStockSerial>(); });
+        }
+
+        public DOProductTransactionLine SaveProductTransactionLine(DOProductTransactionLine tranLine)
+        {
+            Require(Get<DOProduct>(tranLine.ProductID) != null, "A transaction line needs a product.");
+            return Save(tranLine);
+        }
+
+        public bool SaveProductTransactionLinesBatch(List<DOProductTransactionLine> lines)
+        {
+            Run(null, s => lines.ForEach(l => SaveProductTransactionLine(l)));
+            return true;
+        }
+
+        public DOProductTransaction SaveProductTransaction(DOProductTransaction tran)
+        {
+            Require(!tran.IsPosted, "A posted transaction cannot be changed.");
+            return Save(tran);
+        }
+
+        // The transaction and its lines; lines no longer in the list are deleted.
+        public DOProductTransaction SaveProductTransactionAndLinesAtomic(DOProductTransaction tran)
+        {
+            tran.Lines = tran.Lines ?? new List<DOProductTransactionLine>();
+            Run(null, s =>
+            {
+                SaveProductTransaction(tran);
+                var kept = tran.Lines.Select(l => l.ProductTransactionLineID).ToList();
+                s.Query<DOProductTransactionLine>().Where(l => l.ProductTransactionID == tran.ProductTransactionID && !kept.Contains(l.ProductTransactionLineID)).ToList().ForEach(s.Delete);
+                foreach (var line in tran.Lines)
+                {
+                    line.ProductTransactionID = tran.ProductTransactionID;
+                    SaveProductTransactionLine(line);
+                }
+            });
+            return tran;
+        }
+
+        private List<DOProductTransaction> GetTransactions(bool posted, bool isActive, bool isDeleted, int locationID, bool isLocationFrom) =>
+            List<DOProductTransaction>(t => t.IsPosted == posted && (t.IsActive ? isActive : isDeleted) && (locationID <= 0 || (isLocationFrom ? t.LocationFromID : t.LocationToID) == locationID));
+
+        public List<DOProductTransaction> GetProductSavedTransactions(bool isActive, bool isDeleted, int locationID, bool isLocationFrom) => GetTransactions(false, isActive, isDeleted, locationID, isLocationFrom);
+
+        public List<DOProductTransaction> GetProductPostedTransactions(bool isActive, bool isDeleted, int locationID, bool isLocationFrom) => GetTransactions(true, isActive, isDeleted, locationID, isLocationFrom);
+
+        public DOProductTransaction GetProductTransactionByID(int productTransactionID)
+        {
+            var tran = Get<DOProductTransaction>(productTransactionID);
+            if (tran != null)
+                tran.Lines = GetProductTransactionLinesByTransactionID(productTransactionID);
+            return tran;
+        }
+
+        public List<DOProductTransactionLine> GetProductTransactionLinesByTransactionID(int productTransactionID) => List<DOProductTransactionLine>(l => l.ProductTransactionID == productTransactionID);
+
+        public DOProductTransactionLine GetProductTransactionLineByLineID(int lineID) => Get<DOProductTransactionLine>(lineID);
+
+        public List<DOProductAudit> GetProductAuditsByProductIDTransactionDateLocation(int productID, DateTime dateFrom, DateTime dateTo, int locationID, bool includeInactive) =>
+            List<DOProductAudit>(a => a.ProductID == productID && a.TransactionDate >= dateFrom && a.TransactionDate <= dateTo && (locationID <= 0 || a.ProductLocationID == locationID) && (a.IsActive || includeInactive));
+
+        #endregion
+
+        #region Posting
+
+        private static readonly ProductTransactionType[] _outTypes = { ProductTransactionType.Transfer, ProductTransactionType.ManualSale, ProductTransactionType.WriteOff, ProductTransactionType.Invoice };
+        private static readonly ProductTransactionType[] _inTypes = { ProductTransactionType.Receive, ProductTransactionType.Transfer, ProductTransactionType.CreditNote };
+
+        // The control accounts debited and credited with the value each type moves.
+        private static readonly Dictionary<ProductTransactionType, string[]> _valueAccounts = new Dictionary<ProductTransactionType, string[]>
+        {
+            { ProductTransactionType.Receive, new[] { "Stock", "Creditors" } }, { ProductTransactionType.ManualSale, new[] { "CostOfSales", "Stock" } },
+            { ProductTransactionType.Invoice, new[] { "CostOfSales", "Stock" } }, { ProductTransactionType.WriteOff, new[] { "StockWriteOff", "Stock" } },
+            { ProductTransactionType.CreditNote, new[] { "Stock", "CostOfSales" } }
+        };
+
+        private static DOProductStock Stock(int productID, int locationID, ISession s)
+        {
+            var stock = s.Query<DOProductStock>().FirstOrDefault(x => x.ProductID == productID && x.ProductLocationID == locationID);
+            if (stock == null)
+                s.Save(stock = New<DOProductStock>(x => { x.ProductID = productID; x.ProductLocationID = locationID; }));
+            return stock;
+        }
+
+        // Moves the lines' stock out of LocationFromID and into LocationToID as the type says, writes the audit rows
+        // (one a serial) and posts the value through BRFinancial, all in one transaction.
+        internal int PostTransaction(DOProductTransaction tran, ISession session = null) => Run(session, s =>
+        {
+            Require(!tran.IsPosted, "The transaction is already posted.");
+            Require(tran.Lines != null && tran.Lines.Any(), "The transaction has no lines to post.");
+            decimal value = 0;
+            var audits = new List<DOProductAudit>();
+            foreach (var line in tran.Lines)
+            {
+                var product = s.Get<DOProduct>(line.ProductID);
+                var serials = (line.Serials ?? new List<DOProductStockSerial>()).Select(x => x.SerialNumber).ToList();
+                var cost = tran.Type == ProductTransactionType.Receive ? line.UnitCost : product.AverageCost > 0 ? product.AverageCost : product.CostPrice;
+                Action<int, double> audit = (locationID, quantity) => audits.AddRange((serials.Any() ? serials : new List<string> { null }).Select(serial => New<DOProductAudit>(a =>
+                {
+                    a.ProductID = product.ProductID;
+                    a.ProductLocationID = locationID;
+                    a.ProductTransactionID = tran.ProductTransactionID;
+                    a.TransactionDate = tran.TransactionDate;
+                    a.Type = tran.Type;
+                    a.Quantity = serial == null ? quantity : Math.Sign(quantity);
+                    a.Cost = cost;
+                    a.SerialNumber = serial;
+                })));
+                if (_outTypes.Contains(tran.Type))
+                {
+                    var stock = Stock(product.ProductID, tran.LocationFromID, s);
+                    Require(stock.OnHand >= line.Quantity, "There is not enough stock of " + product.ProductCode + ".");
+                    foreach (var serial in serials)
+                    {
+                        var inStock = s.Query<DOProductStockSerial>().FirstOrDefault(x => x.ProductStockID == stock.ProductStockID && x.SerialNumber == serial && x.IsActive);
+                        Require(inStock != null, "The serial number " + serial + " is not in stock.");
+                        inStock.IsActive = false;
+                    }
+                    stock.OnHand -= line.Quantity;
+                    audit(stock.ProductLocationID, -line.Quantity);
+                }
+                if (_inTypes.Contains(tran.Type))
+                {
+                    var stock = Stock(product.ProductID, tran.LocationToID, s);
+                    if (tran.Type == ProductTransactionType.Receive)
+                    {
+                        var onHand = (decimal)s.Query<DOProductStock>().Where(x => x.ProductID == product.ProductID).ToList().Sum(x => x.OnHand);
+                        var quantity = (decimal)line.Quantity;
+                        product.AverageCost = onHand + quantity > 0 ? Math.Round((onHand * product.AverageCost + quantity * line.UnitCost) / (onHand + quantity), 4) : line.UnitCost;
+                        product.CostPrice = line.UnitCost;
+                    }
+                    foreach (var serial in serials)
+                    {
+                        var record = s.Query<DOProductStockSerial>().FirstOrDefault(x => x.ProductID == product.ProductID && x.SerialNumber == serial)
+                            ?? New<DOProductStockSerial>(x => { x.ProductID = product.ProductID; x.SerialNumber = serial; });
+                        Require(!record.IsActive || record.ProductStockSerialID < 0, "The serial number " + serial + " is already in stock.");
+                        record.ProductStockID = stock.ProductStockID;
+                        record.IsActive = true;
+                        Save(record, s);
+                    }
+                    stock.OnHand += line.Quantity;
+                    audit(stock.ProductLocationID, line.Quantity);
+                }
+                if (tran.Type == ProductTransactionType.Order)
+                    Stock(product.ProductID, tran.LocationToID, s).OnOrder += line.Quantity;
+                value += Math.Round((decimal)line.Quantity * cost, 2);
+            }
+            string[] accounts;
+            var financial = new BRFinancial();
+            tran.AuditNumber = _valueAccounts.TryGetValue(tran.Type, out accounts) && value != 0
+                ? financial.PostJournals(accounts.Select((a, i) => financial.Journal(financial.GetControlAccount(a), i == 0 ? value : -value, tran.TransactionDate, FinJournalSource.Product, tran.Reference)).ToList(), AuditNumType.Product, s)
+                : NextAuditNum(AuditNumType.Product, s);
+            audits.ForEach(a => { a.AuditNumber = tran.AuditNumber; s.Save(a); });
+            tran.IsPosted = true;
+            Save(tran, s);
+            return tran.AuditNumber;
+        });
+
+        private bool PostAs(DOProductTransaction tran, ProductTransactionType type)
+        {
+            tran.Type = type;
+            Run(null, s =>
+            {
+                var lines = tran.Lines;
+                SaveProductTransactionAndLinesAtomic(tran);
+                tran.Lines = lines;
+                PostTransaction(tran, s);
+            });
+            return true;
+        }
+
+        public bool PostReceiveProductAtomic(DOProductTransaction tran) => PostAs(tran, ProductTransactionType.Receive);
+
+        public bool PostTransferProductAtomic(DOProductTransaction tran) => PostAs(tran, ProductTransactionType.Transfer);
+
+        public bool PostManualSaleProductAtomic(DOProductTransaction tran) => PostAs(tran, ProductTransactionType.ManualSale);
+
+        public bool PostOrderProductAtomic(DOProductTransaction tran) => PostAs(tran, ProductTransactionType.Order);
+
+        public bool PostWriteOffProductAtomic(DOProductTransaction tran) => PostAs(tran, ProductTransactionType.WriteOff);
+
+        #endregion
+
         // A location and the system pricing methods of a new company.
         internal void CreateCompanyData(ISession s)
         {
@@ -493,19 +757,11 @@ namespace Mellelix.BRGeneral
 
         public DOProductComponentCustom CreateProductComponentCustom(int productID, int componentID) => throw new NotImplementedException();
 
-        public DOProductStock CreateProductStock() => throw new NotImplementedException();
-
-        public DOProductStockSerial CreateProductStockSerial(int stockID) => throw new NotImplementedException();
-
         public DOProductStocktake CreateProductStocktake() => throw new NotImplementedException();
 
         public DOProductStocktakeBatch CreateProductStocktakeBatch(int stocktakeLocationID) => throw new NotImplementedException();
 
         public DOProductStocktakeSerial CreateProductStocktakeSerial(int productID, int productStocktakeBatchID) => throw new NotImplementedException();
-
-        public DOProductTransaction CreateProductTransaction(ProductTransactionType type) => throw new NotImplementedException();
-
-        public DOProductTransactionLine CreateProductTransactionLine(int transactionID, int productID) => throw new NotImplementedException();
 
         public DOProductQuantityBuildup CreateQuantityBuildup() => throw new NotImplementedException();
 
@@ -525,33 +781,9 @@ namespace Mellelix.BRGeneral
 
         public void DisassembleKitset(DOProduct kitset, int locationID, double quantity, List<DOProductStockSerial> stockSerials, DateTime transactionDate) => throw new NotImplementedException();
 
-        public List<DOProductAudit> GetProductAuditsByProductIDTransactionDateLocation(int productID, DateTime dateFrom, DateTime dateTo, int locationID, bool includeInactive) => throw new NotImplementedException();
-
-        public DOProductBalance GetProductBalanceByProductAndLocation(int productID, int productLocationID) => throw new NotImplementedException();
-
-        public List<DOProductBalance> GetProductBalances(DOProduct product) => throw new NotImplementedException();
-
         public List<IDOProductComponent> GetProductComponentsByProductID(bool includeInactive, int productID) => throw new NotImplementedException();
 
         public List<IDOProductComponent> GetProductComponentsCustomByProductID(bool includeInactive, int productID, int transactionLineID) => throw new NotImplementedException();
-
-        public List<DOProductTransaction> GetProductPostedTransactions(bool isActive, bool isDeleted, int locationID, bool isLocationFrom) => throw new NotImplementedException();
-
-        public List<DOProductTransaction> GetProductSavedTransactions(bool isActive, bool isDeleted, int locationID, bool isLocationFrom) => throw new NotImplementedException();
-
-        public List<DOProductSerialHistory> GetProductSerialHistoryList(int productStockSerialID, DateTime minDate, DateTime maxDate) => throw new NotImplementedException();
-
-        public List<DOProductStock> GetProductStockByLocationID(int locationID, bool includeInactive) => throw new NotImplementedException();
-
-        public DOProductStock GetProductStockByStockID(int stockID) => throw new NotImplementedException();
-
-        public List<DOProductStockSerial> GetProductStockSerialByLocationAndProductID(int productLocationID, int productID) => throw new NotImplementedException();
-
-        public DOProductStockSerial GetProductStockSerialBySerialNumber(string serialNumber) => throw new NotImplementedException();
-
-        public DOProductStockSerial GetProductStockSerialBySerialNumberAndProductID(string serialNumber, int productID) => throw new NotImplementedException();
-
-        public List<DOProductStockSerial> GetProductStockSerialsByStockID(int stockID, bool includeInactive) => throw new NotImplementedException();
 
         public DOProductStocktakeBatch GetProductStocktakeBatchByID(int batchID) => throw new NotImplementedException();
 
@@ -565,29 +797,9 @@ namespace Mellelix.BRGeneral
 
         public List<DOProductStocktake> GetProductStocktakes(bool includeInactive, bool includeClosedOff) => throw new NotImplementedException();
 
-        public DOProductTransaction GetProductTransactionByID(int productTransactionID) => throw new NotImplementedException();
-
-        public DOProductTransactionLine GetProductTransactionLineByLineID(int lineID) => throw new NotImplementedException();
-
-        public List<DOProductTransactionLine> GetProductTransactionLinesByTransactionID(int productTransactionID) => throw new NotImplementedException();
-
         public List<DOProductQuantityBuildup> GetQuantityBuildups(int productTransactionLineID) => throw new NotImplementedException();
 
         public DOProduct GetSystemBuildupProduct() => throw new NotImplementedException();
-
-        public bool IsProductAllocated(int productID) => throw new NotImplementedException();
-
-        public bool IsProductStockSerialUnique(string serialNumber, int productID, ISession session) => throw new NotImplementedException();
-
-        public bool PostManualSaleProductAtomic(DOProductTransaction tran) => throw new NotImplementedException();
-
-        public bool PostOrderProductAtomic(DOProductTransaction tran) => throw new NotImplementedException();
-
-        public bool PostReceiveProductAtomic(DOProductTransaction tran) => throw new NotImplementedException();
-
-        public bool PostTransferProductAtomic(DOProductTransaction tran) => throw new NotImplementedException();
-
-        public bool PostWriteOffProductAtomic(DOProductTransaction tran) => throw new NotImplementedException();
 
         public void RecostAndCalculateKitset(bool recost, bool recalculate, DOProduct product) => throw new NotImplementedException();
 
@@ -597,32 +809,14 @@ namespace Mellelix.BRGeneral
 
         public DOProductComponentCustom SaveProductComponentCustom(DOProductComponentCustom customComponent) => throw new NotImplementedException();
 
-        public DOProductStock SaveProductStock(DOProductStock stock) => throw new NotImplementedException();
-
-        public DOProductStockSerial SaveProductStockSerial(DOProductStockSerial stockSerial) => throw new NotImplementedException();
-
         public DOProductStocktake SaveProductStocktake(DOProductStocktake stocktakeLocation) => throw new NotImplementedException();
 
         public DOProductStocktakeBatch SaveProductStocktakeBatch(DOProductStocktakeBatch stocktakeBatch) => throw new NotImplementedException();
 
         public void SaveProductStocktakeProducts(List<DOProductStocktakeProduct> stocktakeProducts) => throw new NotImplementedException();
 
-        public DOProductTransaction SaveProductTransaction(DOProductTransaction tran) => throw new NotImplementedException();
-
-        public DOProductTransaction SaveProductTransactionAndLinesAtomic(DOProductTransaction tran) => throw new NotImplementedException();
-
-        public DOProductTransactionLine SaveProductTransactionLine(DOProductTransactionLine tranLine) => throw new NotImplementedException();
-
-        public bool SaveProductTransactionLinesBatch(List<DOProductTransactionLine> lines) => throw new NotImplementedException();
-
         public DOProductQuantityBuildup SaveQuantityBuildup(DOProductQuantityBuildup quantityBuildup) => throw new NotImplementedException();
 
-        public IList<DOProductStockSerialResult> SearchProductSerialsPaged(bool includeActive, bool includeInactive, string filter, int pageIndex, int pageSize, out long totalPageCount) => throw new NotImplementedException();
-
         public bool ValidateProductComponent(IDOProductComponent component, bool suppressExceptions) => throw new NotImplementedException();
-
-        public bool ValidateProductStock(DOProductStock stock, bool suppressExceptions) => throw new NotImplementedException();
-
-        public bool ValidateProductStockSerial(DOProductStockSerial stockSerial, bool suppressExceptions, ISession session) => throw new NotImplementedException();
     }
 }

@@ -35,6 +35,7 @@ namespace Mellelix.DataObjects.Products
         public double Quantity { get; set; }
         public decimal Cost { get; set; }
         public int AuditNumber { get; set; }
+        public string SerialNumber { get; set; }
         public bool IsActive { get; set; }
     }
 
