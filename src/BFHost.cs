@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.ServiceModel.Description;
 using System.Threading;
@@ -38,7 +39,7 @@ namespace Mellelix.BFImplementation
             foreach (var type in ServiceTypes)
             {
                 var host = new ServiceHost(type, new Uri(baseAddress + type.Name));
-                host.AddServiceEndpoint(type.GetInterface("I" + type.Name), CreateBinding(), "");
+                UseKnownTypes(host.AddServiceEndpoint(type.GetInterface("I" + type.Name), CreateBinding(), ""));
                 host.Description.Behaviors.Add(new AuthTokenServiceBehavior());
                 var debug = host.Description.Behaviors.Find<ServiceDebugBehavior>();
                 if (debug == null)
@@ -48,6 +49,37 @@ namespace Mellelix.BFImplementation
                 hosts.Add(host);
             }
             return hosts;
+        }
+
+        // Lets the endpoint (a host's or a client's) read the types that stand for IDOProductComponent.
+        public static void UseKnownTypes(ServiceEndpoint endpoint)
+        {
+            foreach (var operation in endpoint.Contract.Operations)
+            {
+                operation.KnownTypes.Add(typeof(DataObjects.Products.DOProductComponent));
+                operation.KnownTypes.Add(typeof(DataObjects.Products.DOProductComponentCustom));
+                operation.Behaviors.Remove<DataContractSerializerOperationBehavior>();
+                operation.Behaviors.Add(new KnownTypesSerializerBehavior(operation));
+            }
+        }
+
+        // Mono's formatter hands the serializer no known types, so a parameter of an interface type
+        // (IDOProductComponent) could not be read; this passes the operation's own.
+        private class KnownTypesSerializerBehavior : DataContractSerializerOperationBehavior
+        {
+            private readonly OperationDescription _operation;
+
+            public KnownTypesSerializerBehavior(OperationDescription operation)
+                : base(operation)
+            {
+                _operation = operation;
+                MaxItemsInObjectGraph = int.MaxValue;
+            }
+
+            public override XmlObjectSerializer CreateSerializer(Type type, string name, string ns, IList<Type> knownTypes)
+            {
+                return base.CreateSerializer(type, name, ns, _operation.KnownTypes);
+            }
         }
 
         public static void Main()

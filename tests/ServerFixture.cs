@@ -62,6 +62,7 @@ namespace Mellelix.BackEnd.Tests
         public T Channel<T>(Guid? key)
         {
             var factory = new ChannelFactory<T>(BFHost.CreateBinding(), new EndpointAddress(BaseAddress + typeof(T).Name.Substring(1)));
+            BFHost.UseKnownTypes(factory.Endpoint);
             if (key.HasValue)
                 factory.Endpoint.Behaviors.Add(new AuthHeaderBehavior(key.Value));
             return factory.CreateChannel();

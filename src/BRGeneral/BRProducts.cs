@@ -12,6 +12,220 @@ namespace Mellelix.BRGeneral
 {
     public class BRProducts : BRBase
     {
+        #region Kitsets
+
+        public DOProductComponent CreateProductComponent(int productID, int componentID) => New<DOProductComponent>(c => { c.ProductID = productID; c.ComponentID = componentID; c.Quantity = 1; });
+
+        public List<IDOProductComponent> GetProductComponentsByProductID(bool includeInactive, int productID) =>
+            List<DOProductComponent>(c => c.ProductID == productID && (c.IsActive || includeInactive)).Cast<IDOProductComponent>().ToList();
+
+        public DOProductComponent SaveProductComponent(DOProductComponent component)
+        {
+            ValidateProductComponent(component, false);
+            Run(null, s =>
+            {
+                Save(component, s);
+                s.Get<DOProduct>(component.ProductID).IsKitset = true;
+            });
+            return component;
+        }
+
+        public bool ValidateProductComponent(IDOProductComponent component, bool suppressExceptions)
+        {
+            if (component.Quantity <= 0 || Get<DOProduct>(component.ComponentID) == null)
+                return Fail(suppressExceptions, "A component needs a product and a quantity above zero.");
+            return !CheckKitsetCircularReferences(component.ComponentID, component.ProductID) || Fail(suppressExceptions, "A kitset may not contain itself.");
+        }
+
+        // Refused while the kitset has stock that was assembled from the components.
+        public bool CanDeleteProductComponent(DOProductComponent component, bool suppressExceptions) =>
+            !Exists<DOProductStock>(s => s.ProductID == component.ProductID && s.OnHand > 0) || Fail(suppressExceptions, "The kitset has stock on hand.");
+
+        public void DeleteProductComponent(DOProductComponent component)
+        {
+            CanDeleteProductComponent(component, false);
+            Delete<DOProductComponent>(component.ProductComponentID);
+        }
+
+        // True when the component is the product or holds it at any depth.
+        public bool CheckKitsetCircularReferences(int componentID, int productID) =>
+            componentID == productID || GetProductComponentsByProductID(true, componentID).Any(c => CheckKitsetCircularReferences(c.ComponentID, productID));
+
+        public void RecostAndCalculateKitset(bool recost, bool recalculate, DOProduct product)
+        {
+            Run(null, s =>
+            {
+                var kitset = s.Get<DOProduct>(product.ProductID);
+                if (recost)
+                    kitset.CostPrice = GetProductComponentsByProductID(false, kitset.ProductID).Sum(c => s.Get<DOProduct>(c.ComponentID).CostPrice * (decimal)c.Quantity);
+                if (recalculate)
+                    GetProductPricingLevels(ProductPricingLevelType.EntityProduct, kitset.ProductID).ForEach(l => SavePricingLevel(l, true, false));
+            });
+        }
+
+        public void RecostAndCalculateKitsets(bool recost, bool recalculate) => List<DOProduct>(p => p.IsKitset).ForEach(p => RecostAndCalculateKitset(recost, recalculate, p));
+
+        public DOProductComponentCustom CreateProductComponentCustom(int productID, int componentID) =>
+            New<DOProductComponentCustom>(c => { c.ProductID = productID; c.ComponentID = componentID; c.Quantity = 1; });
+
+        public DOProductComponentCustom SaveProductComponentCustom(DOProductComponentCustom customComponent)
+        {
+            ValidateProductComponent(customComponent, false);
+            return Save(customComponent);
+        }
+
+        public List<IDOProductComponent> GetProductComponentsCustomByProductID(bool includeInactive, int productID, int transactionLineID) =>
+            List<DOProductComponentCustom>(c => c.ProductID == productID && c.TransactionLineID == transactionLineID && (c.IsActive || includeInactive)).Cast<IDOProductComponent>().ToList();
+
+        public void DeleteProductComponentCustomAll(int transactionLineID) => Run(null, s => List<DOProductComponentCustom>(c => c.TransactionLineID == transactionLineID).ForEach(s.Delete));
+
+        public void DeleteProductComponentCustomByParentProductID(int parentProductID, int transactionLineID) =>
+            Run(null, s => List<DOProductComponentCustom>(c => c.TransactionLineID == transactionLineID && c.ProductID == parentProductID).ForEach(s.Delete));
+
+        // Deletes the component under the parent and, at every depth, the line's custom components under it; returns what the line has left.
+        public List<DOProductComponentCustom> DeleteProductComponentCustomRecursive(int transactionLineID, int parentID, int componentID)
+        {
+            Run(null, s =>
+            {
+                List<DOProductComponentCustom>(c => c.TransactionLineID == transactionLineID && c.ProductID == parentID && c.ComponentID == componentID).ForEach(s.Delete);
+                foreach (var child in List<DOProductComponentCustom>(c => c.TransactionLineID == transactionLineID && c.ProductID == componentID))
+                    DeleteProductComponentCustomRecursive(transactionLineID, componentID, child.ComponentID);
+            });
+            return List<DOProductComponentCustom>(c => c.TransactionLineID == transactionLineID);
+        }
+
+        // Components out of and the kitset into the location (or the reverse), in one adjustment; refused when stock is short.
+        private void Build(DOProduct kitset, int locationID, double quantity, List<DOProductStockSerial> stockSerials, DateTime transactionDate, ProductTransactionType type)
+        {
+            var sign = type == ProductTransactionType.Assemble ? 1 : -1;
+            var tran = CreateProductTransaction(type);
+            tran.TransactionDate = transactionDate;
+            tran.LocationFromID = tran.LocationToID = locationID;
+            tran.Lines = GetProductComponentsByProductID(false, kitset.ProductID).Select(c => New<DOProductTransactionLine>(l => { l.ProductID = c.ComponentID; l.Quantity = -sign * c.Quantity * quantity; }))
+                .Concat(new[] { New<DOProductTransactionLine>(l => { l.ProductID = kitset.ProductID; l.Quantity = sign * quantity; l.Serials = stockSerials; }) }).OrderBy(l => l.Quantity).ToList();
+            PostAs(tran, type);
+        }
+
+        public void AssembleKitset(DOProduct kitset, int locationID, double quantity, List<DOProductStockSerial> stockSerials, DateTime transactionDate) =>
+            Build(kitset, locationID, quantity, stockSerials, transactionDate, ProductTransactionType.Assemble);
+
+        public void DisassembleKitset(DOProduct kitset, int locationID, double quantity, List<DOProductStockSerial> stockSerials, DateTime transactionDate) =>
+            Build(kitset, locationID, quantity, stockSerials, transactionDate, ProductTransactionType.Disassemble);
+
+        #endregion
+
+        #region Stocktakes
+
+        public DOProductStocktake CreateProductStocktake() => New<DOProductStocktake>();
+
+        public List<DOProductStocktake> GetProductStocktakes(bool includeInactive, bool includeClosedOff) => List<DOProductStocktake>(t => (t.IsActive || includeInactive) && (!t.IsClosedOff || includeClosedOff));
+
+        public DOProductStocktake GetProductStocktakeByStocktakeID(int stocktakeLocID) => Get<DOProductStocktake>(stocktakeLocID);
+
+        public DOProductStocktake GetProductStocktakeByProductLocationID(int productLocationID) => First<DOProductStocktake>(t => t.ProductLocationID == productLocationID && !t.IsClosedOff);
+
+        // Closing a stocktake off posts the difference between each counted product and its stock on hand.
+        public DOProductStocktake SaveProductStocktake(DOProductStocktake stocktake)
+        {
+            var stored = Get<DOProductStocktake>(stocktake.ProductStocktakeID);
+            Require(stored?.IsClosedOff != true, "A closed-off stocktake cannot be changed.");
+            Require(!Exists<DOProductStocktake>(t => t.ProductLocationID == stocktake.ProductLocationID && !t.IsClosedOff && t.ProductStocktakeID != stocktake.ProductStocktakeID), "The location already has an open stocktake.");
+            Run(null, s =>
+            {
+                Save(stocktake, s);
+                if (!stocktake.IsClosedOff)
+                    return;
+                var batches = GetProductStocktakeBatchesByStocktakeLocationID(stocktake.ProductStocktakeID).Select(b => b.ProductStocktakeBatchID).ToList();
+                var tran = CreateProductTransaction(ProductTransactionType.Stocktake);
+                tran.LocationToID = stocktake.ProductLocationID;
+                tran.Lines = List<DOProductStocktakeProduct>(p => batches.Contains(p.ProductStocktakeBatchID)).GroupBy(p => p.ProductID)
+                    .Select(g => New<DOProductTransactionLine>(l => { l.ProductID = g.Key; l.Quantity = g.Sum(p => p.CountedQuantity) - Stock(g.Key, stocktake.ProductLocationID, s).OnHand; }))
+                    .Where(l => l.Quantity != 0).OrderBy(l => l.Quantity).ToList();
+                if (tran.Lines.Any())
+                    PostAs(tran, ProductTransactionType.Stocktake);
+            });
+            return stocktake;
+        }
+
+        public void DeleteProductStocktake(DOProductStocktake stocktake)
+        {
+            Require(!Get<DOProductStocktake>(stocktake.ProductStocktakeID).IsClosedOff, "A closed-off stocktake cannot be deleted.");
+            Run(null, s =>
+            {
+                GetProductStocktakeBatchesByStocktakeLocationID(stocktake.ProductStocktakeID).ForEach(DeleteProductStocktakeBatch);
+                Delete<DOProductStocktake>(stocktake.ProductStocktakeID, s);
+            });
+        }
+
+        public DOProductStocktakeBatch CreateProductStocktakeBatch(int stocktakeLocationID) => New<DOProductStocktakeBatch>(b => b.ProductStocktakeID = stocktakeLocationID);
+
+        public List<DOProductStocktakeBatch> GetProductStocktakeBatchesByStocktakeLocationID(int stocktakeLocationID) => List<DOProductStocktakeBatch>(b => b.ProductStocktakeID == stocktakeLocationID);
+
+        public DOProductStocktakeBatch GetProductStocktakeBatchByID(int batchID) => Get<DOProductStocktakeBatch>(batchID);
+
+        public DOProductStocktakeBatch SaveProductStocktakeBatch(DOProductStocktakeBatch stocktakeBatch) => Save(stocktakeBatch);
+
+        public void DeleteProductStocktakeBatch(DOProductStocktakeBatch stocktakeBatch) => Run(null, s =>
+        {
+            GetProductStocktakeProductsBatchID(stocktakeBatch.ProductStocktakeBatchID).ForEach(s.Delete);
+            Delete<DOProductStocktakeBatch>(stocktakeBatch.ProductStocktakeBatchID, s);
+        });
+
+        public List<DOProductStocktakeProduct> GetProductStocktakeProductsBatchID(int batchID) => List<DOProductStocktakeProduct>(p => p.ProductStocktakeBatchID == batchID);
+
+        // The active products of the code range and group, expected at their stock on hand at the stocktake's location.
+        public List<DOProductStocktakeProduct> CreateAndSaveProductStocktakeProducts(DOProductStocktakeBatchPrefs prefs)
+        {
+            var location = Get<DOProductStocktake>(Get<DOProductStocktakeBatch>(prefs.ProductStocktakeBatchID).ProductStocktakeID).ProductLocationID;
+            return Run(null, s => FindProducts(true, false, null).Where(p => InRange(p.ProductCode, prefs.ProductCodeFrom, prefs.ProductCodeTo) && (prefs.ProductGroupID <= 0 || p.ProductGroupID == prefs.ProductGroupID))
+                .Select(p => Save(New<DOProductStocktakeProduct>(c =>
+                {
+                    c.ProductStocktakeBatchID = prefs.ProductStocktakeBatchID;
+                    c.ProductID = p.ProductID;
+                    c.ExpectedQuantity = GetProductBalanceByProductAndLocation(p.ProductID, location).OnHand;
+                }), s)).ToList());
+        }
+
+        public void SaveProductStocktakeProducts(List<DOProductStocktakeProduct> stocktakeProducts) => Run(null, s => stocktakeProducts.ForEach(p => Save(p, s)));
+
+        public DOProductStocktakeSerial CreateProductStocktakeSerial(int productID, int productStocktakeBatchID) =>
+            New<DOProductStocktakeSerial>(x => { x.ProductID = productID; x.ProductStocktakeBatchID = productStocktakeBatchID; });
+
+        #endregion
+
+        #region Quantity build-ups
+
+        public DOProductQuantityBuildup CreateQuantityBuildup() => New<DOProductQuantityBuildup>();
+
+        public List<DOProductQuantityBuildup> GetQuantityBuildups(int productTransactionLineID) => List<DOProductQuantityBuildup>(b => b.ProductTransactionLineID == productTransactionLineID);
+
+        // The line's quantity is the sum of its build-ups.
+        private void SumBuildups(int lineID, ISession s) => s.Get<DOProductTransactionLine>(lineID).Quantity = GetQuantityBuildups(lineID).Sum(b => b.Quantity);
+
+        public DOProductQuantityBuildup SaveQuantityBuildup(DOProductQuantityBuildup quantityBuildup)
+        {
+            Require(Get<DOProductTransactionLine>(quantityBuildup.ProductTransactionLineID) != null, "A build-up needs a transaction line.");
+            Run(null, s =>
+            {
+                Save(quantityBuildup, s);
+                s.Flush();
+                SumBuildups(quantityBuildup.ProductTransactionLineID, s);
+            });
+            return quantityBuildup;
+        }
+
+        public void DeleteQuantityBuildup(DOProductQuantityBuildup quantityBuildup) => Run(null, s =>
+        {
+            Delete<DOProductQuantityBuildup>(quantityBuildup.ProductQuantityBuildupID, s);
+            s.Flush();
+            SumBuildups(quantityBuildup.ProductTransactionLineID, s);
+        });
+
+        public DOProduct GetSystemBuildupProduct() =>
+            First<DOProduct>(p => p.ProductCode == "SYS-BUILDUP") ?? Save(New<DOProduct>(p => { p.ProductCode = "SYS-BUILDUP"; p.Description = "Quantity build-up"; }));
+
+        #endregion
+
         #region Stock and serial numbers
 
         public DOProductStock CreateProductStock() => New<DOProductStock>();
@@ -160,13 +374,14 @@ namespace Mellelix.BRGeneral
 
         private static readonly ProductTransactionType[] _outTypes = { ProductTransactionType.Transfer, ProductTransactionType.ManualSale, ProductTransactionType.WriteOff, ProductTransactionType.Invoice };
         private static readonly ProductTransactionType[] _inTypes = { ProductTransactionType.Receive, ProductTransactionType.Transfer, ProductTransactionType.CreditNote };
+        private static readonly ProductTransactionType[] _adjustTypes = { ProductTransactionType.Assemble, ProductTransactionType.Disassemble, ProductTransactionType.Stocktake };
 
         // The control accounts debited and credited with the value each type moves.
         private static readonly Dictionary<ProductTransactionType, string[]> _valueAccounts = new Dictionary<ProductTransactionType, string[]>
         {
             { ProductTransactionType.Receive, new[] { "Stock", "Creditors" } }, { ProductTransactionType.ManualSale, new[] { "CostOfSales", "Stock" } },
             { ProductTransactionType.Invoice, new[] { "CostOfSales", "Stock" } }, { ProductTransactionType.WriteOff, new[] { "StockWriteOff", "Stock" } },
-            { ProductTransactionType.CreditNote, new[] { "Stock", "CostOfSales" } }
+            { ProductTransactionType.CreditNote, new[] { "Stock", "CostOfSales" } }, { ProductTransactionType.Stocktake, new[] { "Stock", "StockWriteOff" } }
         };
 
         private static DOProductStock Stock(int productID, int locationID, ISession s)
@@ -177,8 +392,9 @@ namespace Mellelix.BRGeneral
             return stock;
         }
 
-        // Moves the lines' stock out of LocationFromID and into LocationToID as the type says, writes the audit rows
-        // (one a serial) and posts the value through BRFinancial, all in one transaction.
+        // Moves the lines' stock as the type says (out of LocationFromID, into LocationToID, or for an adjustment by the
+        // quantity's sign at LocationToID), writes the audit rows (one a serial) and posts the value through BRFinancial,
+        // all in one transaction.
         internal int PostTransaction(DOProductTransaction tran, ISession session = null) => Run(session, s =>
         {
             Require(!tran.IsPosted, "The transaction is already posted.");
@@ -190,51 +406,55 @@ namespace Mellelix.BRGeneral
                 var product = s.Get<DOProduct>(line.ProductID);
                 var serials = (line.Serials ?? new List<DOProductStockSerial>()).Select(x => x.SerialNumber).ToList();
                 var cost = tran.Type == ProductTransactionType.Receive ? line.UnitCost : product.AverageCost > 0 ? product.AverageCost : product.CostPrice;
-                Action<int, double> audit = (locationID, quantity) => audits.AddRange((serials.Any() ? serials : new List<string> { null }).Select(serial => New<DOProductAudit>(a =>
-                {
-                    a.ProductID = product.ProductID;
-                    a.ProductLocationID = locationID;
-                    a.ProductTransactionID = tran.ProductTransactionID;
-                    a.TransactionDate = tran.TransactionDate;
-                    a.Type = tran.Type;
-                    a.Quantity = serial == null ? quantity : Math.Sign(quantity);
-                    a.Cost = cost;
-                    a.SerialNumber = serial;
-                })));
+                var moves = new List<Tuple<int, double>>();
                 if (_outTypes.Contains(tran.Type))
+                    moves.Add(Tuple.Create(tran.LocationFromID, -line.Quantity));
+                if (_inTypes.Contains(tran.Type) || _adjustTypes.Contains(tran.Type))
+                    moves.Add(Tuple.Create(tran.LocationToID, line.Quantity));
+                foreach (var move in moves)
                 {
-                    var stock = Stock(product.ProductID, tran.LocationFromID, s);
-                    Require(stock.OnHand >= line.Quantity, "There is not enough stock of " + product.ProductCode + ".");
-                    foreach (var serial in serials)
+                    var stock = Stock(product.ProductID, move.Item1, s);
+                    if (move.Item2 < 0)
                     {
-                        var inStock = s.Query<DOProductStockSerial>().FirstOrDefault(x => x.ProductStockID == stock.ProductStockID && x.SerialNumber == serial && x.IsActive);
-                        Require(inStock != null, "The serial number " + serial + " is not in stock.");
-                        inStock.IsActive = false;
+                        Require(stock.OnHand >= -move.Item2, "There is not enough stock of " + product.ProductCode + ".");
+                        foreach (var serial in serials)
+                        {
+                            var inStock = s.Query<DOProductStockSerial>().FirstOrDefault(x => x.ProductStockID == stock.ProductStockID && x.SerialNumber == serial && x.IsActive);
+                            Require(inStock != null, "The serial number " + serial + " is not in stock.");
+                            inStock.IsActive = false;
+                        }
                     }
-                    stock.OnHand -= line.Quantity;
-                    audit(stock.ProductLocationID, -line.Quantity);
-                }
-                if (_inTypes.Contains(tran.Type))
-                {
-                    var stock = Stock(product.ProductID, tran.LocationToID, s);
-                    if (tran.Type == ProductTransactionType.Receive)
+                    else
                     {
-                        var onHand = (decimal)s.Query<DOProductStock>().Where(x => x.ProductID == product.ProductID).ToList().Sum(x => x.OnHand);
-                        var quantity = (decimal)line.Quantity;
-                        product.AverageCost = onHand + quantity > 0 ? Math.Round((onHand * product.AverageCost + quantity * line.UnitCost) / (onHand + quantity), 4) : line.UnitCost;
-                        product.CostPrice = line.UnitCost;
+                        if (tran.Type == ProductTransactionType.Receive)
+                        {
+                            var onHand = (decimal)s.Query<DOProductStock>().Where(x => x.ProductID == product.ProductID).ToList().Sum(x => x.OnHand);
+                            var quantity = (decimal)line.Quantity;
+                            product.AverageCost = onHand + quantity > 0 ? Math.Round((onHand * product.AverageCost + quantity * line.UnitCost) / (onHand + quantity), 4) : line.UnitCost;
+                            product.CostPrice = line.UnitCost;
+                        }
+                        foreach (var serial in serials)
+                        {
+                            var record = s.Query<DOProductStockSerial>().FirstOrDefault(x => x.ProductID == product.ProductID && x.SerialNumber == serial)
+                                ?? New<DOProductStockSerial>(x => { x.ProductID = product.ProductID; x.SerialNumber = serial; });
+                            Require(!record.IsActive || record.ProductStockSerialID < 0, "The serial number " + serial + " is already in stock.");
+                            record.ProductStockID = stock.ProductStockID;
+                            record.IsActive = true;
+                            Save(record, s);
+                        }
                     }
-                    foreach (var serial in serials)
+                    stock.OnHand += move.Item2;
+                    audits.AddRange((serials.Any() ? serials : new List<string> { null }).Select(serial => New<DOProductAudit>(a =>
                     {
-                        var record = s.Query<DOProductStockSerial>().FirstOrDefault(x => x.ProductID == product.ProductID && x.SerialNumber == serial)
-                            ?? New<DOProductStockSerial>(x => { x.ProductID = product.ProductID; x.SerialNumber = serial; });
-                        Require(!record.IsActive || record.ProductStockSerialID < 0, "The serial number " + serial + " is already in stock.");
-                        record.ProductStockID = stock.ProductStockID;
-                        record.IsActive = true;
-                        Save(record, s);
-                    }
-                    stock.OnHand += line.Quantity;
-                    audit(stock.ProductLocationID, line.Quantity);
+                        a.ProductID = product.ProductID;
+                        a.ProductLocationID = move.Item1;
+                        a.ProductTransactionID = tran.ProductTransactionID;
+                        a.TransactionDate = tran.TransactionDate;
+                        a.Type = tran.Type;
+                        a.Quantity = serial == null ? move.Item2 : Math.Sign(move.Item2);
+                        a.Cost = cost;
+                        a.SerialNumber = serial;
+                    })));
                 }
                 if (tran.Type == ProductTransactionType.Order)
                     Stock(product.ProductID, tran.LocationToID, s).OnOrder += line.Quantity;
@@ -744,79 +964,5 @@ namespace Mellelix.BRGeneral
         }
 
         #endregion
-
-        public void AssembleKitset(DOProduct kitset, int locationID, double quantity, List<DOProductStockSerial> stockSerials, DateTime transactionDate) => throw new NotImplementedException();
-
-        public bool CanDeleteProductComponent(DOProductComponent component, bool suppressExceptions) => throw new NotImplementedException();
-
-        public bool CheckKitsetCircularReferences(int componentID, int productID) => throw new NotImplementedException();
-
-        public List<DOProductStocktakeProduct> CreateAndSaveProductStocktakeProducts(DOProductStocktakeBatchPrefs prefs) => throw new NotImplementedException();
-
-        public DOProductComponent CreateProductComponent(int productID, int componentID) => throw new NotImplementedException();
-
-        public DOProductComponentCustom CreateProductComponentCustom(int productID, int componentID) => throw new NotImplementedException();
-
-        public DOProductStocktake CreateProductStocktake() => throw new NotImplementedException();
-
-        public DOProductStocktakeBatch CreateProductStocktakeBatch(int stocktakeLocationID) => throw new NotImplementedException();
-
-        public DOProductStocktakeSerial CreateProductStocktakeSerial(int productID, int productStocktakeBatchID) => throw new NotImplementedException();
-
-        public DOProductQuantityBuildup CreateQuantityBuildup() => throw new NotImplementedException();
-
-        public void DeleteProductComponent(DOProductComponent component) => throw new NotImplementedException();
-
-        public void DeleteProductComponentCustomAll(int transactionLineID) => throw new NotImplementedException();
-
-        public void DeleteProductComponentCustomByParentProductID(int parentProductID, int transactionLineID) => throw new NotImplementedException();
-
-        public List<DOProductComponentCustom> DeleteProductComponentCustomRecursive(int transactionLineID, int parentID, int componentID) => throw new NotImplementedException();
-
-        public void DeleteProductStocktake(DOProductStocktake stocktakeLocation) => throw new NotImplementedException();
-
-        public void DeleteProductStocktakeBatch(DOProductStocktakeBatch stocktakeBatch) => throw new NotImplementedException();
-
-        public void DeleteQuantityBuildup(DOProductQuantityBuildup quantityBuildup) => throw new NotImplementedException();
-
-        public void DisassembleKitset(DOProduct kitset, int locationID, double quantity, List<DOProductStockSerial> stockSerials, DateTime transactionDate) => throw new NotImplementedException();
-
-        public List<IDOProductComponent> GetProductComponentsByProductID(bool includeInactive, int productID) => throw new NotImplementedException();
-
-        public List<IDOProductComponent> GetProductComponentsCustomByProductID(bool includeInactive, int productID, int transactionLineID) => throw new NotImplementedException();
-
-        public DOProductStocktakeBatch GetProductStocktakeBatchByID(int batchID) => throw new NotImplementedException();
-
-        public List<DOProductStocktakeBatch> GetProductStocktakeBatchesByStocktakeLocationID(int stocktakeLocationID) => throw new NotImplementedException();
-
-        public DOProductStocktake GetProductStocktakeByProductLocationID(int productLocationID) => throw new NotImplementedException();
-
-        public DOProductStocktake GetProductStocktakeByStocktakeID(int stocktakeLocID) => throw new NotImplementedException();
-
-        public List<DOProductStocktakeProduct> GetProductStocktakeProductsBatchID(int batchID) => throw new NotImplementedException();
-
-        public List<DOProductStocktake> GetProductStocktakes(bool includeInactive, bool includeClosedOff) => throw new NotImplementedException();
-
-        public List<DOProductQuantityBuildup> GetQuantityBuildups(int productTransactionLineID) => throw new NotImplementedException();
-
-        public DOProduct GetSystemBuildupProduct() => throw new NotImplementedException();
-
-        public void RecostAndCalculateKitset(bool recost, bool recalculate, DOProduct product) => throw new NotImplementedException();
-
-        public void RecostAndCalculateKitsets(bool recost, bool recalculate) => throw new NotImplementedException();
-
-        public DOProductComponent SaveProductComponent(DOProductComponent component) => throw new NotImplementedException();
-
-        public DOProductComponentCustom SaveProductComponentCustom(DOProductComponentCustom customComponent) => throw new NotImplementedException();
-
-        public DOProductStocktake SaveProductStocktake(DOProductStocktake stocktakeLocation) => throw new NotImplementedException();
-
-        public DOProductStocktakeBatch SaveProductStocktakeBatch(DOProductStocktakeBatch stocktakeBatch) => throw new NotImplementedException();
-
-        public void SaveProductStocktakeProducts(List<DOProductStocktakeProduct> stocktakeProducts) => throw new NotImplementedException();
-
-        public DOProductQuantityBuildup SaveQuantityBuildup(DOProductQuantityBuildup quantityBuildup) => throw new NotImplementedException();
-
-        public bool ValidateProductComponent(IDOProductComponent component, bool suppressExceptions) => throw new NotImplementedException();
     }
 }
