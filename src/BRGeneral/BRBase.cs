@@ -144,9 +144,11 @@ namespace Mellelix.BRGeneral
                     {
                         db.Driver<MonoSqliteDriver>();
                         db.Dialect<MonoSqliteDialect>();
-                        db.ConnectionString = "Data Source=" + file + ";Default Timeout=30";
+                        db.ConnectionString = "Data Source=" + file + ";Default Timeout=30;Enlist=N";
                         db.KeywordsAutoImport = Hbm2DDLKeyWords.AutoQuote;
                     });
+                    // Plain ADO.NET transactions: Mono's provider refuses to enlist in System.Transactions.
+                    cfg.SetProperty(NHibernate.Cfg.Environment.TransactionStrategy, typeof(NHibernate.Transaction.AdoNetTransactionFactory).AssemblyQualifiedName);
                     cfg.AddMapping(Mapping);
                     new SchemaUpdate(cfg).Execute(false, true);
                     factory = cfg.BuildSessionFactory();
@@ -348,6 +350,17 @@ namespace Mellelix.BRGeneral
         // True when a stored record points at the ID; use is "class.property".
         protected bool IsUsed(string use, int id) =>
             Run(null, s => s.CreateQuery("select count(*) from " + use.Replace(".", " where ") + " = :id").SetParameter("id", id).UniqueResult<long>() > 0);
+
+        protected static MemoryStream ReadChunk(string file, int chunksize, long offset)
+        {
+            using (var stream = File.OpenRead(file))
+            {
+                var buffer = new byte[Math.Max(0, Math.Min(chunksize, stream.Length - offset))];
+                stream.Seek(offset, SeekOrigin.Begin);
+                stream.Read(buffer, 0, buffer.Length);
+                return new MemoryStream(buffer);
+            }
+        }
 
         protected static List<T> Page<T>(IEnumerable<T> items, int pageIndex, int pageSize, out long totalPageCount)
         {
