@@ -262,6 +262,16 @@ namespace Mellelix.BRGeneral
             return item;
         }
 
+        // Saves each child with the parent's ID in the named property.
+        protected void SaveChildren<T>(IEnumerable<T> children, string parentProperty, int parentID, ISession session = null) where T : DOBase
+        {
+            foreach (var child in children ?? Enumerable.Empty<T>())
+            {
+                child.GetType().GetProperty(parentProperty).SetValue(child, parentID);
+                Save(child, session);
+            }
+        }
+
         protected void Delete<T>(int id, ISession session = null) where T : DOBase
         {
             Run(session, s =>

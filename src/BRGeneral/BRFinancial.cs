@@ -195,11 +195,7 @@ namespace Mellelix.BRGeneral
             Run(null, s =>
             {
                 Save(account, s);
-                foreach (var item in account.Consolidations ?? new List<DOFinAccountConsolidation>())
-                {
-                    item.FinAccountGLID = account.FinAccountGLID;
-                    Save(item, s);
-                }
+                SaveChildren(account.Consolidations, "FinAccountGLID", account.FinAccountGLID, s);
             });
             ClearCache("GLAccounts");
             return GetGLAccount(account.FinAccountGLID);
@@ -367,11 +363,7 @@ namespace Mellelix.BRGeneral
                 Save(journalBatch, s);
                 var kept = journalBatch.Journals.Select(j => j.FinJournalID).ToList();
                 s.Query<DOFinJournal>().Where(j => j.FinJournalBatchID == journalBatch.FinJournalBatchID && !kept.Contains(j.FinJournalID)).ToList().ForEach(s.Delete);
-                foreach (var journal in journalBatch.Journals)
-                {
-                    journal.FinJournalBatchID = journalBatch.FinJournalBatchID;
-                    Save(journal, s);
-                }
+                SaveChildren(journalBatch.Journals, "FinJournalBatchID", journalBatch.FinJournalBatchID, s);
             });
         }
 
@@ -509,11 +501,7 @@ namespace Mellelix.BRGeneral
             Run(null, s =>
             {
                 Save(taxGroup, s);
-                foreach (var rate in taxGroup.Rates ?? new List<DOFinTaxGroupRate>())
-                {
-                    rate.FinTaxGroupID = taxGroup.FinTaxGroupID;
-                    Save(rate, s);
-                }
+                SaveChildren(taxGroup.Rates, "FinTaxGroupID", taxGroup.FinTaxGroupID, s);
             });
             return taxGroup.FinTaxGroupID;
         }

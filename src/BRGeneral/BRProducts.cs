@@ -579,11 +579,7 @@ namespace Mellelix.BRGeneral
             Run(null, s =>
             {
                 Save(method, s);
-                foreach (var rule in method.Rules ?? new List<DOProductPricingRule>())
-                {
-                    rule.ProductPricingMethodID = method.ProductPricingMethodID;
-                    Save(rule, s);
-                }
+                SaveChildren(method.Rules, "ProductPricingMethodID", method.ProductPricingMethodID, s);
             });
             return GetProductPricingMethodByID(method.ProductPricingMethodID);
         }
@@ -738,12 +734,8 @@ namespace Mellelix.BRGeneral
                     barcode.ProductID = product.ProductID;
                     SaveBarcode(barcode);
                 }
-                foreach (var level in product.PricingLevels ?? new List<DOProductPricingLevel>())
-                {
-                    level.EntityType = ProductPricingLevelType.EntityProduct;
-                    level.EntityID = product.ProductID;
-                    Save(level, s);
-                }
+                product.PricingLevels?.ForEach(l => l.EntityType = ProductPricingLevelType.EntityProduct);
+                SaveChildren(product.PricingLevels, "EntityID", product.ProductID, s);
             });
             return GetProductByProductIDFull(product.ProductID);
         }

@@ -37,11 +37,7 @@ namespace Mellelix.BRGeneral
             Run(null, s =>
             {
                 Save(staffMember, s);
-                foreach (var contact in staffMember.EmergencyContacts ?? new List<DOStaffEmergencyContact>())
-                {
-                    contact.StaffMemberID = staffMember.StaffMemberID;
-                    Save(contact, s);
-                }
+                SaveChildren(staffMember.EmergencyContacts, "StaffMemberID", staffMember.StaffMemberID, s);
             });
             return GetStaffMember(staffMember.StaffMemberID);
         }
