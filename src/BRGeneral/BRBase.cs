@@ -343,6 +343,8 @@ namespace Mellelix.BRGeneral
 
         #endregion
 
+        protected List<int> GetGroupMemberIDs(int securityGroupID) => List<DOSecurityUserGroup>(x => x.SecurityGroupID == securityGroupID).Select(x => x.UserID).ToList();
+
         protected static object Value(object item, string property) => item.GetType().GetProperty(property).GetValue(item);
 
         protected bool IsUnique<T>(string property, object value, int id, Func<T, bool> scope = null) where T : DOBase =>

@@ -106,7 +106,7 @@ namespace Mellelix.BRGeneral
             j.TaxGroupID = taxGroupID;
         });
 
-        private List<DOFinJournal> Posted(Expression<Func<DOFinJournal, bool>> where, ISession session = null) => List<DOFinJournal>(j => j.IsPosted).AsQueryable().Where(where).ToList();
+        private List<DOFinJournal> Posted(Expression<Func<DOFinJournal, bool>> where) => Run(null, s => s.Query<DOFinJournal>().Where(j => j.IsPosted).Where(where).ToList());
 
         #endregion
 

@@ -179,8 +179,6 @@ namespace Mellelix.BRGeneral
             return WithoutPassword(user);
         }
 
-        private List<int> GetGroupMemberIDs(int securityGroupID) => List<DOSecurityUserGroup>(x => x.SecurityGroupID == securityGroupID).Select(x => x.UserID).ToList();
-
         public List<DOUser> GetUsersByGroupID(int securityGroupID)
         {
             var ids = GetGroupMemberIDs(securityGroupID);

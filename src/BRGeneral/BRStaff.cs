@@ -79,17 +79,15 @@ namespace Mellelix.BRGeneral
 
         public List<DOStaffMember> GetStaffMembersWithUsers(bool includeInactive) => List<DOStaffMember>(s => s.UserID > 0 && (s.IsActive || includeInactive));
 
-        private List<int> GroupUserIDs(int groupID) => List<DOSecurityUserGroup>(x => x.SecurityGroupID == groupID).Select(x => x.UserID).ToList();
-
         public List<DOStaffMember> GetStaffMembersByGroupID(int groupID)
         {
-            var ids = GroupUserIDs(groupID);
+            var ids = GetGroupMemberIDs(groupID);
             return List<DOStaffMember>(s => ids.Contains(s.UserID));
         }
 
         public List<DOStaffMember> GetAvailableStaffMembersByGroupID(int securityGroupID)
         {
-            var ids = GroupUserIDs(securityGroupID);
+            var ids = GetGroupMemberIDs(securityGroupID);
             return GetStaffMembersWithUsers(false).Where(s => !ids.Contains(s.UserID)).ToList();
         }
 
