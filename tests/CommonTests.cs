@@ -6,6 +6,7 @@ using System.Net.Mail;
 using System.ServiceModel;
 using System.Text;
 using Mellelix.BFImplementation;
+using Mellelix.BFProxy;
 using Mellelix.BRGeneral;
 using Mellelix.CommonUtilities;
 using Mellelix.DataObjects;
@@ -69,6 +70,7 @@ namespace Mellelix.BackEnd.Tests
         [Fact]
         public void EmailIsSentAndQueued()
         {
+            Assert.DoesNotContain(typeof(IBFCommon).GetMethods().SelectMany(m => m.GetParameters()), p => p.ParameterType == typeof(Attachment));
             var port = FreePort();
             BRBase.SettingOverrides["SmtpPort"] = port.ToString();
             var common = new BFCommon();

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
-using System.Net.Mail;
 using System.ServiceModel;
 using Mellelix.CommonUtilities;
 using Mellelix.DataObjects;
@@ -61,8 +60,6 @@ namespace Mellelix.BFProxy
         [OperationContract] List<DOEmailLink> GetEmailLinksByEntityIDAndEmailLinkType(int entityID, AssociatedContactType contactType, EmailLinkTypes linkType);
         [OperationContract] List<DOTemplateField> GetTemplateFieldsByTemplateType(TemplateTypes type);
         [OperationContract] DOEmailMessage GetEmailMessage(EmailLinkTypes emailLinkType);
-        [OperationContract] string SetupQueuedEmail(string to, string cc, string bcc, string subject, string body, bool throwException, Attachment attachFile, object document);
-        [OperationContract] string SendEmail(string to, string cc, string bcc, string subject, string body, bool throwException, Attachment attachFile, object document);
         [OperationContract] DOEmailMessage SaveEmailMessage(DOEmailMessage message);
         [OperationContract] DOEmail SaveQueuedEmail(DOEmail email);
         [OperationContract] void SaveQueuedEmails(List<DOEmail> emails);
