@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
+using System.Text;
 using Mellelix.CommonUtilities;
 using Mellelix.DataObjects;
 using Mellelix.DataObjects.Financials;
@@ -71,6 +72,10 @@ namespace Mellelix.BackEnd.Tests
             Fin.PostJournalBatch(Fin.GetJournalBatches().Single(b => b.BatchCode == "B-1").FinJournalBatchID, Day);
             var balance = Fin.GetAccountBalanceByYear(expense.FinAccountGLID, 0, new DateTime(2025, 4, 1));
             Assert.Equal(new[] { 10m, 25m, 35m }, new[] { balance.OpeningBalance, balance.Movement, balance.ClosingBalance });
+            var report = Common.GetReport("Ledger.sql", Session.UserID, 1, ReportParameterDisplayType.All);
+            report.Parameters[0].Value = "2024-05-01";
+            object rows;
+            Assert.Contains("J-1", Encoding.UTF8.GetString(Common.RunReport(report, out rows).ToArray()));
         }
 
         [Fact]
