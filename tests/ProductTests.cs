@@ -79,8 +79,9 @@ namespace Mellelix.BackEnd.Tests
             method = Products.SaveProductPricingMethod(method);
 
             var product = Product("PR-1", 8);
-            var level = Products.SavePricingLevel(new DOProductPricingLevel { ProductPricingLevelID = int.MinValue, EntityID = product.ProductID, PricingLevelID = 1, ProductPricingMethodID = method.ProductPricingMethodID });
-            Assert.Equal(16m, Products.RecalculatePricingLevel(level).SellingPrice);
+            product.PricingLevels.Add(new DOProductPricingLevel { ProductPricingLevelID = int.MinValue, PricingLevelID = 1, ProductPricingMethodID = method.ProductPricingMethodID });
+            product = Products.SaveProduct(product);
+            Assert.Equal(16m, Products.RecalculatePricingLevel(product.PricingLevels.Single()).SellingPrice);
             product.CostPrice = 50;
             Products.SaveProduct(product);
             Products.UpdateStaticProductPrices(new List<DOProduct> { product }, new DOApplicationSettingContext());
@@ -119,9 +120,11 @@ namespace Mellelix.BackEnd.Tests
             Assert.Equal(13m, Products.GetProductByProductIDLite(product.ProductID).AverageCost);
             Products.PostTransferProductAtomic(Tran(ProductTransactionType.Transfer, product, 1, Main, shop));
             Assert.ThrowsAny<FaultException>(() => Products.PostWriteOffProductAtomic(Tran(ProductTransactionType.WriteOff, product, 9, Main, 0)));
-            Products.PostManualSaleProductAtomic(Tran(ProductTransactionType.ManualSale, product, 1, shop, 0));
-            Assert.Equal(3, OnHand(product, Main));
-            Assert.Equal(0, OnHand(product, shop));
+            var sale = Products.SaveProductTransactionAndLinesAtomic(Tran(ProductTransactionType.ManualSale, product, 1, Main, 0));
+            Products.PostManualSaleProductAtomic(sale);
+            Assert.ThrowsAny<FaultException>(() => Products.PostManualSaleProductAtomic(sale));
+            Assert.Equal(2, OnHand(product, Main));
+            Assert.Equal(1, OnHand(product, shop));
             Assert.Equal(39m, stockValue() - before);
         }
 

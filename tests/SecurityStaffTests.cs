@@ -114,6 +114,8 @@ namespace Mellelix.BackEnd.Tests
             staff.EmergencyContacts.Add(contact);
             staff = Staff.SaveStaffMember(staff);
             Assert.Equal("Ben", Staff.GetStaffMember(staff.StaffMemberID).EmergencyContacts.Single().Name);
+            staff.EmergencyContacts.Clear();
+            Assert.Empty(Staff.SaveStaffMember(staff).EmergencyContacts);
             Assert.ThrowsAny<FaultException>(() => Staff.SaveStaffMember(new DOStaffMember { StaffMemberID = int.MinValue, StaffCode = "ST-1" }));
 
             var year = new DateTime(2026, 4, 1);

@@ -262,10 +262,16 @@ namespace Mellelix.BRGeneral
             return item;
         }
 
-        // Saves each child with the parent's ID in the named property.
-        protected void SaveChildren<T>(IEnumerable<T> children, string parentProperty, int parentID, ISession session = null) where T : DOBase
+        // Saves a parent's whole list of children with its ID in the named property; the stored ones no longer listed are
+        // deleted where isListed picks them (none where a call of their own deletes them).
+        protected void SaveChildren<T>(IEnumerable<T> children, string parentProperty, int parentID, ISession session = null, Func<T, bool> isListed = null) where T : DOBase
         {
-            foreach (var child in children ?? Enumerable.Empty<T>())
+            if (children == null)
+                return;
+            var kept = children.Select(GetID).ToList();
+            Run(session, s => s.CreateQuery("from " + typeof(T).Name + " where " + parentProperty + " = :id").SetParameter("id", parentID).List<T>()
+                .Where(c => !kept.Contains(GetID(c)) && (isListed?.Invoke(c) ?? true)).ToList().ForEach(s.Delete));
+            foreach (var child in children)
             {
                 child.GetType().GetProperty(parentProperty).SetValue(child, parentID);
                 Save(child, session);

@@ -361,8 +361,6 @@ namespace Mellelix.BRGeneral
             Run(null, s =>
             {
                 Save(journalBatch, s);
-                var kept = journalBatch.Journals.Select(j => j.FinJournalID).ToList();
-                s.Query<DOFinJournal>().Where(j => j.FinJournalBatchID == journalBatch.FinJournalBatchID && !kept.Contains(j.FinJournalID)).ToList().ForEach(s.Delete);
                 SaveChildren(journalBatch.Journals, "FinJournalBatchID", journalBatch.FinJournalBatchID, s);
             });
         }

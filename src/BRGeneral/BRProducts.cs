@@ -324,7 +324,7 @@ namespace Mellelix.BRGeneral
 
         public DOProductTransaction SaveProductTransaction(DOProductTransaction tran)
         {
-            Require(!tran.IsPosted, "A posted transaction cannot be changed.");
+            Require(!Exists<DOProductTransaction>(t => t.ProductTransactionID == tran.ProductTransactionID && t.IsPosted), "A posted transaction cannot be changed.");
             return Save(tran);
         }
 
@@ -397,7 +397,6 @@ namespace Mellelix.BRGeneral
         // all in one transaction.
         internal int PostTransaction(DOProductTransaction tran, ISession session = null) => Run(session, s =>
         {
-            Require(!tran.IsPosted, "The transaction is already posted.");
             Require(tran.Lines != null && tran.Lines.Any(), "The transaction has no lines to post.");
             decimal value = 0;
             var audits = new List<DOProductAudit>();
@@ -579,7 +578,7 @@ namespace Mellelix.BRGeneral
             Run(null, s =>
             {
                 Save(method, s);
-                SaveChildren(method.Rules, "ProductPricingMethodID", method.ProductPricingMethodID, s);
+                SaveChildren(method.Rules, "ProductPricingMethodID", method.ProductPricingMethodID, s, r => false);
             });
             return GetProductPricingMethodByID(method.ProductPricingMethodID);
         }
@@ -735,7 +734,7 @@ namespace Mellelix.BRGeneral
                     SaveBarcode(barcode);
                 }
                 product.PricingLevels?.ForEach(l => l.EntityType = ProductPricingLevelType.EntityProduct);
-                SaveChildren(product.PricingLevels, "EntityID", product.ProductID, s);
+                SaveChildren(product.PricingLevels, "EntityID", product.ProductID, s, l => l.EntityType == ProductPricingLevelType.EntityProduct);
             });
             return GetProductByProductIDFull(product.ProductID);
         }
