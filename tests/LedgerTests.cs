@@ -119,5 +119,58 @@ namespace Mellelix.BackEnd.Tests
             Assert.Equal(0m, Fin.GetAccountBalanceByYear(income.FinAccountGLID, 0, year).ClosingBalance);
             Assert.ThrowsAny<FaultException>(() => Admin.CloseFinancialYear(true, false, year));
         }
+
+        private static DOFinBankStatementTran Tran(DOFinAccountGL bank, decimal amount, int accountID = 0)
+        {
+            var line = Fin.CreateBankStatementTran(bank);
+            line.Amount = amount;
+            line.FinAccountGLID = accountID;
+            return line;
+        }
+
+        [Fact]
+        public void CashbookPaymentsReversalsAndTransfers()
+        {
+            var bank = Fin.GetGLAccountByCode("1100");
+            Assert.ThrowsAny<FaultException>(() => Fin.SaveBankAccount(new DOFinAccountBank { CountryID = Security.GetDefaultCountry().CountryID, BankAccountNumber = "12-34" }));
+            Assert.Equal("https://www.asb.co.nz", Fin.GetBankWebsite("12-34"));
+            var payee = Fin.CreatePaymentReceiptPayee(true, bank.FinAccountGLID);
+            payee.PayeeName = "Power Co";
+            payee.FinAccountGLID = Account("CB-1", "5000").FinAccountGLID;
+            Fin.PostCashbookPaymentReceipt(new List<DOFinBankStatementTran> { Tran(bank, 20) }, Fin.SavePaymentReceiptPayee(payee));
+            Func<decimal> spent = () => Fin.GetAccountBalanceByYear(payee.FinAccountGLID, 0, DateTime.Today).ClosingBalance;
+            Assert.Equal(20m, spent());
+            Fin.ReverseTransaction(Fin.GetBankStatementReversableTransactions(bank, DateTime.Today, DateTime.Today).Single(t => t.Payee == "Power Co"));
+            Assert.Equal(0m, spent());
+            var savings = Account("CB-2", "1000", GLAccountType.Asset);
+            Fin.PostFundsTransfer(Day, bank.FinAccountGLID, savings.FinAccountGLID, 100, 62.5m, "TR", "");
+            Assert.Equal(62.5m, Fin.GetBankStatementCurrent(savings).Single().Amount);
+            Security.UpdateApplicationSettingValue("LockOutDate", "2000-01-01");
+            Assert.ThrowsAny<FaultException>(() => Fin.DoLockOutDateCheck(new DOFinBankStatementTran()));
+        }
+
+        [Fact]
+        public void ReconciliationAgainstTheImportedStatementAndImportRules()
+        {
+            var bank = Account("CB-REC", "1000", GLAccountType.Asset);
+            var sales = Fin.GetGLAccountByCode("4100").FinAccountGLID;
+            Fin.PostBankStatementTrans(new List<DOFinBankStatementTran> { Tran(bank, 100, sales), Tran(bank, -20, sales) });
+            var statement = Fin.CreateBankStatementImport(bank);
+            statement.Amount = 100;
+            Fin.SaveBankStatementImport(statement);
+            Assert.True(Fin.BankStatementImportExists(statement));
+            var lines = Fin.GetBankStatementCurrent(bank);
+            lines.ForEach(t => t.IsTicked = true);
+            int rec;
+            Assert.ThrowsAny<FaultException>(() => Fin.CloseOffBankRec(lines, Day, out rec, "ST-1"));
+            lines.Single(t => t.Amount < 0).IsTicked = false;
+            Fin.CloseOffBankRec(lines, Day, out rec, "ST-1");
+            Assert.Equal(-20m, Fin.GetBankStatementCurrent(bank).Single().Amount);
+
+            var rule = Fin.CreateBankStatementImportRule();
+            rule.MatchText = "POWER";
+            rule.ParentRuleID = rule.FinBankStatementImportRuleID = Fin.SaveBankStatementImportRule(rule);
+            Assert.ThrowsAny<FaultException>(() => Fin.SaveBankStatementImportRule(rule));
+        }
     }
 }

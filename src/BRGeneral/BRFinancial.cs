@@ -4,6 +4,7 @@ using System.Data;
 using System.IO;
 using System.Linq.Expressions;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Mellelix.CommonUtilities;
 using Mellelix.DataObjects;
 using Mellelix.DataObjects.Financials;
@@ -85,12 +86,11 @@ namespace Mellelix.BRGeneral
         {
             Require(journals.Any(), "There are no journals to post.");
             Require(journals.Sum(j => j.Debit) == journals.Sum(j => j.Credit), "The debits and credits do not balance.");
-            var lockOut = GetSettingDate("LockOutDate", s);
             foreach (var journal in journals)
             {
                 var account = s.Get<DOFinAccountGL>(journal.FinAccountGLID);
                 Require(account != null && !account.IsGroup, "A journal's account does not exist or is a group account.");
-                Require(journal.TransactionDate >= lockOut, "The date " + journal.TransactionDate.ToShortDateString() + " is before the lock-out date.");
+                CheckLockOutDate(journal.TransactionDate, s);
             }
         }
 
@@ -636,86 +636,159 @@ namespace Mellelix.BRGeneral
 
         #endregion
 
-        public bool BankStatementImportExists(DOFinBankStatementImport importLine) => throw new NotImplementedException();
+        #region Cashbook
 
-        public DOFinReprintReport CloseDailyBankings(DateTime closeDate, string bankRef, List<DOFinDailyBanking> bankings, DOFinAccountGL bankAccount) => throw new NotImplementedException();
+        public DOFinAccountBank CreateBankAccount() => New<DOFinAccountBank>();
 
-        public bool CloseOffBankRec(List<DOFinBankStatementTran> statementLines, DateTime closedDate, out int recAuditNum, string bankStatementReference) => throw new NotImplementedException();
+        public bool ValidateBankAccountNumber(string bankAccountNumber, int countryID) =>
+            Regex.IsMatch(bankAccountNumber, Get<DOCountry>(countryID)?.CountryCode == "NZ" ? @"^\d{2}-?\d{4}-?\d{7}-?\d{2,3}$" : @"^[\d -]+$");
 
-        public DOFinAccountBank CreateBankAccount() => throw new NotImplementedException();
+        public DOFinAccountBank SaveBankAccount(DOFinAccountBank account) =>
+            ValidateBankAccountNumber(account.BankAccountNumber, account.CountryID) ? Save(account) : throw new InvalidOperationException("The bank account number is not valid.");
 
-        public DOFinBankStatementImport CreateBankStatementImport(DOFinAccountGL bankAccount) => throw new NotImplementedException();
+        public List<DOFinAccountGL> GetAllBankAccounts() => List<DOFinAccountGL>(a => a.IsBank);
 
-        public DOFinBankStatementImportRule CreateBankStatementImportRule() => throw new NotImplementedException();
+        public string GetBankWebsite(string bankAccountNumber) =>
+            File.ReadAllLines(ListFile("Banks.csv")).Select(l => l.Split(',')).FirstOrDefault(b => bankAccountNumber.StartsWith(b[0]))?[1];
 
-        public DOFinBankStatementTran CreateBankStatementTran(DOFinAccountGL bankAccount) => throw new NotImplementedException();
+        public DOFinBankStatementTran CreateBankStatementTran(DOFinAccountGL bankAccount) =>
+            New<DOFinBankStatementTran>(t => { t.BankAccountID = bankAccount.FinAccountGLID; t.TransactionDate = DateTime.Today; });
+
+        public void SaveBankStatementTrans(List<DOFinBankStatementTran> statementTransactions) => Run(null, s => statementTransactions.ForEach(t => Save(t, s)));
+
+        // One audit number: each line's bank account takes its amount, its other account the opposite.
+        private void PostLines(List<DOFinBankStatementTran> lines, ISession session = null) => Run(session, s =>
+        {
+            Require(!lines.Any(t => Exists<DOFinBankStatementTran>(x => x.FinBankStatementTranID == t.FinBankStatementTranID && x.IsPosted, s)), "A line is already posted.");
+            var audit = PostJournals(lines.SelectMany(t => new[] { t.BankAccountID, t.FinAccountGLID }.Select((id, i) =>
+                Journal(new DOFinAccountGL { FinAccountGLID = id }, i == 0 ? t.Amount : -t.Amount, t.TransactionDate, FinJournalSource.Cashbook, t.Payee))).ToList(), AuditNumType.Cashbook, s);
+            lines.ForEach(t => { t.AuditNumber = audit; t.IsPosted = true; Save(t, s); });
+        });
+
+        public void PostBankStatementTrans(List<DOFinBankStatementTran> statementTransactions) => PostLines(statementTransactions);
+
+        public List<DOFinBankStatementTran> GetBankStatementCurrent(DOFinAccountGL bankAccount) => GetBankStatementCurrentByTransactionDateTo(bankAccount, DateTime.MaxValue);
+
+        public List<DOFinBankStatementTran> GetBankStatementCurrentByTransactionDateTo(DOFinAccountGL bankAccount, DateTime dateTo) =>
+            GetBankStatementByDateRange(bankAccount, DateTime.MinValue, dateTo).Where(t => !t.IsReconciled).ToList();
+
+        public List<DOFinBankStatementTran> GetBankStatementByDateRange(DOFinAccountGL bankAccount, DateTime filterDateFrom, DateTime filterDateTo) =>
+            List<DOFinBankStatementTran>(t => t.BankAccountID == bankAccount.FinAccountGLID && t.TransactionDate >= filterDateFrom && t.TransactionDate <= filterDateTo);
+
+        public List<DOFinBankStatementTran> GetBankStatementReversableTransactions(DOFinAccountGL bankAccount, DateTime filterDateFrom, DateTime filterDateTo) =>
+            GetBankStatementByDateRange(bankAccount, filterDateFrom, filterDateTo).Where(t => t.IsPosted && !t.IsReconciled).ToList();
+
+        // The two lines cancel out, so both count as reconciled.
+        public void ReverseTransaction(DOFinBankStatementTran original) => Run(null, s =>
+        {
+            var stored = s.Get<DOFinBankStatementTran>(original.FinBankStatementTranID);
+            Require(stored.IsPosted && !stored.IsReconciled, "The line is not posted or is reconciled.");
+            var reversal = Duplicate(stored);
+            reversal.Amount = -stored.Amount;
+            reversal.IsPosted = false;
+            stored.IsReconciled = reversal.IsReconciled = true;
+            PostLines(new List<DOFinBankStatementTran> { reversal }, s);
+        });
+
+        public void DoLockOutDateCheck(DOFinBankStatementTran line) => CheckLockOutDate(line.TransactionDate, null);
+
+        private void CheckLockOutDate(DateTime date, ISession s) => Require(date >= GetSettingDate("LockOutDate", s), "The date " + date.ToShortDateString() + " is before the lock-out date.");
+
+        // When with the lines reconciled before they come to the bank's imported statement to the date.
+        public bool CloseOffBankRec(List<DOFinBankStatementTran> statementLines, DateTime closedDate, out int recAuditNum, string bankStatementReference)
+        {
+            var bankID = statementLines.First().BankAccountID;
+            var ticked = statementLines.Where(t => t.IsTicked).ToList();
+            Require(List<DOFinBankStatementTran>(t => t.BankAccountID == bankID && t.IsReconciled).Concat(ticked).Sum(t => t.Amount)
+                == List<DOFinBankStatementImport>(i => i.BankAccountID == bankID && i.IsActive && i.TransactionDate <= closedDate).Sum(i => i.Amount), "The ticked lines do not match the statement.");
+            var audit = recAuditNum = NextAuditNum(AuditNumType.BankRec);
+            Run(null, s => ticked.ForEach(t => { t.IsReconciled = true; t.RecAuditNumber = audit; t.BankStatementReference = bankStatementReference; Save(t, s); }));
+            return true;
+        }
+
+        public DOFinBankStatementImport CreateBankStatementImport(DOFinAccountGL bankAccount) => New<DOFinBankStatementImport>(i => i.BankAccountID = bankAccount.FinAccountGLID);
+
+        public void SaveBankStatementImport(DOFinBankStatementImport importLine) => Save(importLine);
+
+        public List<DOFinBankStatementImport> GetBankStatementImports(int bankAccountID, bool isActive, bool isProcessed) =>
+            List<DOFinBankStatementImport>(i => i.BankAccountID == bankAccountID && i.IsActive == isActive && i.IsProcessed == isProcessed);
+
+        public bool BankStatementImportExists(DOFinBankStatementImport importLine) => Exists<DOFinBankStatementImport>(i => i.BankAccountID == importLine.BankAccountID
+            && i.TransactionDate == importLine.TransactionDate && i.Amount == importLine.Amount && i.Payee == importLine.Payee);
+
+        public void DeleteStatementImport(int importLineID) => Delete<DOFinBankStatementImport>(importLineID);
+
+        public DOFinBankStatementImportRule CreateBankStatementImportRule() => New<DOFinBankStatementImportRule>();
+
+        public int SaveBankStatementImportRule(DOFinBankStatementImportRule importRule)
+        {
+            Require(!string.IsNullOrWhiteSpace(importRule.MatchText) && ValidateStatementChildImportRule(importRule), "An import rule needs a text and a valid parent.");
+            return Save(importRule).FinBankStatementImportRuleID;
+        }
+
+        public void SaveBankStatementImportRules(List<DOFinBankStatementImportRule> importRules, int bankAccountID) => SaveChildren(importRules, "BankAccountID", bankAccountID);
+
+        public List<DOFinBankStatementImportRule> GetBankStatementImportRulesByParentRuleID(int parentRuleID, bool recursive)
+        {
+            var rules = List<DOFinBankStatementImportRule>(r => r.ParentRuleID == parentRuleID);
+            return recursive ? rules.Concat(rules.SelectMany(r => GetBankStatementImportRulesByParentRuleID(r.FinBankStatementImportRuleID, true))).ToList() : rules;
+        }
+
+        public List<DOFinBankStatementImportRule> GetBankStatementImportRulesByParentRuleIDAndBankAccountID(int parentRuleID, int bankAccountID, bool includeAll) =>
+            List<DOFinBankStatementImportRule>(r => r.ParentRuleID == parentRuleID && r.BankAccountID == bankAccountID && (r.IsActive || includeAll));
+
+        // A parent rule is another of the bank account, not under the rule.
+        public bool ValidateStatementChildImportRule(DOFinBankStatementImportRule importRule) => importRule.ParentRuleID <= 0
+            || Get<DOFinBankStatementImportRule>(importRule.ParentRuleID)?.BankAccountID == importRule.BankAccountID && importRule.ParentRuleID != importRule.FinBankStatementImportRuleID
+            && GetBankStatementImportRulesByParentRuleID(importRule.FinBankStatementImportRuleID, true).All(r => r.FinBankStatementImportRuleID != importRule.ParentRuleID);
+
+        private List<DOFinBankStatementTran> TransferLines(DateTime date, int sourceAccountID, int targetAccountID, decimal fromAmount, decimal toAmount, string reference, string notes) =>
+            new[] { Tuple.Create(sourceAccountID, targetAccountID, -fromAmount), Tuple.Create(targetAccountID, sourceAccountID, toAmount) }.Select(x =>
+                New<DOFinBankStatementTran>(t => { t.BankAccountID = x.Item1; t.FinAccountGLID = x.Item2; t.Amount = x.Item3; t.TransactionDate = date; t.Reference = reference; t.Payee = notes; })).ToList();
+
+        public void SaveFundsTransfer(DateTime transactionDate, int sourceAccountID, int targetAccountID, decimal fromAmount, decimal toAmount, string reference, string notes) =>
+            SaveBankStatementTrans(TransferLines(transactionDate, sourceAccountID, targetAccountID, fromAmount, toAmount, reference, notes));
+
+        public void PostFundsTransfer(DateTime transactionDate, int sourceAccountID, int targetAccountID, decimal fromAmount, decimal toAmount, string reference, string notes) =>
+            FundsTransfer(TransferLines(transactionDate, sourceAccountID, targetAccountID, fromAmount, toAmount, reference, notes));
+
+        // The ledger takes the amount of the side in the base currency.
+        public void FundsTransfer(List<DOFinBankStatementTran> statementLines) => Run(null, s =>
+        {
+            var posted = statementLines.FirstOrDefault(t => s.Get<DOFinAccountGL>(t.BankAccountID).CurrencyID == GetBaseCurrency().CurrencyID) ?? statementLines[0];
+            PostLines(new List<DOFinBankStatementTran> { posted }, s);
+            statementLines.ForEach(t => { t.AuditNumber = posted.AuditNumber; t.IsPosted = true; Save(t, s); });
+        });
 
         public DOFinDailyBanking CreateDailyBanking(DateTime transactionDate, int bankAccountID, int paymentMethodID, int paymentGroupID, int auditNumber, decimal amount, string description, string reference, string notes, string bankRef, string bankBranchRef, int customerID, int supplierID, string details2) => throw new NotImplementedException();
 
-        public DOFinPaymentReceiptPayee CreatePaymentReceiptPayee(bool isPayment, int bankAccountID) => throw new NotImplementedException();
-
-        public DOFinReprintReport CreateReprintReport() => throw new NotImplementedException();
-
-        public void DeleteStatementImport(int importLineID) => throw new NotImplementedException();
-
-        public void DoLockOutDateCheck(DOFinBankStatementTran line) => throw new NotImplementedException();
-
-        public void FundsTransfer(List<DOFinBankStatementTran> statementLines) => throw new NotImplementedException();
-
-        public List<DOFinAccountGL> GetAllBankAccounts() => throw new NotImplementedException();
-
-        public List<DOFinBankStatementTran> GetBankStatementByDateRange(DOFinAccountGL bankAccount, DateTime filterDateFrom, DateTime filterDateTo) => throw new NotImplementedException();
-
-        public List<DOFinBankStatementTran> GetBankStatementCurrent(DOFinAccountGL bankAccount) => throw new NotImplementedException();
-
-        public List<DOFinBankStatementTran> GetBankStatementCurrentByTransactionDateTo(DOFinAccountGL bankAccount, DateTime dateTo) => throw new NotImplementedException();
-
-        public List<DOFinBankStatementImportRule> GetBankStatementImportRulesByParentRuleID(int parentRuleID, bool recursive) => throw new NotImplementedException();
-
-        public List<DOFinBankStatementImportRule> GetBankStatementImportRulesByParentRuleIDAndBankAccountID(int parentRuleID, int bankAccountID, bool includeAll) => throw new NotImplementedException();
-
-        public List<DOFinBankStatementImport> GetBankStatementImports(int bankAccountID, bool isActive, bool isProcessed) => throw new NotImplementedException();
-
-        public List<DOFinBankStatementTran> GetBankStatementReversableTransactions(DOFinAccountGL bankAccount, DateTime filterDateFrom, DateTime filterDateTo) => throw new NotImplementedException();
-
-        public string GetBankWebsite(string bankAccountNumber) => throw new NotImplementedException();
-
         public List<DOFinDailyBanking> GetDailyBankings(int bankAccountID, int paymentGroupID) => throw new NotImplementedException();
-
-        public List<DOFinPaymentReceiptPayee> GetPaymentReceiptPayees(bool includePayments, bool includeReceipts) => throw new NotImplementedException();
-
-        public List<DOFinReprintReportTransactionAudit> GetReprintReportTransactionsByReprintReportID(int reprintReportID) => throw new NotImplementedException();
-
-        public List<DOFinReprintReport> GetReprintReports() => throw new NotImplementedException();
-
-        public void PostBankStatementTrans(List<DOFinBankStatementTran> statementTransactions) => throw new NotImplementedException();
-
-        public void PostCashbookPaymentReceipt(List<DOFinBankStatementTran> transactions, DOFinPaymentReceiptPayee payee) => throw new NotImplementedException();
-
-        public void PostFundsTransfer(DateTime transactionDate, int sourceAccountID, int targetAccountID, decimal fromAmount, decimal toAmount, string reference, string notes) => throw new NotImplementedException();
-
-        public void ReverseTransaction(DOFinBankStatementTran original) => throw new NotImplementedException();
-
-        public DOFinAccountBank SaveBankAccount(DOFinAccountBank account) => throw new NotImplementedException();
-
-        public void SaveBankStatementImport(DOFinBankStatementImport importLine) => throw new NotImplementedException();
-
-        public int SaveBankStatementImportRule(DOFinBankStatementImportRule importRule) => throw new NotImplementedException();
-
-        public void SaveBankStatementImportRules(List<DOFinBankStatementImportRule> importRules, int bankAccountID) => throw new NotImplementedException();
-
-        public void SaveBankStatementTrans(List<DOFinBankStatementTran> statementTransactions) => throw new NotImplementedException();
 
         public void SaveDailyBankings(List<DOFinDailyBanking> dbs) => throw new NotImplementedException();
 
-        public void SaveFundsTransfer(DateTime transactionDate, int sourceAccountID, int targetAccountID, decimal fromAmount, decimal toAmount, string reference, string notes) => throw new NotImplementedException();
+        public DOFinReprintReport CloseDailyBankings(DateTime closeDate, string bankRef, List<DOFinDailyBanking> bankings, DOFinAccountGL bankAccount) => throw new NotImplementedException();
 
-        public DOFinPaymentReceiptPayee SavePaymentReceiptPayee(DOFinPaymentReceiptPayee payee) => throw new NotImplementedException();
+        public DOFinPaymentReceiptPayee CreatePaymentReceiptPayee(bool isPayment, int bankAccountID) => New<DOFinPaymentReceiptPayee>(p => { p.IsPayment = isPayment; p.BankAccountID = bankAccountID; });
 
-        public void SaveReprintReport(DOFinReprintReport report) => throw new NotImplementedException();
+        public List<DOFinPaymentReceiptPayee> GetPaymentReceiptPayees(bool includePayments, bool includeReceipts) => List<DOFinPaymentReceiptPayee>(p => p.IsPayment ? includePayments : includeReceipts);
 
-        public bool ValidateBankAccountNumber(string bankAccountNumber, int countryID) => throw new NotImplementedException();
+        public DOFinPaymentReceiptPayee SavePaymentReceiptPayee(DOFinPaymentReceiptPayee payee) => ValidateUnique(payee, "PayeeName", false) ? Save(payee) : null;
 
-        public bool ValidateStatementChildImportRule(DOFinBankStatementImportRule importRule) => throw new NotImplementedException();
+        public void PostCashbookPaymentReceipt(List<DOFinBankStatementTran> transactions, DOFinPaymentReceiptPayee payee)
+        {
+            transactions.ForEach(t => { t.Payee = payee.PayeeName; t.Amount = payee.IsPayment ? -Math.Abs(t.Amount) : Math.Abs(t.Amount); t.FinAccountGLID = t.FinAccountGLID > 0 ? t.FinAccountGLID : payee.FinAccountGLID; });
+            PostLines(transactions);
+        }
+
+        public List<DOFinReprintReport> GetReprintReports() => List<DOFinReprintReport>();
+
+        public DOFinReprintReport CreateReprintReport() => New<DOFinReprintReport>(r => r.CreatedDate = DateTime.Now);
+
+        public void SaveReprintReport(DOFinReprintReport report) => Save(report);
+
+        public List<DOFinReprintReportTransactionAudit> GetReprintReportTransactionsByReprintReportID(int reprintReportID) =>
+            List<DOFinReprintReportTransactionAudit>(a => a.FinReprintReportID == reprintReportID);
+
+        #endregion
     }
 }

@@ -118,7 +118,6 @@ namespace Mellelix.DataObjects.Financials
         public int FinBankStatementTranID { get; set; }
         public int BankAccountID { get; set; }
         public int FinAccountGLID { get; set; }
-        public int TaxGroupID { get; set; }
         public DateTime TransactionDate { get; set; }
         public decimal Amount { get; set; }
         public string Payee { get; set; }
@@ -150,7 +149,6 @@ namespace Mellelix.DataObjects.Financials
         public int BankAccountID { get; set; }
         public string MatchText { get; set; }
         public int FinAccountGLID { get; set; }
-        public int TaxGroupID { get; set; }
         public bool IsActive { get; set; }
     }
 
@@ -181,7 +179,6 @@ namespace Mellelix.DataObjects.Financials
         public int BankAccountID { get; set; }
         public string PayeeName { get; set; }
         public int FinAccountGLID { get; set; }
-        public int TaxGroupID { get; set; }
     }
 
     public class DOFinReprintReport : DOBase
