@@ -380,6 +380,14 @@ namespace Mellelix.BRGeneral
             }
         }
 
+        protected static bool IsShown(bool isActive, bool includeActive, bool includeInactive) => isActive ? includeActive : includeInactive;
+
+        protected static bool InRange(string value, string from, string to) =>
+            (string.IsNullOrEmpty(from) || string.CompareOrdinal(value, from) >= 0) && (string.IsNullOrEmpty(to) || string.CompareOrdinal(value, to) <= 0);
+
+        // True when the filter is empty or one of the texts holds it.
+        protected static bool Matches(string filter, params string[] texts) => string.IsNullOrEmpty(filter) || texts.Any(t => t?.IndexOf(filter, StringComparison.OrdinalIgnoreCase) >= 0);
+
         protected static List<T> Page<T>(IEnumerable<T> items, int pageIndex, int pageSize, out long totalPageCount)
         {
             var list = items.ToList();

@@ -653,9 +653,6 @@ namespace Mellelix.BRGeneral
 
         public void DeleteProductPricingPromo(DOProductPricingPromo promo) => Delete<DOProductPricingPromo>(promo.ProductPricingPromoID);
 
-        private static bool InRange(string value, string from, string to) =>
-            (string.IsNullOrEmpty(from) || string.CompareOrdinal(value, from) >= 0) && (string.IsNullOrEmpty(to) || string.CompareOrdinal(value, to) <= 0);
-
         // The product promotions that every range given picks (an empty range picks all) move to the new dates.
         public void UpdatePromotionalDates(string productCodeFrom, string productCodeTo, string barcodeFrom, string barcodeTo, string productGroupFrom, string productGroupTo, string productSubGroupFrom, string productSubGroupTo, DateTime currentFromDateFrom, DateTime currentFromDateTo, DateTime currentToDateFrom, DateTime currentToDateTo, int productTypeID, int pricingLevelID, bool includeInactive, DateTime newDateFrom, DateTime newDateTo)
         {
@@ -750,11 +747,8 @@ namespace Mellelix.BRGeneral
             return copy;
         }
 
-        private static bool IsShown(bool isActive, bool includeActive, bool includeInactive) => isActive ? includeActive : includeInactive;
-
         private IEnumerable<DOProduct> FindProducts(bool includeActive, bool includeInactive, string filter) =>
-            List<DOProduct>().Where(p => IsShown(p.IsActive, includeActive, includeInactive) && (string.IsNullOrEmpty(filter)
-                || (p.ProductCode + " " + p.Description).IndexOf(filter, StringComparison.OrdinalIgnoreCase) >= 0)).OrderBy(p => p.ProductCode);
+            List<DOProduct>().Where(p => IsShown(p.IsActive, includeActive, includeInactive) && Matches(filter, p.ProductCode, p.Description)).OrderBy(p => p.ProductCode);
 
         public List<DOProductResult> SearchProducts(ProductGridViewDef gridDef, bool includeActive, bool includeInactive, string filter, int pageIndex, int pageSize, out long totalPageCount) =>
             Page(FindProducts(includeActive, includeInactive, filter).Select(p => new DOProductResult

@@ -83,20 +83,27 @@ namespace Mellelix.DataObjects.Customers
         public decimal Price { get; set; }
     }
 
-    public class DOCustomerInvoice : DOBase
+    // What an invoice and a quote share: the customer, the product transaction that holds the lines, and the contacts.
+    public abstract class DOCustomerDocument : DOBase
+    {
+        public int CustomerID { get; set; }
+        public int ProductTransactionID { get; set; }
+        public int ChargeToContactID { get; set; }
+        public int DeliverToContactID { get; set; }
+        public bool IsActive { get; set; }
+    }
+
+    public class DOCustomerInvoice : DOCustomerDocument
     {
         public int CustomerInvoiceID { get; set; }
-        public int CustomerID { get; set; }
         public string InvoiceNumber { get; set; }
         public string OrderNumber { get; set; }
         public DateTime InvoiceDate { get; set; }
-        public int ProductTransactionID { get; set; }
         public bool IsPosted { get; set; }
         public bool IsCreditNote { get; set; }
         public int AuditNumber { get; set; }
         public decimal TotalAmount { get; set; }
         public decimal TaxAmount { get; set; }
-        public bool IsActive { get; set; }
     }
 
     public class DOCustomerOpen : DOBase
@@ -119,16 +126,13 @@ namespace Mellelix.DataObjects.Customers
         public decimal Amount { get; set; }
     }
 
-    public class DOCustomerQuote : DOBase
+    public class DOCustomerQuote : DOCustomerDocument
     {
         public int CustomerQuoteID { get; set; }
-        public int CustomerID { get; set; }
         public string QuoteNumber { get; set; }
         public DateTime QuoteDate { get; set; }
         public DateTime ExpiryDate { get; set; }
         public int QuoteStatusID { get; set; }
-        public int ProductTransactionID { get; set; }
-        public bool IsActive { get; set; }
     }
 
     public class DOCustomerResult : DOBase

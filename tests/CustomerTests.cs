@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.ServiceModel;
+using Mellelix.CommonUtilities;
+using Mellelix.DataObjects.Customers;
+using Mellelix.DataObjects.Products;
+using Xunit;
+
+namespace Mellelix.BackEnd.Tests
+{
+    public class CustomerTests : ServerTest
+    {
+        private static DOCustomer Customer(string code) => Customers.SaveCustomer(new DOCustomer { CustomerID = int.MinValue, CustomerCode = code, IsActive = true });
+
+        // A pending invoice (or credit note) of two of the product at 50 plus GST, out of or back into the main location.
+        private static DOCustomerInvoice Invoice(DOCustomer customer, DOProduct product, bool creditNote = false)
+        {
+            var tran = Products.CreateProductTransaction(ProductTransactionType.Invoice);
+            tran.LocationFromID = tran.LocationToID = Products.GetProductLocationByDescription("Main").ProductLocationID;
+            var line = Products.CreateProductTransactionLine(0, product.ProductID);
+            line.Quantity = 2;
+            line.UnitPrice = 50;
+            line.TaxGroupID = Fin.GetTaxGroups(false).Single(g => g.GroupCode == "GST").FinTaxGroupID;
+            tran.Lines.Add(line);
+            var invoice = Customers.CreateCustomerInvoice();
+            invoice.CustomerID = customer.CustomerID;
+            invoice.IsCreditNote = creditNote;
+            return Customers.SaveCustomerInvoiceAtomic(invoice, tran, null, null);
+        }
+
+        [Fact]
+        public void CustomersAreUniqueAndFoundByRanges()
+        {
+            Customer("CU-1");
+            Assert.ThrowsAny<FaultException>(() => Customer("CU-1"));
+            long pages;
+            Assert.Single(Customers.GetCustomersPaged(true, false, "CU-1", 0, 10, out pages));
+            Assert.Single(Customers.GetCustomersByRanges(true, false, 0, 0, "CU-1", "CU-1", 0, 0, 0));
+        }
+
+        [Fact]
+        public void InvoicesArePostedOnceAndCreditNotesReverseThem()
+        {
+            var customer = Customer("CU-INV");
+            var product = Products.SaveProduct(new DOProduct { ProductID = int.MinValue, ProductCode = "CU-P", IsActive = true });
+            var credit = new List<int> { Invoice(customer, product, true).CustomerInvoiceID };
+            Customers.PostCustomerInvoicesAtomic(credit);
+            Assert.ThrowsAny<FaultException>(() => Customers.PostCustomerInvoicesAtomic(credit));
+            var invoice = Invoice(customer, product);
+            Assert.Equal(115m, invoice.TotalAmount);
+            Customers.PostCustomerInvoicesAtomic(new List<int> { invoice.CustomerInvoiceID });
+            Assert.Equal(0, Products.GetProductBalances(product).Sum(b => b.OnHand));
+            Assert.Equal(new[] { -115m, 115m }, Customers.GetCustomerAuditsByCustomerIDTransactionDate(customer.CustomerID, DateTime.Today, DateTime.Today).Select(a => a.Amount));
+            Assert.ThrowsAny<FaultException>(() => Customers.PurgeCustomer(customer));
+            var copy = Customers.DuplicateCustomerInvoice(invoice.CustomerInvoiceID, customer.CustomerID, true);
+            Customers.DeleteCustomerPendingInvoice(copy.CustomerInvoiceID);
+            Assert.Empty(Customers.GetCustomerInvoicesPendingByCustomerID(customer.CustomerID));
+        }
+    }
+}
