@@ -57,5 +57,34 @@ namespace Mellelix.BackEnd.Tests
             Customers.DeleteCustomerPendingInvoice(copy.CustomerInvoiceID);
             Assert.Empty(Customers.GetCustomerInvoicesPendingByCustomerID(customer.CustomerID));
         }
+
+        [Fact]
+        public void BackordersAreFilledIntoInvoicesOnceInStock()
+        {
+            var customer = Customer("CU-BO");
+            var product = Products.SaveProduct(new DOProduct { ProductID = int.MinValue, ProductCode = "CU-BOP", IsActive = true });
+            var line = Products.GetProductTransactionByID(Invoice(customer, product).ProductTransactionID).Lines[0];
+            Customers.SaveCustomerBackorderLine(new DOCustomerBackorder { CustomerBackorderID = int.MinValue, CustomerID = customer.CustomerID, Quantity = 2 }, line);
+            Func<List<DOCustomerBackorder>> fillable = () => Customers.GenerateFillableBackorders().Where(b => b.CustomerID == customer.CustomerID).ToList();
+            Assert.Empty(fillable());
+            Customers.PostCustomerInvoicesAtomic(new List<int> { Invoice(customer, product, true).CustomerInvoiceID });
+            Customers.GenerateInvoicesFromFilledBackorders(fillable(), DateTime.Today);
+            Assert.Equal(2, Customers.GetCustomerInvoicesPendingByCustomerID(customer.CustomerID).Count);
+            Assert.Empty(Customers.GetCustomerBackorderResults(customer.CustomerID, DateTime.MinValue, DateTime.MaxValue));
+        }
+
+        [Fact]
+        public void ReceiptsComeOffOpenItemsAndBalancesAge()
+        {
+            var customer = Customer("CU-RC");
+            var product = Products.SaveProduct(new DOProduct { ProductID = int.MinValue, ProductCode = "CU-RCP", IsActive = true });
+            Customers.PostCustomerInvoicesAtomic(new List<int> { Invoice(customer, product, true).CustomerInvoiceID, Invoice(customer, product).CustomerInvoiceID });
+            var invoice = Customers.GetCustomerPaymentsOutstanding(customer.CustomerID).Single(o => o.Amount > 0);
+            invoice.Payment = 115;
+            Customers.ReceiveCustomerPayments(new List<DOCustomerOpen> { invoice }, 10, customer, 0, DateTime.Today, Fin.GetGLAccountByCode("1100").FinAccountGLID);
+            Assert.Equal(new[] { -115m, -10m }, Customers.GetCustomerPaymentsOutstanding(customer.CustomerID).Select(o => o.Outstanding));
+            Assert.Equal(-125m, Customers.GetCustomerBalances(customer.CustomerID, DateTime.Today).Current);
+            Assert.Equal(-125m, Customers.GetCustomerBalanceByYear(customer.CustomerID, 0, DateTime.Today).ClosingBalance);
+        }
     }
 }

@@ -159,29 +159,145 @@ namespace Mellelix.BRGeneral
         public void PostCustomerInvoicesAtomic(List<int> invoiceIDs) =>
             Run(null, s => invoiceIDs.Select(id => Get<DOCustomerInvoice>(id, s)).ToList().ForEach(i => Post(i, new BRProducts().GetProductTransactionByID(i.ProductTransactionID), s)));
 
-        // Stock goes out (a credit note's comes back), the invoice stays outstanding under a new audit number, the ledger takes
-        // debtors, sales and tax, and the customer's audit row is written.
+        // Stock goes out (a credit note's comes back) and the invoice is posted to the customer: debtors, sales and tax.
         private DOCustomerInvoice Post(DOCustomerInvoice invoice, DOProductTransaction tran, ISession s)
         {
             Require(!IsPosted(invoice, s), "The invoice is already posted.");
             new BRProducts().PostTransaction(tran, s);
             var sign = invoice.IsCreditNote ? -1 : 1;
-            var financial = new BRFinancial();
-            Func<string, decimal, int, DOFinJournal> journal = (account, amount, taxGroupID) =>
-                financial.Journal(financial.GetControlAccount(account, s), sign * amount, invoice.InvoiceDate, FinJournalSource.Customer, invoice.InvoiceNumber, taxGroupID);
-            invoice.AuditNumber = financial.PostJournals(tran.Lines.SelectMany(l => new[] { journal("Sales", -Net(l), 0), journal("Tax", -Tax(l, invoice.InvoiceDate), l.TaxGroupID) })
-                .Concat(new[] { journal("Debtors", invoice.TotalAmount, 0) }).Where(j => j.Debit != j.Credit).ToList(), AuditNumType.Customer, s);
+            invoice.AuditNumber = PostToCustomer(invoice.CustomerID, invoice.InvoiceDate, "Invoice " + invoice.InvoiceNumber, sign * invoice.TotalAmount, sign * invoice.TotalAmount, s,
+                tran.Lines.SelectMany(l => new[] { Journal("Sales", -sign * Net(l), s), Journal("Tax", -sign * Tax(l, invoice.InvoiceDate), s, l.TaxGroupID) }).ToArray());
             invoice.IsPosted = true;
             Save(invoice, s);
-            Save(New<DOCustomerOpen>(o => { o.CustomerID = invoice.CustomerID; o.AuditNumber = invoice.AuditNumber; o.TransactionDate = invoice.InvoiceDate; o.Amount = o.Outstanding = sign * invoice.TotalAmount; }), s);
-            Save(New<DOCustomerAudit>(a => { a.CustomerID = invoice.CustomerID; a.AuditNumber = invoice.AuditNumber; a.TransactionDate = invoice.InvoiceDate; a.Description = "Invoice " + invoice.InvoiceNumber; a.Amount = sign * invoice.TotalAmount; }), s);
             return invoice;
+        }
+
+        private DOFinJournal Journal(string account, decimal amount, ISession s, int taxGroupID = 0) =>
+            new BRFinancial().Journal(new BRFinancial().GetControlAccount(account, s), amount, DateTime.Today, FinJournalSource.Customer, null, taxGroupID);
+
+        // Posts debtors (amount) against the journals under a new customer audit number, dated and described as given, and writes
+        // the customer's audit row and the open item of what stays open.
+        private int PostToCustomer(int customerID, DateTime date, string description, decimal amount, decimal open, ISession s, params DOFinJournal[] journals)
+        {
+            var all = journals.Concat(new[] { Journal("Debtors", amount, s) }).Where(j => j.Debit != j.Credit).ToList();
+            all.ForEach(j => { j.TransactionDate = j.EnteredDate = date; j.Description = description; });
+            var audit = new BRFinancial().PostJournals(all, AuditNumType.Customer, s);
+            if (open != 0)
+                Save(New<DOCustomerOpen>(o => { o.CustomerID = customerID; o.AuditNumber = audit; o.TransactionDate = date; o.Amount = o.Outstanding = open; }), s);
+            Save(New<DOCustomerAudit>(a => { a.CustomerID = customerID; a.AuditNumber = audit; a.TransactionDate = date; a.Description = description; a.Amount = amount; }), s);
+            return audit;
         }
 
         public List<DOCustomerAudit> GetCustomerAuditsByCustomerIDTransactionDate(int customerID, DateTime dateFrom, DateTime dateTo) =>
             List<DOCustomerAudit>(a => a.CustomerID == customerID && a.TransactionDate >= dateFrom && a.TransactionDate <= dateTo);
 
         #endregion
+
+        #region Backorders, receipts and balances
+
+        public void SaveCustomerBackorderLine(DOCustomerBackorder backOrder, DOProductTransactionLine line)
+        {
+            backOrder.ProductTransactionLineID = line.ProductTransactionLineID;
+            backOrder.ProductID = line.ProductID;
+            backOrder.BackorderDate = backOrder.CustomerBackorderID > 0 ? backOrder.BackorderDate : DateTime.Today;
+            Save(backOrder);
+        }
+
+        public List<DOCustomerBackorderResult> GetCustomerBackorderResults(int customerID, DateTime dateFrom, DateTime dateTo, bool includeHeld, bool includeUnheld, BackorderOrderBy backorderOrderBy, OrderByDirection orderByDirection) =>
+            List<DOCustomerBackorder>(b => (customerID <= 0 || b.CustomerID == customerID) && b.BackorderDate >= dateFrom && b.BackorderDate <= dateTo).Where(b => IsShown(b.IsHeld, includeHeld, includeUnheld))
+                .Select(b => new DOCustomerBackorderResult
+                {
+                    CustomerBackorderID = b.CustomerBackorderID, CustomerID = b.CustomerID, CustomerName = Get<DOCustomer>(b.CustomerID).CustomerName, ProductCode = Get<DOProduct>(b.ProductID).ProductCode, Quantity = b.Quantity, IsHeld = b.IsHeld
+                }).ToList();
+
+        public DOCustomerBackorder GetCustomerBackorderByBackorderID(int backorderID) => Get<DOCustomerBackorder>(backorderID);
+
+        public void DeleteCustomerBackorderLines(List<int> backorderLineList) => Run(null, s => backorderLineList.ForEach(id => Delete<DOCustomerBackorder>(id, s)));
+
+        public void HoldUnholdBackorderLines(List<int> transactionLineIDList, bool holdLine) =>
+            Run(null, s => s.Query<DOCustomerBackorder>().Where(b => transactionLineIDList.Contains(b.ProductTransactionLineID)).ToList().ForEach(b => b.IsHeld = holdLine));
+
+        public List<DOCustomerBackorder> GenerateFillableBackorders() =>
+            List<DOCustomerBackorder>(b => !b.IsHeld).Where(b => List<DOProductStock>(x => x.ProductID == b.ProductID).Sum(x => x.OnHand) >= b.Quantity).ToList();
+
+        // A pending invoice a customer, with the lines as they were but the quantities backordered.
+        public void GenerateInvoicesFromFilledBackorders(List<DOCustomerBackorder> backorders, DateTime invoiceDate) => Run(null, s =>
+        {
+            var products = new BRProducts();
+            foreach (var group in backorders.GroupBy(b => b.CustomerID))
+            {
+                var tran = products.CreateProductTransaction(ProductTransactionType.Invoice);
+                tran.Lines = group.Select(b => { var l = Duplicate(products.GetProductTransactionLineByLineID(b.ProductTransactionLineID)); l.Quantity = b.Quantity; return l; }).ToList();
+                tran.LocationFromID = products.GetProductTransactionByID(tran.Lines[0].ProductTransactionID).LocationFromID;
+                var invoice = CreateCustomerInvoice();
+                invoice.CustomerID = group.Key;
+                invoice.InvoiceDate = tran.TransactionDate = invoiceDate;
+                SaveCustomerInvoiceAtomic(invoice, tran, null, null);
+                group.ToList().ForEach(b => Delete<DOCustomerBackorder>(b.CustomerBackorderID, s));
+            }
+        });
+
+        public List<DOCustomerOpen> GetCustomerPaymentsOutstanding(int customerID) => List<DOCustomerOpen>(o => o.CustomerID == customerID && o.Outstanding != 0);
+
+        public DOCustomerOpen GetCustomerPaymentOutstandingByAuditNumber(int customerID, int auditNumber) => First<DOCustomerOpen>(o => o.CustomerID == customerID && o.AuditNumber == auditNumber);
+
+        public List<DOCustomerOpen> GetCustomerOutstandingByCustomerIDTransactionDate(int customerID, DateTime dateFrom, DateTime dateTo) =>
+            GetCustomerPaymentsOutstanding(customerID).Where(o => o.TransactionDate >= dateFrom && o.TransactionDate <= dateTo).ToList();
+
+        public void SaveCustomerPayments(List<DOCustomerOpen> payments) => Run(null, s => payments.ForEach(p => s.Get<DOCustomerOpen>(p.CustomerOpenID).Payment = p.Payment));
+
+        // The unallocated rest stays open as a credit; the cashbook keeps the receipt for the bank reconciliation.
+        public void ReceiveCustomerPayments(List<DOCustomerOpen> payments, decimal unAllocatedPayment, DOCustomer customer, int paymentMethod, DateTime paymentDate, int finAccountID, int auditNum, string bankRecPayee, string reference) => Run(null, s =>
+        {
+            var total = payments.Sum(p => p.Payment) + unAllocatedPayment;
+            var audit = PostToCustomer(customer.CustomerID, paymentDate, "Receipt " + reference, -total, -unAllocatedPayment, s,
+                new BRFinancial().Journal(new DOFinAccountGL { FinAccountGLID = finAccountID }, total, paymentDate, FinJournalSource.Customer, null));
+            payments.ForEach(p => { var open = s.Get<DOCustomerOpen>(p.CustomerOpenID); open.Outstanding -= p.Payment; open.Payment = 0; });
+            Save(New<DOFinBankStatementTran>(t =>
+            {
+                t.BankAccountID = finAccountID; t.TransactionDate = paymentDate; t.Amount = total; t.Payee = bankRecPayee; t.Reference = reference; t.AuditNumber = audit; t.IsPosted = true;
+            }), s);
+        });
+
+        public DOCustomerBalance GetCustomerBalanceByYear(int customerID, int branchID, DateTime balanceForYear, ISession session)
+        {
+            var audits = List<DOCustomerAudit>(a => a.CustomerID == customerID && a.TransactionDate < balanceForYear.AddYears(1), session);
+            var opening = audits.Where(a => a.TransactionDate < balanceForYear).Sum(a => a.Amount);
+            return new DOCustomerBalance { CustomerID = customerID, OpeningBalance = opening, Movement = audits.Sum(a => a.Amount) - opening, ClosingBalance = audits.Sum(a => a.Amount) };
+        }
+
+        // Outstanding by age: under 30 days, 30 to 59, 60 to 89, 90 or more.
+        public DOCustomerBalances GetCustomerBalances(int customerID, DateTime currentDate)
+        {
+            var open = GetCustomerPaymentsOutstanding(customerID);
+            Func<int, int, decimal> aged = (from, to) => open.Where(o => (currentDate - o.TransactionDate).TotalDays >= from && (currentDate - o.TransactionDate).TotalDays < to).Sum(o => o.Outstanding);
+            return new DOCustomerBalances
+            {
+                CustomerID = customerID, Current = aged(int.MinValue, 30), Days30 = aged(30, 60), Days60 = aged(60, 90), Days90Plus = aged(90, int.MaxValue), Total = open.Sum(o => o.Outstanding)
+            };
+        }
+
+        #endregion
+
+        public DOCustomerBudget GetCustomerBudget(DateTime financialYear, int customerID) => throw new NotImplementedException();
+
+        public DOCustomerBudget CreateCustomerBudget(DateTime financialYear, int customerID) => throw new NotImplementedException();
+
+        public void SaveCustomerBudget(DOCustomerBudget budget) => throw new NotImplementedException();
+
+        public void PostCustomerAdjustmentAtomic(int taxGroupID, int finAccountID, DateTime transactionDate, decimal totalAmount, decimal taxAmount, DOCustomer customer, string details, string reference) => throw new NotImplementedException();
+
+        public void PostCustomerFinanceChargesAtomic(DateTime transactionDate, Dictionary<int, decimal> customers, string details) => throw new NotImplementedException();
+
+        public void PostCustomerMatchInvoiceCreditNoteAtomic(List<DOCustomerOpen> matches) => throw new NotImplementedException();
+
+        public List<DOCustomer> GetCustomerLabels(IList<DOReportParameter> parameters) => throw new NotImplementedException();
+
+        public void SaveCustomerLabels(IList<DOCustomer> customers) => throw new NotImplementedException();
+
+        public string EmailCustomerInvoice(DOCustomerInvoice invoice) => throw new NotImplementedException();
+
+        public string EmailCustomerReceipt(DOReport report, DOCustomerOpen customerOpen) => throw new NotImplementedException();
 
         public DOCustomerQuote CreateCustomerQuote() => throw new NotImplementedException();
 
@@ -220,54 +336,6 @@ namespace Mellelix.BRGeneral
         public List<DOCustomerProduct> GetCustomerProducts(int customerID) => throw new NotImplementedException();
 
         public List<DOCustomerProduct> GetCustomerProductsPaged(int customerID, DateTime dateFrom, DateTime dateTo, string filter, int pageIndex, int pageSize, out long totalPageCount) => throw new NotImplementedException();
-
-        public DOCustomerBudget CreateCustomerBudget(DateTime financialYear, int customerID) => throw new NotImplementedException();
-
-        public void DeleteCustomerBackorderLines(List<int> backorderLineList) => throw new NotImplementedException();
-
-        public string EmailCustomerInvoice(DOCustomerInvoice invoice) => throw new NotImplementedException();
-
-        public string EmailCustomerReceipt(DOReport report, DOCustomerOpen customerOpen) => throw new NotImplementedException();
-
-        public List<DOCustomerBackorder> GenerateFillableBackorders() => throw new NotImplementedException();
-
-        public void GenerateInvoicesFromFilledBackorders(List<DOCustomerBackorder> backorders, DateTime invoiceDate) => throw new NotImplementedException();
-
-        public DOCustomerBackorder GetCustomerBackorderByBackorderID(int backorderID) => throw new NotImplementedException();
-
-        public List<DOCustomerBackorderResult> GetCustomerBackorderResults(int customerID, DateTime dateFrom, DateTime dateTo, bool includeHeld, bool includeUnheld, BackorderOrderBy backorderOrderBy, OrderByDirection orderByDirection) => throw new NotImplementedException();
-
-        public DOCustomerBalance GetCustomerBalanceByYear(int customerID, int branchID, DateTime balanceForYear, ISession session) => throw new NotImplementedException();
-
-        public DOCustomerBalances GetCustomerBalances(int customerID, DateTime currentDate) => throw new NotImplementedException();
-
-        public DOCustomerBudget GetCustomerBudget(DateTime financialYear, int customerID) => throw new NotImplementedException();
-
-        public List<DOCustomer> GetCustomerLabels(IList<DOReportParameter> parameters) => throw new NotImplementedException();
-
-        public List<DOCustomerOpen> GetCustomerOutstandingByCustomerIDTransactionDate(int customerID, DateTime dateFrom, DateTime dateTo) => throw new NotImplementedException();
-
-        public DOCustomerOpen GetCustomerPaymentOutstandingByAuditNumber(int customerID, int auditNumber) => throw new NotImplementedException();
-
-        public List<DOCustomerOpen> GetCustomerPaymentsOutstanding(int customerID) => throw new NotImplementedException();
-
-        public void HoldUnholdBackorderLines(List<int> transactionLineIDList, bool holdLine) => throw new NotImplementedException();
-
-        public void PostCustomerAdjustmentAtomic(int taxGroupID, int finAccountID, DateTime transactionDate, decimal totalAmount, decimal taxAmount, DOCustomer customer, string details, string reference) => throw new NotImplementedException();
-
-        public void PostCustomerFinanceChargesAtomic(DateTime transactionDate, Dictionary<int, decimal> customers, string details) => throw new NotImplementedException();
-
-        public void PostCustomerMatchInvoiceCreditNoteAtomic(List<DOCustomerOpen> matches) => throw new NotImplementedException();
-
-        public void ReceiveCustomerPayments(List<DOCustomerOpen> payments, decimal unAllocatedPayment, DOCustomer customer, int paymentMethod, DateTime paymentDate, int finAccountID, int auditNum, string bankRecPayee, string reference) => throw new NotImplementedException();
-
-        public void SaveCustomerBackorderLine(DOCustomerBackorder backOrder, DOProductTransactionLine line) => throw new NotImplementedException();
-
-        public void SaveCustomerBudget(DOCustomerBudget budget) => throw new NotImplementedException();
-
-        public void SaveCustomerLabels(IList<DOCustomer> customers) => throw new NotImplementedException();
-
-        public void SaveCustomerPayments(List<DOCustomerOpen> payments) => throw new NotImplementedException();
 
     }
 }

@@ -36,6 +36,7 @@ namespace Mellelix.DataObjects.Customers
         public int ProductTransactionLineID { get; set; }
         public int ProductID { get; set; }
         public double Quantity { get; set; }
+        public DateTime BackorderDate { get; set; }
         public bool IsHeld { get; set; }
     }
 
