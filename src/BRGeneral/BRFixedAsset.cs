@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Mellelix.CommonUtilities;
 using Mellelix.DataObjects;
 using Mellelix.DataObjects.FixedAsset;
@@ -11,27 +12,165 @@ namespace Mellelix.BRGeneral
 {
     public class BRFixedAsset : BRBase
     {
+        #region Types and locations
+
+        private void Purge<T>(T item, string use) where T : DOBase
+        {
+            Require(!IsUsed(use, GetID(item)), "Assets use the " + typeof(T).Name.Substring(12).ToLower() + ".");
+            Delete<T>(GetID(item));
+        }
+
+        public DOFixedAssetType CreateFixedAssetType() => New<DOFixedAssetType>();
+
+        public DOFixedAssetType SaveFixedAssetType(DOFixedAssetType assetType, bool suppressExceptions) => ValidateUnique(assetType, "Description", suppressExceptions) ? Save(assetType) : null;
+
+        public void SaveFixedAssetTypes(List<DOFixedAssetType> types) => Run(null, s => types.ForEach(t => SaveFixedAssetType(t, false)));
+
+        public List<DOFixedAssetType> GetFixedAssetTypesLite(bool includeInactive) => List<DOFixedAssetType>(t => t.IsActive || includeInactive);
+
+        public List<DOFixedAssetType> GetFixedAssetTypesFull(bool includeInactive) => GetFixedAssetTypesLite(includeInactive);
+
+        public DOFixedAssetType GetFixedAssetTypeByID(int typeID, bool basicOnly) => Get<DOFixedAssetType>(typeID);
+
+        public bool IsFixedAssetTypeDescriptionUnique(string description, int fixedAssetTypeID) => IsUnique<DOFixedAssetType>("Description", description, fixedAssetTypeID);
+
+        public void PurgeFixedAssetType(DOFixedAssetType fixedAssetType) => Purge(fixedAssetType, "DOFixedAsset.FixedAssetTypeID");
+
+        public DOFixedAssetLocation CreateFixedAssetLocation() => New<DOFixedAssetLocation>();
+
+        public DOFixedAssetLocation SaveFixedAssetLocation(DOFixedAssetLocation assetLocation) => ValidateUnique(assetLocation, "Description", false) ? Save(assetLocation) : null;
+
+        public void SaveFixedAssetLocations(List<DOFixedAssetLocation> locs) => Run(null, s => locs.ForEach(l => SaveFixedAssetLocation(l)));
+
+        public List<DOFixedAssetLocation> GetFixedAssetLocationsLite(bool includeInactive) => List<DOFixedAssetLocation>(l => l.IsActive || includeInactive);
+
+        public List<DOFixedAssetLocation> GetFixedAssetLocationsFull(bool includeInactive) => GetFixedAssetLocationsLite(includeInactive);
+
+        public bool IsFixedAssetLocationDescriptionUnique(string description, int fixedAssetLocationID) => IsUnique<DOFixedAssetLocation>("Description", description, fixedAssetLocationID);
+
+        public void PurgeFixedAssetLocation(DOFixedAssetLocation fixedAssetLocation) => Purge(fixedAssetLocation, "DOFixedAsset.FixedAssetLocationID");
+
+        public List<DOFixedAssetTypeLoc> GetFixedAssetTypeLocations(int typeID) => List<DOFixedAssetTypeLoc>(l => l.FixedAssetTypeID == typeID);
+
+        public DOFixedAssetTypeLoc SaveFixedAssetTypeLocation(DOFixedAssetTypeLoc typeLoc) => Save(typeLoc);
+
+        #endregion
+
+        #region Assets
+
+        public DOFixedAsset CreateFixedAsset() => New<DOFixedAsset>(a => a.PurchaseDate = DateTime.Today);
+
+        public DOFixedAsset SaveFixedAsset(DOFixedAsset asset, bool recalculateDepreciation)
+        {
+            ValidateUnique(asset, "AssetCode", false);
+            if (recalculateDepreciation)
+                asset.BookValue = asset.PurchaseValue - (asset.AccumulatedDepn = Depreciated(asset.FixedAssetID, 0, DateTime.MaxValue));
+            return Save(asset);
+        }
+
+        public DOFixedAsset GetFixedAssetByAssetCode(string code) => First<DOFixedAsset>(a => a.AssetCode == code);
+
+        public bool IsAssetCodeUnique(string assetCode) => !Exists<DOFixedAsset>(a => a.AssetCode == assetCode);
+
+        public List<DOFixedAssetResult> SearchFixedAssets(FixedAssetGridViewDef viewDef, bool includeActive, bool includeInactive, bool includeSold) =>
+            List<DOFixedAsset>(a => !a.IsSold || includeSold).Where(a => IsShown(a.IsActive, includeActive, includeInactive)).OrderBy(a => a.AssetCode)
+                .Select(a => new DOFixedAssetResult { FixedAssetID = a.FixedAssetID, AssetCode = a.AssetCode, Description = a.Description, BookValue = a.BookValue, IsActive = a.IsActive, IsSold = a.IsSold }).ToList();
+
+        // The assets counted by type.
+        public List<DOFixedAssetGroup> GetFixedAssetGroups() =>
+            List<DOFixedAsset>().GroupBy(a => a.FixedAssetTypeID).Select(g => new DOFixedAssetGroup { GroupID = g.Key, Description = Get<DOFixedAssetType>(g.Key)?.Description, AssetCount = g.Count() }).ToList();
+
+        // An unsaved copy without code or history.
+        public DOFixedAsset DuplicateFixedAssetByAssetCode(string assetCode, bool shallow)
+        {
+            var copy = Duplicate(GetFixedAssetByAssetCode(assetCode));
+            copy.AssetCode = null;
+            copy.IsSold = false;
+            copy.AccumulatedDepn = 0;
+            copy.BookValue = copy.PurchaseValue;
+            return copy;
+        }
+
+        public void DeleteFixedAsset(int fixedAssetID)
+        {
+            Require(!IsUsed("DOFixedAssetTransaction.FixedAssetID", fixedAssetID), "The asset has transactions.");
+            Delete<DOFixedAsset>(fixedAssetID);
+        }
+
+        public List<DOFixedAsset> GetFixedAssets(int departmentID, string assetCodeFrom, string assetCodeTo, int typeID, int locationID) =>
+            List<DOFixedAsset>(a => (departmentID <= 0 || a.DepartmentID == departmentID) && (typeID <= 0 || a.FixedAssetTypeID == typeID) && (locationID <= 0 || a.FixedAssetLocationID == locationID))
+                .Where(a => InRange(a.AssetCode, assetCodeFrom, assetCodeTo)).ToList();
+
+        public void SwapDepartments(int sourceDepartmentID, string assetCodeFrom, string assetCodeTo, int typeID, int locationID, int destinationDepartmentID) =>
+            Run(null, s => GetFixedAssets(sourceDepartmentID, assetCodeFrom, assetCodeTo, typeID, locationID).ForEach(a => s.Get<DOFixedAsset>(a.FixedAssetID).DepartmentID = destinationDepartmentID));
+
+        #endregion
+
+        #region Depreciation
+
+        public List<DOLookupExternal> GetDepreciations() => new BRLookup().GetLookupExternals(LookupExternal.Depreciation);
+
+        public bool CheckDepreciationNameUnique(string description) => !GetDepreciations().Any(d => d.Description == description);
+
+        public DOLookupExternal SaveDepreciation(DOLookupExternal dep, bool removeTransactions) => Run(null, s =>
+        {
+            if (removeTransactions)
+                s.Query<DOFixedAssetTransaction>().Where(t => t.DepreciationID == dep.LookupExternalID).ToList().ForEach(s.Delete);
+            return new BRLookup().SaveLookupExternal(dep, LookupExternal.Depreciation);
+        });
+
+        private double Depreciated(int assetID, int depreciationID, DateTime asAtDate, ISession session = null) =>
+            List<DOFixedAssetTransaction>(t => t.FixedAssetID == assetID && t.DepreciationID == depreciationID && t.TransactionType == "Depreciation" && t.TransactionDate <= asAtDate, session).Sum(t => t.Amount);
+
+        // A month's depreciation (to its last day) of every active asset in each book (0 is the asset's own), once a month only:
+        // by its type's rate a year, of the purchase value (straight line) or of the book value (diminishing value).
+        public void ProcessDepreciation(DateTime monthToProcess, ISession session) => Run(session, s =>
+        {
+            var end = new DateTime(monthToProcess.Year, monthToProcess.Month, 1).AddMonths(1).AddDays(-1);
+            foreach (var asset in s.Query<DOFixedAsset>().Where(a => a.IsActive && !a.IsSold && a.PurchaseDate <= end).ToList())
+                foreach (var book in new[] { 0 }.Concat(GetDepreciations().Select(d => d.LookupExternalID)))
+                {
+                    var type = s.Get<DOFixedAssetType>(asset.FixedAssetTypeID);
+                    var value = CalculateBookValue(asset.FixedAssetID, book, s, end);
+                    var amount = Math.Min(value.BookValue, Math.Round((type.DiminishingValue ? value.BookValue : value.Cost) * type.DepreciationRate / 1200, 2));
+                    if (amount <= 0 || Exists<DOFixedAssetTransaction>(t => t.FixedAssetID == asset.FixedAssetID && t.DepreciationID == book && t.TransactionType == "Depreciation" && t.TransactionDate == end, s))
+                        continue;
+                    Save(New<DOFixedAssetTransaction>(t => { t.FixedAssetID = asset.FixedAssetID; t.DepreciationID = book; t.TransactionDate = end; t.TransactionType = "Depreciation"; t.Amount = amount; }), s);
+                    if (book == 0)
+                        asset.BookValue = asset.PurchaseValue - (asset.AccumulatedDepn += amount);
+                }
+        });
+
+        // The purchase value, the depreciation to the date (all of it at the minimum date) and what is left.
+        public DOFixedAssetBookValue CalculateBookValue(int assetID, int lookupDepreciationID, ISession session, DateTime asAtDate)
+        {
+            var cost = Get<DOFixedAsset>(assetID, session).PurchaseValue;
+            var depreciated = Depreciated(assetID, lookupDepreciationID, asAtDate == GlobalConstants.MinimumDate ? DateTime.MaxValue : asAtDate, session);
+            return new DOFixedAssetBookValue { FixedAssetID = assetID, DepreciationID = lookupDepreciationID, Cost = cost, AccumulatedDepn = depreciated, BookValue = cost - depreciated };
+        }
+
+        public List<DOFixedAssetTransaction> GetFixedAssetTransactions(int assetID, int lookupDepreciationID, DateTime startDate, DateTime endDate) =>
+            List<DOFixedAssetTransaction>(t => t.FixedAssetID == assetID && t.DepreciationID == lookupDepreciationID && t.TransactionDate >= startDate && t.TransactionDate <= endDate);
+
+        public void UpdateFixedAssetBookValueAll() => Run(null, s => s.Query<DOFixedAsset>().ToList().ForEach(a => SaveFixedAsset(a, true)));
+
+        public void UpdateFixedAssetAccumulatedDepn() => UpdateFixedAssetBookValueAll();
+
+        public void ReverseAndDeleteTransactions(DOFixedAssetTransaction tran) => Run(null, s =>
+        {
+            Delete<DOFixedAssetTransaction>(tran.FixedAssetTransactionID, s);
+            SaveFixedAsset(s.Get<DOFixedAsset>(tran.FixedAssetID), true);
+        });
+
+        #endregion
+
         public DOFixedAsset AdjustFixedAssetValue(DOFixedAsset asset) => throw new NotImplementedException();
 
-        public DOFixedAssetBookValue CalculateBookValue(int assetID, int lookupDepreciationID, ISession session, DateTime asAtDate) => throw new NotImplementedException();
-
         public DOFixedAssetSaleValue CalculateSaleValue(int assetID, double saleValue, DateTime sellDate) => throw new NotImplementedException();
-
-        public bool CheckDepreciationNameUnique(string description) => throw new NotImplementedException();
-
-        public DOFixedAsset CreateFixedAsset() => throw new NotImplementedException();
-
-        public DOFixedAssetLocation CreateFixedAssetLocation() => throw new NotImplementedException();
 
         public DOFixedAssetReconciliation CreateFixedAssetReconciliation(bool isSingle) => throw new NotImplementedException();
 
         public DOFixedAssetSaleValue CreateFixedAssetSaleValue() => throw new NotImplementedException();
-
-        public DOFixedAssetType CreateFixedAssetType() => throw new NotImplementedException();
-
-        public void DeleteFixedAsset(int fixedAssetID) => throw new NotImplementedException();
-
-        public DOFixedAsset DuplicateFixedAssetByAssetCode(string assetCode, bool shallow) => throw new NotImplementedException();
 
         public string ExportJournals(JournalExportTypes exportType, int exportID) => throw new NotImplementedException();
 
@@ -39,35 +178,13 @@ namespace Mellelix.BRGeneral
 
         public DOFixedAssetReconciliation GetCurrentReconciliation() => throw new NotImplementedException();
 
-        public List<DOLookupExternal> GetDepreciations() => throw new NotImplementedException();
-
         public List<DOFixedAssetRecUser> GetEnrolledRecUsers(DOFixedAssetReconciliation rec) => throw new NotImplementedException();
-
-        public DOFixedAsset GetFixedAssetByAssetCode(string code) => throw new NotImplementedException();
 
         public DOFixedAssetGLCode GetFixedAssetGLCodes(DOFixedAsset asset, ISession session, bool suppressExceptions) => throw new NotImplementedException();
 
         public DOFixedAssetGLCode GetFixedAssetGLCodesByType(DOFixedAssetType type) => throw new NotImplementedException();
 
-        public List<DOFixedAssetGroup> GetFixedAssetGroups() => throw new NotImplementedException();
-
         public List<DOFixedAsset> GetFixedAssetLabels(IList<DOReportParameter> parameters) => throw new NotImplementedException();
-
-        public List<DOFixedAssetLocation> GetFixedAssetLocationsFull(bool includeInactive) => throw new NotImplementedException();
-
-        public List<DOFixedAssetLocation> GetFixedAssetLocationsLite(bool includeInactive) => throw new NotImplementedException();
-
-        public List<DOFixedAssetTransaction> GetFixedAssetTransactions(int assetID, int lookupDepreciationID, DateTime startDate, DateTime endDate) => throw new NotImplementedException();
-
-        public DOFixedAssetType GetFixedAssetTypeByID(int typeID, bool basicOnly) => throw new NotImplementedException();
-
-        public List<DOFixedAssetTypeLoc> GetFixedAssetTypeLocations(int typeID) => throw new NotImplementedException();
-
-        public List<DOFixedAssetType> GetFixedAssetTypesFull(bool includeInactive) => throw new NotImplementedException();
-
-        public List<DOFixedAssetType> GetFixedAssetTypesLite(bool includeInactive) => throw new NotImplementedException();
-
-        public List<DOFixedAsset> GetFixedAssets(int departmentID, string assetCodeFrom, string assetCodeTo, int typeID, int locationID) => throw new NotImplementedException();
 
         public List<DOFixedAssetJournalExport> GetJournalExports() => throw new NotImplementedException();
 
@@ -79,18 +196,6 @@ namespace Mellelix.BRGeneral
 
         public void IncreaseAssetValue(int assetID, double value, DateTime purchaseDate, string note, string assetCode) => throw new NotImplementedException();
 
-        public bool IsAssetCodeUnique(string assetCode) => throw new NotImplementedException();
-
-        public bool IsFixedAssetLocationDescriptionUnique(string description, int fixedAssetLocationID) => throw new NotImplementedException();
-
-        public bool IsFixedAssetTypeDescriptionUnique(string description, int fixedAssetTypeID) => throw new NotImplementedException();
-
-        public void ProcessDepreciation(DateTime monthToProcess, ISession session) => throw new NotImplementedException();
-
-        public void PurgeFixedAssetLocation(DOFixedAssetLocation fixedAssetLocation) => throw new NotImplementedException();
-
-        public void PurgeFixedAssetType(DOFixedAssetType fixedAssetType) => throw new NotImplementedException();
-
         public void ReconciliationCancel(DOFixedAssetReconciliation rec, DOFixedAssetRecUser recUser) => throw new NotImplementedException();
 
         public void ReconciliationCommit(DOFixedAssetReconciliation rec, List<DOFixedAsset> assetsToWriteOff) => throw new NotImplementedException();
@@ -99,25 +204,9 @@ namespace Mellelix.BRGeneral
 
         public void ReconciliationRemoveUser(DOFixedAssetRecUser recUser) => throw new NotImplementedException();
 
-        public void ReverseAndDeleteTransactions(DOFixedAssetTransaction tran) => throw new NotImplementedException();
-
         public void ReverseAssetSale(int fixedAssetID) => throw new NotImplementedException();
 
-        public DOLookupExternal SaveDepreciation(DOLookupExternal dep, bool removeTransactions) => throw new NotImplementedException();
-
-        public DOFixedAsset SaveFixedAsset(DOFixedAsset asset, bool recalculateDepreciation) => throw new NotImplementedException();
-
         public void SaveFixedAssetLabels(IList<DOFixedAsset> assets) => throw new NotImplementedException();
-
-        public DOFixedAssetLocation SaveFixedAssetLocation(DOFixedAssetLocation assetLocation) => throw new NotImplementedException();
-
-        public void SaveFixedAssetLocations(List<DOFixedAssetLocation> locs) => throw new NotImplementedException();
-
-        public DOFixedAssetType SaveFixedAssetType(DOFixedAssetType assetType, bool suppressExceptions) => throw new NotImplementedException();
-
-        public DOFixedAssetTypeLoc SaveFixedAssetTypeLocation(DOFixedAssetTypeLoc typeLoc) => throw new NotImplementedException();
-
-        public void SaveFixedAssetTypes(List<DOFixedAssetType> types) => throw new NotImplementedException();
 
         public DOFixedAssetReconciliation SaveReconciliation(DOFixedAssetReconciliation rec) => throw new NotImplementedException();
 
@@ -125,17 +214,9 @@ namespace Mellelix.BRGeneral
 
         public DOFixedAssetRecUser SaveReconciliationUser(DOFixedAssetRecUser recUser) => throw new NotImplementedException();
 
-        public List<DOFixedAssetResult> SearchFixedAssets(FixedAssetGridViewDef viewDef, bool includeActive, bool includeInactive, bool includeSold) => throw new NotImplementedException();
-
         public void SellFixedAsset(int assetID, DOFixedAssetSaleValue sv, string notes) => throw new NotImplementedException();
 
-        public void SwapDepartments(int sourceDepartmentID, string assetCodeFrom, string assetCodeTo, int typeID, int locationID, int destinationDepartmentID) => throw new NotImplementedException();
-
         public DOFixedAssetRecAsset TransferRecAssetToLoc(string assetCode, DOFixedAssetLocation transferToLoc, DOFixedAssetReconciliation rec) => throw new NotImplementedException();
-
-        public void UpdateFixedAssetAccumulatedDepn() => throw new NotImplementedException();
-
-        public void UpdateFixedAssetBookValueAll() => throw new NotImplementedException();
 
         public bool ValidateAdjustFixedAsset(DOApplicationSettingContext appContext, bool supressExceptions, DOFixedAsset asset) => throw new NotImplementedException();
 
