@@ -5,6 +5,7 @@ using Mellelix.BFProxy;
 using Mellelix.CommonUtilities;
 using Mellelix.DataObjects;
 using Mellelix.DataObjects.FixedAsset;
+using Mellelix.DataObjects.Staff;
 using Xunit;
 
 namespace Mellelix.BackEnd.Tests
@@ -55,6 +56,22 @@ namespace Mellelix.BackEnd.Tests
             Assert.Equal(1188, Assets.GetFixedAssetByAssetCode("FA-2").BookValue);
             Assets.SaveDepreciation(book, true);
             Assert.Empty(Assets.GetFixedAssetTransactions(straight.FixedAssetID, book.LookupExternalID, DateTime.MinValue, DateTime.MaxValue));
+        }
+
+        [Fact]
+        public void AssetCountsOneAtATimeWithStaffByLocation()
+        {
+            var shed = Assets.SaveFixedAssetLocation(new DOFixedAssetLocation { FixedAssetLocationID = int.MinValue, Description = "FA Shed", IsActive = true });
+            var rec = Assets.CreateFixedAssetReconciliation(false);
+            Assert.ThrowsAny<FaultException>(() => Assets.CreateFixedAssetReconciliation(true));
+            var user = Assets.ReconciliationEnrolUser(shed, rec, new DOStaffMember { StaffMemberID = 5 }, false);
+            user.IsFinalised = true;
+            Assets.SaveReconciliationUser(user);
+            Assert.DoesNotContain(Assets.GetRecNonFinalisedLocations(rec, true), l => l.Description == "FA Shed");
+            var other = new DOStaffMember { StaffMemberID = 6 };
+            Assert.ThrowsAny<FaultException>(() => Assets.ReconciliationEnrolUser(shed, rec, other, false));
+            Assets.ReconciliationEnrolUser(shed, rec, other, true);
+            Assert.Equal(2, Assets.GetEnrolledRecUsers(rec).Count);
         }
     }
 }

@@ -164,21 +164,65 @@ namespace Mellelix.BRGeneral
 
         #endregion
 
+        #region Reconciliation
+
+        // Every active asset, where it is registered; one count at a time.
+        public DOFixedAssetReconciliation CreateFixedAssetReconciliation(bool isSingle) => Run(null, s =>
+        {
+            Require(GetCurrentReconciliation() == null, "An asset count is already open.");
+            var rec = Save(New<DOFixedAssetReconciliation>(r => { r.IsSingle = isSingle; r.StartDate = DateTime.Today; }), s);
+            s.Query<DOFixedAsset>().Where(a => a.IsActive).ToList().ForEach(a =>
+                s.Save(New<DOFixedAssetRecAsset>(r => { r.FixedAssetReconciliationID = rec.FixedAssetReconciliationID; r.FixedAssetID = a.FixedAssetID; r.FixedAssetLocationID = a.FixedAssetLocationID; })));
+            return rec;
+        });
+
+        public DOFixedAssetReconciliation SaveReconciliation(DOFixedAssetReconciliation rec) => Save(rec);
+
+        public DOFixedAssetReconciliation GetCurrentReconciliation() => First<DOFixedAssetReconciliation>(r => !r.IsCommitted && !r.IsCancelled);
+
+        // A finalised location is reopened only when forced.
+        public DOFixedAssetRecUser ReconciliationEnrolUser(DOFixedAssetLocation loc, DOFixedAssetReconciliation rec, DOStaffMember staff, bool forceRecReopen) => Run(null, s =>
+        {
+            var users = s.Query<DOFixedAssetRecUser>().Where(u => u.FixedAssetReconciliationID == rec.FixedAssetReconciliationID && u.FixedAssetLocationID == loc.FixedAssetLocationID).ToList();
+            Require(forceRecReopen || !users.Any(u => u.IsFinalised), "The location is finalised.");
+            users.ForEach(u => u.IsFinalised = false);
+            return users.FirstOrDefault(u => u.StaffMemberID == staff.StaffMemberID) ?? Save(New<DOFixedAssetRecUser>(u =>
+                { u.FixedAssetReconciliationID = rec.FixedAssetReconciliationID; u.StaffMemberID = staff.StaffMemberID; u.FixedAssetLocationID = loc.FixedAssetLocationID; }), s);
+        });
+
+        public DOFixedAssetRecUser GetCurrentRecUser(DOFixedAssetReconciliation rec, DOStaffMember staff, DOFixedAssetLocation loc) => GetEnrolledRecUsers(rec).FirstOrDefault(u => u.StaffMemberID == staff.StaffMemberID && u.FixedAssetLocationID == loc.FixedAssetLocationID);
+
+        public List<DOFixedAssetRecUser> GetEnrolledRecUsers(DOFixedAssetReconciliation rec) => List<DOFixedAssetRecUser>(u => u.FixedAssetReconciliationID == rec.FixedAssetReconciliationID);
+
+        public DOFixedAssetRecUser SaveReconciliationUser(DOFixedAssetRecUser recUser) => Save(recUser);
+
+        public void ReconciliationRemoveUser(DOFixedAssetRecUser recUser) => Delete<DOFixedAssetRecUser>(recUser.FixedAssetRecUserID);
+
+        public List<DOFixedAssetLocation> GetRecNonFinalisedLocations(DOFixedAssetReconciliation rec, bool includeNonCountedLocs) => GetFixedAssetLocationsLite(false).Where(l =>
+            !GetEnrolledRecUsers(rec).Any(u => u.IsFinalised && u.FixedAssetLocationID == l.FixedAssetLocationID) && (includeNonCountedLocs || GetRecAssets(rec, l).Any())).ToList();
+
+        public List<DOFixedAssetRecAsset> GetRecAssets(DOFixedAssetReconciliation rec, DOFixedAssetLocation loc) =>
+            List<DOFixedAssetRecAsset>(r => r.FixedAssetReconciliationID == rec.FixedAssetReconciliationID && (r.FixedAssetLocationID == loc.FixedAssetLocationID || r.FoundLocationID == loc.FixedAssetLocationID));
+
+        public void SaveReconciliationAssets(List<DOFixedAssetRecAsset> recAssets) => Run(null, s => recAssets.ForEach(r => Save(r, s)));
+
+        #endregion
+
+        public DOFixedAssetRecAsset TransferRecAssetToLoc(string assetCode, DOFixedAssetLocation transferToLoc, DOFixedAssetReconciliation rec) => throw new NotImplementedException();
+
+        public List<DOFixedAsset> GetMissingAssetsForRec(DOFixedAssetReconciliation rec) => throw new NotImplementedException();
+
+        public void ReconciliationCommit(DOFixedAssetReconciliation rec, List<DOFixedAsset> assetsToWriteOff) => throw new NotImplementedException();
+
+        public void ReconciliationCancel(DOFixedAssetReconciliation rec, DOFixedAssetRecUser recUser) => throw new NotImplementedException();
+
         public DOFixedAsset AdjustFixedAssetValue(DOFixedAsset asset) => throw new NotImplementedException();
 
         public DOFixedAssetSaleValue CalculateSaleValue(int assetID, double saleValue, DateTime sellDate) => throw new NotImplementedException();
 
-        public DOFixedAssetReconciliation CreateFixedAssetReconciliation(bool isSingle) => throw new NotImplementedException();
-
         public DOFixedAssetSaleValue CreateFixedAssetSaleValue() => throw new NotImplementedException();
 
         public string ExportJournals(JournalExportTypes exportType, int exportID) => throw new NotImplementedException();
-
-        public DOFixedAssetRecUser GetCurrentRecUser(DOFixedAssetReconciliation rec, DOStaffMember staff, DOFixedAssetLocation loc) => throw new NotImplementedException();
-
-        public DOFixedAssetReconciliation GetCurrentReconciliation() => throw new NotImplementedException();
-
-        public List<DOFixedAssetRecUser> GetEnrolledRecUsers(DOFixedAssetReconciliation rec) => throw new NotImplementedException();
 
         public DOFixedAssetGLCode GetFixedAssetGLCodes(DOFixedAsset asset, ISession session, bool suppressExceptions) => throw new NotImplementedException();
 
@@ -188,35 +232,13 @@ namespace Mellelix.BRGeneral
 
         public List<DOFixedAssetJournalExport> GetJournalExports() => throw new NotImplementedException();
 
-        public List<DOFixedAsset> GetMissingAssetsForRec(DOFixedAssetReconciliation rec) => throw new NotImplementedException();
-
-        public List<DOFixedAssetRecAsset> GetRecAssets(DOFixedAssetReconciliation rec, DOFixedAssetLocation loc) => throw new NotImplementedException();
-
-        public List<DOFixedAssetLocation> GetRecNonFinalisedLocations(DOFixedAssetReconciliation rec, bool includeNonCountedLocs) => throw new NotImplementedException();
-
         public void IncreaseAssetValue(int assetID, double value, DateTime purchaseDate, string note, string assetCode) => throw new NotImplementedException();
-
-        public void ReconciliationCancel(DOFixedAssetReconciliation rec, DOFixedAssetRecUser recUser) => throw new NotImplementedException();
-
-        public void ReconciliationCommit(DOFixedAssetReconciliation rec, List<DOFixedAsset> assetsToWriteOff) => throw new NotImplementedException();
-
-        public DOFixedAssetRecUser ReconciliationEnrolUser(DOFixedAssetLocation loc, DOFixedAssetReconciliation rec, DOStaffMember staff, bool forceRecReopen) => throw new NotImplementedException();
-
-        public void ReconciliationRemoveUser(DOFixedAssetRecUser recUser) => throw new NotImplementedException();
 
         public void ReverseAssetSale(int fixedAssetID) => throw new NotImplementedException();
 
         public void SaveFixedAssetLabels(IList<DOFixedAsset> assets) => throw new NotImplementedException();
 
-        public DOFixedAssetReconciliation SaveReconciliation(DOFixedAssetReconciliation rec) => throw new NotImplementedException();
-
-        public void SaveReconciliationAssets(List<DOFixedAssetRecAsset> recAssets) => throw new NotImplementedException();
-
-        public DOFixedAssetRecUser SaveReconciliationUser(DOFixedAssetRecUser recUser) => throw new NotImplementedException();
-
         public void SellFixedAsset(int assetID, DOFixedAssetSaleValue sv, string notes) => throw new NotImplementedException();
-
-        public DOFixedAssetRecAsset TransferRecAssetToLoc(string assetCode, DOFixedAssetLocation transferToLoc, DOFixedAssetReconciliation rec) => throw new NotImplementedException();
 
         public bool ValidateAdjustFixedAsset(DOApplicationSettingContext appContext, bool supressExceptions, DOFixedAsset asset) => throw new NotImplementedException();
 
