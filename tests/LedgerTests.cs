@@ -97,6 +97,7 @@ namespace Mellelix.BackEnd.Tests
             var gst = Fin.GetTaxGroups(false).Single(g => g.GroupCode == "GST").FinTaxGroupID;
             Assert.Equal(15m, Fin.CalculateTaxAmount(gst, 0, 115m, Day, TaxModeType.Inclusive));
             var date = new DateTime(2030, 1, 5);
+            Fin.CloseOffTax(date.AddDays(-1));
             var tax = Line(Fin.GetGLAccountByCode("2200"), 0, 15, date);
             tax.TaxGroupID = gst;
             Fin.SaveFinJournalsWithValidate(new List<DOFinJournal> { tax, Line(Fin.GetGLAccountByCode("1100"), 15, 0, date) });

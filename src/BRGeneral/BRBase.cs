@@ -89,7 +89,7 @@ namespace Mellelix.BRGeneral
             return typeof(DOBase).IsAssignableFrom(type) && !type.IsAbstract && type.GetProperty(type.Name.Substring(2) + "ID", typeof(int)) != null;
         }
 
-        private static bool IsSimple(Type type)
+        protected static bool IsSimple(Type type)
         {
             return type.IsValueType || type == typeof(string) || type == typeof(byte[]);
         }

@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.ServiceModel;
+using System.Text;
+using Mellelix.BFProxy;
+using Mellelix.CommonUtilities;
+using Mellelix.DataObjects;
+using Mellelix.DataObjects.Common;
+using Mellelix.DataObjects.Transient;
+using Xunit;
+
+namespace Mellelix.BackEnd.Tests
+{
+    public class AdminTests : ServerTest
+    {
+        [Fact]
+        public void CompanyDatabasesAreAddedBackedUpRestoredAndDeleted()
+        {
+            Admin.DatabaseAdd();
+            var key = Security.GetDatabases().Max(d => d.DatabaseKey);
+            Func<Guid> login = () => Channel<IBFSecurity>(Guid.Empty).Login(new DOEnvironment(), ApplicationType.Client, key, "Admin", "").SessionKey;
+            var session = login();
+            var admin = Channel<IBFAdmin>(session);
+            Assert.Equal("Company" + key, admin.GetCurrentDatabaseName());
+            var backup = admin.DatabaseBackupFileName("restore-test.db");
+            Assert.Contains(backup, admin.GetBackupFiles(admin.GetDefaultBackupFolder()));
+            Assert.Equal("SQLite format 3", Encoding.ASCII.GetString(admin.GetBackupFileFromStream("restore-test.db", 15, 0).ToArray()));
+            Channel<IBFSecurity>(session).UpdateApplicationSettingValue("AdminTest", "changed");
+            admin.DatabaseRestore("restore-test.db");
+            Assert.ThrowsAny<FaultException>(() => admin.GetCurrentDatabaseName());
+            session = login();
+            Assert.Null(Channel<IBFSecurity>(session).GetApplicationSetting("AdminTest"));
+            Channel<IBFAdmin>(session).DatabaseDelete(new DODatabase { DatabaseKey = key });
+            Assert.DoesNotContain(Security.GetDatabases(), d => d.DatabaseKey == key);
+        }
+
+        [Fact]
+        public void BackupSchedulesNeedAnIntervalAndKeepTheirSystemOnes()
+        {
+            Assert.ThrowsAny<FaultException>(() => Admin.AddAdminBackupSchedule(new DOAdminBackupSchedule { AdminBackupScheduleID = int.MinValue }));
+            var schedule = Admin.AddAdminBackupSchedule(new DOAdminBackupSchedule { AdminBackupScheduleID = int.MinValue, IntervalHours = 24, IsSystem = true });
+            Assert.Contains(Admin.GetAdminBackupSchedulesByUser(), b => b.AdminBackupScheduleID == schedule.AdminBackupScheduleID);
+            Assert.False(Admin.DeleteAdminBackupSchedule(schedule, false));
+            Assert.True(Admin.DeleteAdminBackupSchedule(schedule, true));
+            Assert.Empty(Admin.GetAdminBackupScheduleAll());
+        }
+
+        [Fact]
+        public void RoutinesImportCsvRowsThroughMappingsAndExportThem()
+        {
+            var routine = Admin.CreateNewImportExportRoutine(ImportExportType.Import, ImportExportFileType.CSV, 0, "IE customers");
+            routine.Fields = Admin.GetImportExportAvailableFields(ImportExportType.Import, 0).Where(f => f.FieldName == "CustomerCode" || f.FieldName == "CreditLimit").ToList();
+            Admin.SaveImportExportRoutine(routine);
+            Assert.ThrowsAny<FaultException>(() => Admin.SaveImportExportRoutine(routine));
+            routine = Admin.GetImportExportRoutineByID(Admin.GetImportExportRoutines(ImportExportType.Import).Single().ImportExportRoutineID);
+            Common.SaveImportExportMapping(new DOImportExportMapping { ImportExportMappingID = int.MinValue, ImportExportFieldID = routine.Fields[1].ImportExportFieldID, ImportExportRoutineID = routine.ImportExportRoutineID, SourceValue = "big", TargetValue = "5000" });
+            var log = Admin.ImportData(routine, new MemoryStream(Encoding.UTF8.GetBytes("IE-1,70\nIE-1,big\nIE-2,x")));
+            Assert.StartsWith("Row 1 added" + Environment.NewLine + "Row 2 changed" + Environment.NewLine + "Row 3 refused", log);
+            Assert.Equal(5000m, Customers.GetCustomerByCustomerCode("IE-1").CreditLimit);
+            Assert.Contains("\"IE-1\",\"5000\"", File.ReadAllText(Admin.ExportData(routine)));
+        }
+    }
+}
