@@ -7,6 +7,7 @@ using Mellelix.BFProxy;
 using Mellelix.CommonUtilities;
 using Mellelix.DataObjects;
 using Mellelix.DataObjects.Common;
+using Mellelix.DataObjects.Customers;
 using Mellelix.DataObjects.Transient;
 using Xunit;
 
@@ -59,6 +60,23 @@ namespace Mellelix.BackEnd.Tests
             Assert.StartsWith("Row 1 added" + Environment.NewLine + "Row 2 changed" + Environment.NewLine + "Row 3 refused", log);
             Assert.Equal(5000m, Customers.GetCustomerByCustomerCode("IE-1").CreditLimit);
             Assert.Contains("\"IE-1\",\"5000\"", File.ReadAllText(Admin.ExportData(routine)));
+        }
+
+        [Fact]
+        public void EventsLocksAndChangeHistory()
+        {
+            var audit = Channel<IBFAudit>();
+            audit.LogEvent(EventLogEntryTypeMellelix.Warning, EventCategory.Admin, "Audit test", "logged");
+            Assert.Contains(audit.GetEventLogs(DateTime.Today, DateTime.Now.AddMinutes(1)), e => e.Title == "Audit test");
+            Assert.True(audit.AcquireLockByType1("Invoice", 7, false));
+            Assert.False(audit.AcquireLockByType2("Invoice", 7, true, false));
+            Assert.True(audit.AcquireLockByType2("Invoice", 7, true, true));
+            audit.ReleaseLockByType1("Invoice", 7);
+            Assert.True(audit.AcquireLockByType2("Invoice", 7, false, false));
+            var customer = Customers.SaveCustomer(new DOCustomer { CustomerID = int.MinValue, CustomerCode = "AU-1" });
+            customer.CustomerName = "Renamed";
+            Customers.SaveCustomer(customer);
+            Assert.Equal("Renamed", audit.GetAuditChangesByKey(MellelixEntity.Customer, customer.CustomerID, AuditChangeEntityKey.CustomerName).Single().NewValue);
         }
     }
 }

@@ -257,9 +257,35 @@ namespace Mellelix.BRGeneral
                 if (GetID(item) <= 0)
                     s.Save(item);
                 else
+                {
+                    RecordChanges(item, s);
                     s.Merge(item);
+                }
             });
             return item;
+        }
+
+        // Where each AuditChangeEntityKey's value is; its changes are kept.
+        protected static readonly string[] AuditedFields =
+        {
+            "DOCustomer.CustomerCode", "DOCustomer.CustomerName", "DOCustomer.CreditLimit", "DOProduct.ProductCode", "DOProduct.Description", "DOProduct.CostPrice",
+            "DOStaffMember.StaffCode", "DOStaffMember.FirstName", "DOFixedAsset.AssetCode", "DOFixedAsset.Description", "DOFixedAsset.FixedAssetLocationID"
+        };
+
+        private static void RecordChanges(DOBase item, ISession s)
+        {
+            var stored = s.Get(item.GetType(), GetID(item));
+            foreach (var key in Enumerable.Range(0, AuditedFields.Length).Where(k => stored != null && AuditedFields[k].StartsWith(item.GetType().Name + ".")))
+            {
+                var property = AuditedFields[key].Split('.')[1];
+                string old = Convert.ToString(Value(stored, property)), now = Convert.ToString(Value(item, property));
+                if (old != now)
+                    s.Save(New<DOAuditChange>(c =>
+                    {
+                        c.Entity = (MellelixEntity)Enum.Parse(typeof(MellelixEntity), item.GetType().Name.Substring(2)); c.EntityID = GetID(item); c.ChangeKey = (AuditChangeEntityKey)key;
+                        c.OldValue = old; c.NewValue = now; c.UserID = CurrentUserID; c.ChangedDate = DateTime.Now;
+                    }));
+            }
         }
 
         // Saves a parent's whole list of children with its ID in the named property; the stored ones no longer listed are

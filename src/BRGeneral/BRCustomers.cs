@@ -159,7 +159,7 @@ namespace Mellelix.BRGeneral
         public void PostCustomerInvoicesAtomic(List<int> invoiceIDs) =>
             Run(null, s => invoiceIDs.Select(id => Get<DOCustomerInvoice>(id, s)).ToList().ForEach(i => Post(i, new BRProducts().GetProductTransactionByID(i.ProductTransactionID), s)));
 
-        // Stock goes out (a credit note's comes back) and the invoice is posted to the customer: debtors, sales and tax.
+        // Stock goes out (a credit note's back in), then debtors, sales and tax.
         private DOCustomerInvoice Post(DOCustomerInvoice invoice, DOProductTransaction tran, ISession s)
         {
             Require(!IsPosted(invoice, s), "The invoice is already posted.");

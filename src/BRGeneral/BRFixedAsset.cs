@@ -122,8 +122,8 @@ namespace Mellelix.BRGeneral
         private double Depreciated(int assetID, int depreciationID, DateTime asAtDate, ISession session = null) =>
             List<DOFixedAssetTransaction>(t => t.FixedAssetID == assetID && t.DepreciationID == depreciationID && t.TransactionType == "Depreciation" && t.TransactionDate <= asAtDate, session).Sum(t => t.Amount);
 
-        // A month's depreciation (to its last day) of every active asset in each book (0 is the asset's own), once a month only:
-        // by its type's rate a year, of the purchase value (straight line) or of the book value (diminishing value).
+        // A month's depreciation of every active asset in each book (0 is the asset's own), once: its type's yearly rate of
+        // the purchase value (straight line) or of the book value (diminishing value).
         public void ProcessDepreciation(DateTime monthToProcess, ISession session) => Run(session, s =>
         {
             var end = new DateTime(monthToProcess.Year, monthToProcess.Month, 1).AddMonths(1).AddDays(-1);
