@@ -274,11 +274,10 @@ namespace Mellelix.BRGeneral
 
         private static void RecordChanges(DOBase item, ISession s)
         {
-            var stored = s.Get(item.GetType(), GetID(item));
-            foreach (var key in Enumerable.Range(0, AuditedFields.Length).Where(k => stored != null && AuditedFields[k].StartsWith(item.GetType().Name + ".")))
+            foreach (var key in Enumerable.Range(0, AuditedFields.Length).Where(k => AuditedFields[k].StartsWith(item.GetType().Name + ".")))
             {
                 var property = AuditedFields[key].Split('.')[1];
-                string old = Convert.ToString(Value(stored, property)), now = Convert.ToString(Value(item, property));
+                string old = Convert.ToString(Value(s.Get(item.GetType(), GetID(item)) ?? item, property)), now = Convert.ToString(Value(item, property));
                 if (old != now)
                     s.Save(New<DOAuditChange>(c =>
                     {
