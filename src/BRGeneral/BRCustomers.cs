@@ -172,8 +172,11 @@ namespace Mellelix.BRGeneral
             return invoice;
         }
 
-        private DOFinJournal Journal(string account, decimal amount, ISession s, int taxGroupID = 0) =>
-            new BRFinancial().Journal(new BRFinancial().GetControlAccount(account, s), amount, DateTime.Today, FinJournalSource.Customer, null, taxGroupID);
+        private DOFinJournal Journal(string account, decimal amount, ISession s, int taxGroupID = 0)
+        {
+            var financial = new BRFinancial();
+            return financial.Journal(financial.GetControlAccount(account, s), amount, DateTime.Today, FinJournalSource.Customer, null, taxGroupID);
+        }
 
         // Posts debtors (amount) against the journals under a new customer audit number, dated and described as given, and writes
         // the customer's audit row and the open item of what stays open.

@@ -127,8 +127,9 @@ namespace Mellelix.BRGeneral
         public void ProcessDepreciation(DateTime monthToProcess, ISession session) => Run(session, s =>
         {
             var end = new DateTime(monthToProcess.Year, monthToProcess.Month, 1).AddMonths(1).AddDays(-1);
+            var books = new[] { 0 }.Concat(GetDepreciations().Select(d => d.LookupExternalID)).ToList();
             foreach (var asset in s.Query<DOFixedAsset>().Where(a => a.IsActive && !a.IsSold && a.PurchaseDate <= end).ToList())
-                foreach (var book in new[] { 0 }.Concat(GetDepreciations().Select(d => d.LookupExternalID)))
+                foreach (var book in books)
                 {
                     var type = s.Get<DOFixedAssetType>(asset.FixedAssetTypeID);
                     var value = CalculateBookValue(asset.FixedAssetID, book, s, end);
@@ -198,8 +199,11 @@ namespace Mellelix.BRGeneral
 
         public void ReconciliationRemoveUser(DOFixedAssetRecUser recUser) => Delete<DOFixedAssetRecUser>(recUser.FixedAssetRecUserID);
 
-        public List<DOFixedAssetLocation> GetRecNonFinalisedLocations(DOFixedAssetReconciliation rec, bool includeNonCountedLocs) => GetFixedAssetLocationsLite(false).Where(l =>
-            !GetEnrolledRecUsers(rec).Any(u => u.IsFinalised && u.FixedAssetLocationID == l.FixedAssetLocationID) && (includeNonCountedLocs || GetRecAssets(rec, l).Any())).ToList();
+        public List<DOFixedAssetLocation> GetRecNonFinalisedLocations(DOFixedAssetReconciliation rec, bool includeNonCountedLocs)
+        {
+            var finalised = GetEnrolledRecUsers(rec).Where(u => u.IsFinalised).Select(u => u.FixedAssetLocationID).ToList();
+            return GetFixedAssetLocationsLite(false).Where(l => !finalised.Contains(l.FixedAssetLocationID) && (includeNonCountedLocs || GetRecAssets(rec, l).Any())).ToList();
+        }
 
         public List<DOFixedAssetRecAsset> GetRecAssets(DOFixedAssetReconciliation rec, DOFixedAssetLocation loc) =>
             List<DOFixedAssetRecAsset>(r => r.FixedAssetReconciliationID == rec.FixedAssetReconciliationID && (r.FixedAssetLocationID == loc.FixedAssetLocationID || r.FoundLocationID == loc.FixedAssetLocationID));
