@@ -355,8 +355,7 @@ namespace Mellelix.BRGeneral
 
         public void SaveJournalBatch(DOFinJournalBatch journalBatch, bool suppressValidation)
         {
-            Require(!string.IsNullOrWhiteSpace(journalBatch.BatchCode), "A journal batch needs a code.");
-            Require(!Exists<DOFinJournalBatch>(b => b.BatchCode == journalBatch.BatchCode && b.FinJournalBatchID != journalBatch.FinJournalBatchID), "The batch code " + journalBatch.BatchCode + " is already in use.");
+            ValidateUnique(journalBatch, "BatchCode", false);
             Require(!journalBatch.IsPosted, "A posted batch cannot be changed.");
             Run(null, s =>
             {
@@ -494,8 +493,7 @@ namespace Mellelix.BRGeneral
 
         public int SaveTaxGroup(DOFinTaxGroup taxGroup)
         {
-            Require(!string.IsNullOrWhiteSpace(taxGroup.GroupCode), "A tax group needs a code.");
-            Require(!Exists<DOFinTaxGroup>(g => g.GroupCode == taxGroup.GroupCode && g.FinTaxGroupID != taxGroup.FinTaxGroupID), "The tax group " + taxGroup.GroupCode + " already exists.");
+            ValidateUnique(taxGroup, "GroupCode", false);
             Run(null, s =>
             {
                 Save(taxGroup, s);

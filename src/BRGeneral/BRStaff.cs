@@ -32,8 +32,7 @@ namespace Mellelix.BRGeneral
 
         public DOStaffMember SaveStaffMember(DOStaffMember staffMember)
         {
-            Require(!string.IsNullOrWhiteSpace(staffMember.StaffCode), "A staff member needs a code.");
-            Require(!Exists<DOStaffMember>(s => s.StaffCode == staffMember.StaffCode && s.StaffMemberID != staffMember.StaffMemberID), "The staff code " + staffMember.StaffCode + " is already in use.");
+            ValidateUnique(staffMember, "StaffCode", false);
             Run(null, s =>
             {
                 Save(staffMember, s);
