@@ -27,11 +27,13 @@ namespace Mellelix.BackEnd.Tests
             var backup = admin.DatabaseBackupFileName("restore-test.db");
             Assert.Contains(backup, admin.GetBackupFiles(admin.GetDefaultBackupFolder()));
             Assert.Equal("SQLite format 3", Encoding.ASCII.GetString(admin.GetBackupFileFromStream("restore-test.db", 15, 0).ToArray()));
-            Channel<IBFSecurity>(session).UpdateApplicationSettingValue("AdminTest", "changed");
+            var lookups = Channel<IBFLookup>(session);
+            lookups.SaveLookupExternalNew("AdminTest", LookupExternal.StaffDepartment);
+            lookups.GetLookupExternalsCached(LookupExternal.StaffDepartment, false);
             admin.DatabaseRestore("restore-test.db");
             Assert.ThrowsAny<FaultException>(() => admin.GetCurrentDatabaseName());
             session = login();
-            Assert.Null(Channel<IBFSecurity>(session).GetApplicationSetting("AdminTest"));
+            Assert.Empty(Channel<IBFLookup>(session).GetLookupExternalsCached(LookupExternal.StaffDepartment, false));
             Channel<IBFAdmin>(session).DatabaseDelete(new DODatabase { DatabaseKey = key });
             Assert.DoesNotContain(Security.GetDatabases(), d => d.DatabaseKey == key);
         }
@@ -59,6 +61,7 @@ namespace Mellelix.BackEnd.Tests
             var log = Admin.ImportData(routine, new MemoryStream(Encoding.UTF8.GetBytes("IE-1,70\nIE-1,big\nIE-2,x")));
             Assert.StartsWith("Row 1 added" + Environment.NewLine + "Row 2 changed" + Environment.NewLine + "Row 3 refused", log);
             Assert.Equal(5000m, Customers.GetCustomerByCustomerCode("IE-1").CreditLimit);
+            Assert.True(Customers.GetCustomerByCustomerCode("IE-1").IsActive);
             Assert.Contains("\"IE-1\",\"5000\"", File.ReadAllText(Admin.ExportData(routine)));
         }
 
@@ -67,7 +70,7 @@ namespace Mellelix.BackEnd.Tests
         {
             var audit = Channel<IBFAudit>();
             audit.LogEvent(EventLogEntryTypeMellelix.Warning, EventCategory.Admin, "Audit test", "logged");
-            Assert.Contains(audit.GetEventLogs(DateTime.Today, DateTime.Now.AddMinutes(1)), e => e.Title == "Audit test");
+            Assert.Contains(audit.GetEventLogs(DateTime.Today, DateTime.Today), e => e.Title == "Audit test");
             Assert.True(audit.AcquireLockByType1("Invoice", 7, false));
             Assert.False(audit.AcquireLockByType2("Invoice", 7, true, false));
             Assert.True(audit.AcquireLockByType2("Invoice", 7, true, true));

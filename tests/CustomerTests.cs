@@ -54,6 +54,7 @@ namespace Mellelix.BackEnd.Tests
             Assert.Equal(new[] { -115m, 115m }, Customers.GetCustomerAuditsByCustomerIDTransactionDate(customer.CustomerID, DateTime.Today, DateTime.Today).Select(a => a.Amount));
             Assert.ThrowsAny<FaultException>(() => Customers.PurgeCustomer(customer));
             var copy = Customers.DuplicateCustomerInvoice(invoice.CustomerInvoiceID, customer.CustomerID, true);
+            Assert.Equal(0, copy.AuditNumber + Products.GetProductTransactionByID(copy.ProductTransactionID).AuditNumber);
             Customers.DeleteCustomerPendingInvoice(copy.CustomerInvoiceID);
             Assert.Empty(Customers.GetCustomerInvoicesPendingByCustomerID(customer.CustomerID));
         }

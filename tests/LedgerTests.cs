@@ -166,6 +166,7 @@ namespace Mellelix.BackEnd.Tests
             Assert.ThrowsAny<FaultException>(() => Fin.CloseOffBankRec(lines, Day, out rec, "ST-1"));
             lines.Single(t => t.Amount < 0).IsTicked = false;
             Fin.CloseOffBankRec(lines, Day, out rec, "ST-1");
+            Fin.SaveBankStatementTrans(lines);
             Assert.Equal(-20m, Fin.GetBankStatementCurrent(bank).Single().Amount);
 
             var rule = Fin.CreateBankStatementImportRule();

@@ -132,6 +132,7 @@ namespace Mellelix.BRGeneral
         {
             new BRSecurity().LogoutDatabase(myDbo, true);
             CloseDatabase(myDbo.DatabaseKey);
+            ClearCache(null);
             if (deleteFile)
                 File.Delete(GetDatabaseFile(myDbo.DatabaseKey));
         }
@@ -234,7 +235,7 @@ namespace Mellelix.BRGeneral
                     var record = records.FirstOrDefault(r => Convert.ToString(Value(r, routine.Fields[0].FieldName)) == values[0]);
                     var done = record == null ? " added" : " changed";
                     if (record == null)
-                        records.Add(record = (DOBase)Activator.CreateInstance(type));
+                        records.Add(record = New<DOBase>(null, type));
                     for (var i = 0; i < values.Count; i++)
                     {
                         var property = type.GetProperty(routine.Fields[i].FieldName);

@@ -18,7 +18,7 @@ namespace Mellelix.BRGeneral
 
         public List<DOEventLog> GetAllEventLogs() => List<DOEventLog>();
 
-        public List<DOEventLog> GetEventLogs(DateTime startDate, DateTime endDate) => List<DOEventLog>(e => e.LoggedDate >= startDate && e.LoggedDate <= endDate);
+        public List<DOEventLog> GetEventLogs(DateTime startDate, DateTime endDate) => List<DOEventLog>(e => e.LoggedDate >= startDate && e.LoggedDate < endDate.Date.AddDays(1));
 
         #endregion
 

@@ -314,11 +314,12 @@ namespace Mellelix.BRGeneral
         }
 
         // A new, unsaved object: ID int.MinValue and, where it has the property, active.
-        protected static T New<T>(Action<T> init = null) where T : DOBase, new()
+        protected static T New<T>(Action<T> init = null, Type type = null) where T : DOBase
         {
-            var item = new T();
-            typeof(T).GetProperty(typeof(T).Name.Substring(2) + "ID")?.SetValue(item, int.MinValue);
-            typeof(T).GetProperty("IsActive")?.SetValue(item, true);
+            type = type ?? typeof(T);
+            var item = (T)Activator.CreateInstance(type);
+            type.GetProperty(type.Name.Substring(2) + "ID")?.SetValue(item, int.MinValue);
+            type.GetProperty("IsActive")?.SetValue(item, true);
             init?.Invoke(item);
             return item;
         }

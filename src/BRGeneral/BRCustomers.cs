@@ -145,6 +145,7 @@ namespace Mellelix.BRGeneral
             tran.Lines = tran.Lines.Select(Duplicate).ToList();
             tran.Lines.ForEach(l => l.UnitCost = updateCosts ? Get<DOProduct>(l.ProductID).CostPrice : l.UnitCost);
             tran.IsPosted = copy.IsPosted = false;
+            tran.AuditNumber = copy.AuditNumber = 0;
             copy.CustomerID = customerID;
             copy.InvoiceNumber = null;
             return SaveCustomerInvoiceAtomic(copy, tran, null, null);

@@ -652,12 +652,14 @@ namespace Mellelix.BRGeneral
         public DOFinBankStatementTran CreateBankStatementTran(DOFinAccountGL bankAccount) =>
             New<DOFinBankStatementTran>(t => { t.BankAccountID = bankAccount.FinAccountGLID; t.TransactionDate = DateTime.Today; });
 
-        public void SaveBankStatementTrans(List<DOFinBankStatementTran> statementTransactions) => Run(null, s => statementTransactions.ForEach(t => Save(t, s)));
+        public void SaveBankStatementTrans(List<DOFinBankStatementTran> statementTransactions) => Run(null, s => statementTransactions.Where(t => !IsPosted(t, s)).ToList().ForEach(t => Save(t, s)));
+
+        private bool IsPosted(DOFinBankStatementTran line, ISession s) => Exists<DOFinBankStatementTran>(x => x.FinBankStatementTranID == line.FinBankStatementTranID && x.IsPosted, s);
 
         // One audit number: each line's bank account takes its amount, its other account the opposite.
         private void PostLines(List<DOFinBankStatementTran> lines, ISession session = null) => Run(session, s =>
         {
-            Require(!lines.Any(t => Exists<DOFinBankStatementTran>(x => x.FinBankStatementTranID == t.FinBankStatementTranID && x.IsPosted, s)), "A line is already posted.");
+            Require(!lines.Any(t => IsPosted(t, s)), "A line is already posted.");
             var audit = PostJournals(lines.SelectMany(t => new[] { t.BankAccountID, t.FinAccountGLID }.Select((id, i) =>
                 Journal(new DOFinAccountGL { FinAccountGLID = id }, i == 0 ? t.Amount : -t.Amount, t.TransactionDate, FinJournalSource.Cashbook, t.Payee))).ToList(), AuditNumType.Cashbook, s);
             lines.ForEach(t => { t.AuditNumber = audit; t.IsPosted = true; Save(t, s); });
