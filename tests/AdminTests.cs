@@ -24,6 +24,9 @@ namespace Mellelix.BackEnd.Tests
             var session = login();
             var admin = Channel<IBFAdmin>(session);
             Assert.Equal("Company" + key, admin.GetCurrentDatabaseName());
+            Assert.True(admin.ExecuteNonQueryInfAdmins("delete from Country") > 1);
+            Assert.Empty(admin.GetDataTable("select * from Country").Rows);
+            Assert.NotEmpty(Admin.GetDataTable("select * from Country").Rows);
             var backup = admin.DatabaseBackupFileName("restore-test.db");
             Assert.Contains(backup, admin.GetBackupFiles(admin.GetDefaultBackupFolder()));
             Assert.Equal("SQLite format 3", Encoding.ASCII.GetString(admin.GetBackupFileFromStream("restore-test.db", 15, 0).ToArray()));

@@ -267,9 +267,9 @@ namespace Mellelix.BRGeneral
 
         public string CheckServiceUpdates() => throw new NotImplementedException();
 
-        public int ExecuteNonQueryInfAdmins(string sql) => throw new NotImplementedException();
+        public int ExecuteNonQueryInfAdmins(string sql) => Execute(sql, c => c.ExecuteNonQuery());
 
-        public DataTable GetDataTable(string sql) => throw new NotImplementedException();
+        public DataTable GetDataTable(string sql) => Execute(sql, c => Load(c.ExecuteReader()));
 
         public void ImportCashbookCSV(MemoryStream data, CashbookCSVBank bank, DOFinAccountGL bankAccount) => throw new NotImplementedException();
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Configuration;
+using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -394,6 +395,24 @@ namespace Mellelix.BRGeneral
         // True when a stored record points at the ID; use is "class.property".
         protected bool IsUsed(string use, int id) =>
             Run(null, s => s.CreateQuery("select count(*) from " + use.Replace(".", " where ") + " = :id").SetParameter("id", id).UniqueResult<long>() > 0);
+
+        // Runs work on a command of the SQL, as given, in the call's transaction.
+        protected T Execute<T>(string sql, Func<IDbCommand, T> work) => Run(null, s =>
+        {
+            using (var command = s.Connection.CreateCommand())
+            {
+                command.CommandText = sql;
+                return work(command);
+            }
+        });
+
+        protected static DataTable Load(IDataReader reader)
+        {
+            var table = new DataTable();
+            using (reader)
+                table.Load(reader);
+            return table;
+        }
 
         protected static MemoryStream ReadChunk(string file, int chunksize, long offset)
         {

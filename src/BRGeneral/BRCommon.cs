@@ -88,23 +88,16 @@ namespace Mellelix.BRGeneral
 
         public MemoryStream RunReport(DOReport report, out object userData)
         {
-            var table = Run(null, s =>
+            var table = Execute(report.Sql, command =>
             {
-                using (var command = s.Connection.CreateCommand())
+                foreach (var parameter in WithParameters(Duplicate(report)).Parameters)
                 {
-                    command.CommandText = report.Sql;
-                    foreach (var parameter in WithParameters(Duplicate(report)).Parameters)
-                    {
-                        var value = command.CreateParameter();
-                        value.ParameterName = "@" + parameter.Name;
-                        value.Value = (object)report.Parameters?.FirstOrDefault(p => p.Name == parameter.Name)?.Value ?? DBNull.Value;
-                        command.Parameters.Add(value);
-                    }
-                    var result = new DataTable();
-                    using (var reader = command.ExecuteReader())
-                        result.Load(reader);
-                    return result;
+                    var value = command.CreateParameter();
+                    value.ParameterName = "@" + parameter.Name;
+                    value.Value = (object)report.Parameters?.FirstOrDefault(p => p.Name == parameter.Name)?.Value ?? DBNull.Value;
+                    command.Parameters.Add(value);
                 }
+                return Load(command.ExecuteReader());
             });
             var detail = First<DOUserReportDetail>(d => d.UserID == CurrentUserID && d.ReportID == report.ReportID) ?? CreateUserReportDetail(report);
             detail.LastRun = DateTime.Now;
