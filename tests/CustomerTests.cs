@@ -30,13 +30,16 @@ namespace Mellelix.BackEnd.Tests
         }
 
         [Fact]
-        public void CustomersAreUniqueAndFoundByRanges()
+        public void CustomersAreUniqueFoundByRangesAndHaveBudgets()
         {
-            Customer("CU-1");
+            var budget = Customers.CreateCustomerBudget(DateTime.Today, Customer("CU-1").CustomerID);
             Assert.ThrowsAny<FaultException>(() => Customer("CU-1"));
             long pages;
             Assert.Single(Customers.GetCustomersPaged(true, false, "CU-1", 0, 10, out pages));
             Assert.Single(Customers.GetCustomersByRanges(true, false, 0, 0, "CU-1", "CU-1", 0, 0, 0));
+            budget.Month12 = 1200m;
+            Customers.SaveCustomerBudget(budget);
+            Assert.Equal(1200m, Customers.GetCustomerBudget(DateTime.Today, budget.CustomerID).Month12);
         }
 
         [Fact]

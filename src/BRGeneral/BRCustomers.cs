@@ -283,11 +283,11 @@ namespace Mellelix.BRGeneral
 
         #endregion
 
-        public DOCustomerBudget GetCustomerBudget(DateTime financialYear, int customerID) => throw new NotImplementedException();
+        public DOCustomerBudget GetCustomerBudget(DateTime financialYear, int customerID) => First<DOCustomerBudget>(b => b.CustomerID == customerID && b.FinancialYear == financialYear);
 
-        public DOCustomerBudget CreateCustomerBudget(DateTime financialYear, int customerID) => throw new NotImplementedException();
+        public DOCustomerBudget CreateCustomerBudget(DateTime financialYear, int customerID) => New<DOCustomerBudget>(b => { b.FinancialYear = financialYear; b.CustomerID = customerID; });
 
-        public void SaveCustomerBudget(DOCustomerBudget budget) => throw new NotImplementedException();
+        public void SaveCustomerBudget(DOCustomerBudget budget) => Save(budget);
 
         public void PostCustomerAdjustmentAtomic(int taxGroupID, int finAccountID, DateTime transactionDate, decimal totalAmount, decimal taxAmount, DOCustomer customer, string details, string reference) => throw new NotImplementedException();
 
