@@ -16,7 +16,7 @@ namespace Mellelix.BackEnd.Tests
     public class AdminTests : ServerTest
     {
         [Fact]
-        public void CompanyDatabasesAreAddedBackedUpRestoredAndDeleted()
+        public void CompanyDatabasesAreAddedQueriedBackedUpRestoredUpgradedAndDeleted()
         {
             Admin.DatabaseAdd();
             var key = Security.GetDatabases().Max(d => d.DatabaseKey);
@@ -37,7 +37,17 @@ namespace Mellelix.BackEnd.Tests
             Assert.ThrowsAny<FaultException>(() => admin.GetCurrentDatabaseName());
             session = login();
             Assert.Empty(Channel<IBFLookup>(session).GetLookupExternalsCached(LookupExternal.StaffDepartment, false));
-            Channel<IBFAdmin>(session).DatabaseDelete(new DODatabase { DatabaseKey = key });
+            var upgrade = Channel<IBFUpgrade>(session);
+            Assert.ThrowsAny<FaultException>(() => upgrade.SetDatabaseVersion(new DOEnvironment(), ApplicationType.Client, key, "Admin", "wrong", "0.9"));
+            upgrade.SetDatabaseVersion(new DOEnvironment(), ApplicationType.Client, key, "Admin", "", "0.9");
+            Assert.ThrowsAny<FaultException>(() => upgrade.CheckDatabaseUpgradeRequired(false));
+            upgrade.UpgradeDatabaseWithLogin(new DOEnvironment(), ApplicationType.Client, key, "Admin", "");
+            Assert.False(upgrade.CheckDatabaseUpgradeRequired(false));
+            admin = Channel<IBFAdmin>(session);
+            admin.ExecuteNonQueryInfAdmins("drop table Country");
+            upgrade.RunDevUpgrade();
+            Assert.Empty(admin.GetDataTable("select * from Country").Rows);
+            admin.DatabaseDelete(new DODatabase { DatabaseKey = key });
             Assert.DoesNotContain(Security.GetDatabases(), d => d.DatabaseKey == key);
         }
 

@@ -6,17 +6,34 @@ namespace Mellelix.BRGeneral
 {
     public class BRUpgrade : BRBase
     {
-        public bool CheckDatabaseUpgradeRequired(bool suppressExceptions) => throw new NotImplementedException();
+        public bool CheckDatabaseUpgradeRequired(bool suppressExceptions) =>
+            Version.Parse(GetSetting("DatabaseVersion")) != Version.Parse(GlobalConstants.ServiceVersion) && !Fail(suppressExceptions, "The company database needs an upgrade.");
 
         public void ClearCache()
         {
             ClearCache(null);
         }
 
-        public void RunDevUpgrade() => throw new NotImplementedException();
+        public void RunDevUpgrade() => UpdateSchema(CurrentDatabaseKey);
 
-        public void SetDatabaseVersion(DOEnvironment environment, ApplicationType appType, int databaseKey, string username, string password, string version) => throw new NotImplementedException();
+        // Reopening a company database runs its schema update.
+        private static void UpdateSchema(int databaseKey)
+        {
+            CloseDatabase(databaseKey);
+            GetSessionFactory(databaseKey);
+        }
 
-        public void UpgradeDatabaseWithLogin(DOEnvironment environment, ApplicationType appType, int databaseKey, string username, string password) => throw new NotImplementedException();
+        public void SetDatabaseVersion(DOEnvironment environment, ApplicationType appType, int databaseKey, string username, string password, string version)
+        {
+            var security = new BRSecurity();
+            security.Logout(security.Login(environment, appType, databaseKey, username, password));
+            Run(null, s => SetSetting("DatabaseVersion", version, s), databaseKey);
+        }
+
+        public void UpgradeDatabaseWithLogin(DOEnvironment environment, ApplicationType appType, int databaseKey, string username, string password)
+        {
+            SetDatabaseVersion(environment, appType, databaseKey, username, password, GlobalConstants.ServiceVersion);
+            UpdateSchema(databaseKey);
+        }
     }
 }
