@@ -7,7 +7,7 @@ namespace Mellelix.BRGeneral
     public class BRUpgrade : BRBase
     {
         public bool CheckDatabaseUpgradeRequired(bool suppressExceptions) =>
-            Version.Parse(GetSetting("DatabaseVersion")) != Version.Parse(GlobalConstants.ServiceVersion) && !Fail(suppressExceptions, "The company database needs an upgrade.");
+            new BRSecurity().GetDatabaseVersion() != new BRAdmin().GetServiceVersion() && !Fail(suppressExceptions, "The company database needs an upgrade.");
 
         public void ClearCache()
         {
