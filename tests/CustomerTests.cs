@@ -14,7 +14,7 @@ namespace Mellelix.BackEnd.Tests
         private static DOCustomer Customer(string code) => Customers.SaveCustomer(new DOCustomer { CustomerID = int.MinValue, CustomerCode = code, IsActive = true });
 
         // A pending invoice (or credit note) of two of the product at 50 plus GST, out of or back into the main location.
-        private static DOCustomerInvoice Invoice(DOCustomer customer, DOProduct product, bool creditNote = false)
+        private static DOCustomerInvoice Invoice(DOCustomer customer, DOProduct product, bool creditNote = false, int days = 0)
         {
             var tran = Products.CreateProductTransaction(ProductTransactionType.Invoice);
             tran.LocationFromID = tran.LocationToID = Products.GetProductLocationByDescription("Main").ProductLocationID;
@@ -26,6 +26,7 @@ namespace Mellelix.BackEnd.Tests
             var invoice = Customers.CreateCustomerInvoice();
             invoice.CustomerID = customer.CustomerID;
             invoice.IsCreditNote = creditNote;
+            invoice.InvoiceDate = DateTime.Today.AddDays(days);
             return Customers.SaveCustomerInvoiceAtomic(invoice, tran, null, null);
         }
 
@@ -52,7 +53,11 @@ namespace Mellelix.BackEnd.Tests
             Assert.ThrowsAny<FaultException>(() => Customers.PostCustomerInvoicesAtomic(credit));
             var invoice = Invoice(customer, product);
             Assert.Equal(115m, invoice.TotalAmount);
-            Customers.PostCustomerInvoicesAtomic(new List<int> { invoice.CustomerInvoiceID });
+            var other = Invoice(customer, Products.CreateProduct(true), true, -1);
+            Customers.PostCustomerInvoicesAtomic(new List<int> { invoice.CustomerInvoiceID, other.CustomerInvoiceID });
+            Assert.Equal(-100m, Customers.GetCustomerProducts(customer.CustomerID).Sum(p => p.Amount));
+            Assert.Single(Customers.GetCustomerProductsPaged(customer.CustomerID, DateTime.Today, DateTime.Today, null, 0, 9, out _));
+            Assert.Single(Customers.GetCustomerProductsPaged(customer.CustomerID, DateTime.MinValue, DateTime.Today, "CU-P", 0, 9, out _));
             Assert.Equal(0, Products.GetProductBalances(product).Sum(b => b.OnHand));
             Assert.Equal(new[] { -115m, 115m }, Customers.GetCustomerAuditsByCustomerIDTransactionDate(customer.CustomerID, DateTime.Today, DateTime.Today).Select(a => a.Amount));
             Assert.ThrowsAny<FaultException>(() => Customers.PurgeCustomer(customer));

@@ -337,9 +337,13 @@ namespace Mellelix.BRGeneral
 
         public void DeletePeriodicCharge(int chargeID) => throw new NotImplementedException();
 
-        public List<DOCustomerProduct> GetCustomerProducts(int customerID) => throw new NotImplementedException();
+        public List<DOCustomerProduct> GetCustomerProducts(int customerID) => GetCustomerProductsPaged(customerID, DateTime.MinValue, DateTime.MaxValue, null, 0, 0, out _);
 
-        public List<DOCustomerProduct> GetCustomerProductsPaged(int customerID, DateTime dateFrom, DateTime dateTo, string filter, int pageIndex, int pageSize, out long totalPageCount) => throw new NotImplementedException();
+        public List<DOCustomerProduct> GetCustomerProductsPaged(int customerID, DateTime dateFrom, DateTime dateTo, string filter, int pageIndex, int pageSize, out long totalPageCount) =>
+            Page(List<DOCustomerInvoice>(i => i.CustomerID == customerID && i.IsPosted && i.InvoiceDate >= dateFrom && i.InvoiceDate <= dateTo)
+                .SelectMany(i => new BRProducts().GetProductTransactionLinesByTransactionID(i.ProductTransactionID).Select(l => { l.Quantity *= i.IsCreditNote ? -1 : 1; return l; }))
+                .GroupBy(l => l.ProductID, (id, g) => { var p = Get<DOProduct>(id); return new DOCustomerProduct { ProductID = id, ProductCode = p.ProductCode, Description = p.Description, Quantity = g.Sum(l => l.Quantity), Amount = g.Sum(Net) }; })
+                .Where(p => Matches(filter, p.ProductCode, p.Description)).OrderBy(p => p.ProductCode), pageIndex, pageSize, out totalPageCount);
 
     }
 }
