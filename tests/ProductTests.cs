@@ -166,7 +166,7 @@ namespace Mellelix.BackEnd.Tests
             var stocktake = Products.CreateProductStocktakeLocation();
             stocktake.ProductLocationID = location;
             stocktake = Products.SaveProductStocktakeLocation(stocktake);
-            var batch = Products.SaveProductStocktakeBatch(Products.CreateProductStocktakeBatch(stocktake.ProductStocktakeID));
+            var batch = Products.SaveProductStocktakeBatch(Products.CreateProductStocktakeBatch(Products.GetProductStocktakeLocationByProductLocationID(location).ProductStocktakeID));
             var counts = Products.CreateAndSaveProductStocktakeProducts(new DOProductStocktakeBatchPrefs { ProductStocktakeBatchID = batch.ProductStocktakeBatchID, ProductCodeFrom = "ST-BOLT", ProductCodeTo = "ST-BOLT" });
             Assert.Equal(10, counts.Single().ExpectedQuantity);
             counts[0].CountedQuantity = 7;
