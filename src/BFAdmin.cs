@@ -245,8 +245,7 @@ namespace Mellelix.BFImplementation
 
         public Version GetServiceVersion()
         {
-            var ver = CurrentBRAdmin.GetServiceVersion();
-            return ver;
+            return CurrentBRAdmin.GetServiceVersion();
         }
 
         public bool CloseFinancialYear(bool closeConfirmed, bool forceRecloseOfLastYear, DateTime finYear)

@@ -163,8 +163,7 @@ namespace Mellelix.BFImplementation
         /// <returns>The report to get.</returns>
         public DOReport GetReportByReportIDCached(int reportID)
         {
-            DOReport report = CurrentBRCommon.GetReportByReportIDCached(reportID);
-            return report;
+            return CurrentBRCommon.GetReportByReportIDCached(reportID);
         }
 
         /// <summary>
@@ -459,8 +458,7 @@ namespace Mellelix.BFImplementation
         /// <returns>A list of minimal associated contact records.</returns>
         public List<DOAssociatedContact> GetAssociatedContactsByTypeAndEntityID(AssociatedContactType type, int entityID, bool includeInactive)
         {
-            List<DOAssociatedContact> contacts = CurrentBRCommon.GetAssociatedContactsByTypeAndEntityID(type, entityID, includeInactive);
-            return contacts;
+            return CurrentBRCommon.GetAssociatedContactsByTypeAndEntityID(type, entityID, includeInactive);
         }
 
         /// <summary>
@@ -481,8 +479,7 @@ namespace Mellelix.BFImplementation
         /// <returns>Collection of ImportExportMappings.</returns>
         public List<DOImportExportMapping> GetImportExportMappings(int importExportFieldID, int importExportRoutineID)
         {
-            List<DOImportExportMapping> mappings = CurrentBRCommon.GetImportExportMappings(importExportFieldID, importExportRoutineID);
-            return mappings;
+            return CurrentBRCommon.GetImportExportMappings(importExportFieldID, importExportRoutineID);
         }
 
         /// <summary>
@@ -526,8 +523,7 @@ namespace Mellelix.BFImplementation
         /// <returns>Collection of EmailLink records.</returns>
         public List<DOEmailLink> GetEmailLinksByEntityID(int entityID, AssociatedContactType contactType)
         {
-            List<DOEmailLink> emailLinks = CurrentBRCommon.GetEmailLinksByEntityID(entityID, contactType);
-            return emailLinks;
+            return CurrentBRCommon.GetEmailLinksByEntityID(entityID, contactType);
         }
 
         /// <summary>
@@ -539,8 +535,7 @@ namespace Mellelix.BFImplementation
         /// <returns>Collection of EmailLink records.</returns>
         public List<DOEmailLink> GetEmailLinksByEntityIDAndEmailLinkType(int entityID, AssociatedContactType contactType, EmailLinkTypes linkType)
         {
-            List<DOEmailLink> emailLinks = CurrentBRCommon.GetEmailLinksByEntityIDAndEmailLinkType(entityID, contactType, linkType);
-            return emailLinks;
+            return CurrentBRCommon.GetEmailLinksByEntityIDAndEmailLinkType(entityID, contactType, linkType);
         }
 
         /// <summary>
@@ -550,8 +545,7 @@ namespace Mellelix.BFImplementation
         /// <returns>Collection of Template fields</returns>
         public List<DOTemplateField> GetTemplateFieldsByTemplateType(TemplateTypes type)
         {
-            List<DOTemplateField> fields = CurrentBRCommon.GetTemplateFieldsByTemplateType(type);
-            return fields;
+            return CurrentBRCommon.GetTemplateFieldsByTemplateType(type);
         }
 
         /// <summary>
@@ -561,8 +555,7 @@ namespace Mellelix.BFImplementation
         /// <returns>Email Message for the given email link type.</returns>
         public DOEmailMessage GetEmailMessage(EmailLinkTypes emailLinkType)
         {
-            DOEmailMessage message = CurrentBRCommon.GetEmailMessage(emailLinkType);
-            return message;
+            return CurrentBRCommon.GetEmailMessage(emailLinkType);
         }
 
         /// <summary>
@@ -580,8 +573,7 @@ namespace Mellelix.BFImplementation
         /// <returns>Success or Failure reason (if failure).</returns>
         public string SetupQueuedEmail(string to, string cc, string bcc, string subject, string body, bool throwException, Attachment attachFile, object document)
         {
-            string resultString = CurrentBRCommon.SetupQueuedEmail(to, cc, bcc, subject, body, throwException, attachFile, document);
-            return resultString;
+            return CurrentBRCommon.SetupQueuedEmail(to, cc, bcc, subject, body, throwException, attachFile, document);
         }
 
         /// <summary>
@@ -598,8 +590,7 @@ namespace Mellelix.BFImplementation
         /// <returns>Success or Failure reason (if failure).</returns>
         public string SendEmail(string to, string cc, string bcc, string subject, string body, bool throwException, Attachment attachFile, object document)
         {
-            string resultString = CurrentBRCommon.SendEmail(to, cc, bcc, subject, body, throwException, attachFile, document);
-            return resultString;
+            return CurrentBRCommon.SendEmail(to, cc, bcc, subject, body, throwException, attachFile, document);
         }
 
         /// <summary>
@@ -609,8 +600,7 @@ namespace Mellelix.BFImplementation
         /// <returns>Email message to return.</returns>
         public DOEmailMessage SaveEmailMessage(DOEmailMessage message)
         {
-            message = CurrentBRCommon.SaveEmailMessage(message);
-            return message;
+            return CurrentBRCommon.SaveEmailMessage(message);
         }
 
         /// <summary>
@@ -621,8 +611,7 @@ namespace Mellelix.BFImplementation
         /// <returns>Email object to be returned.</returns>
         public DOEmail SaveQueuedEmail(DOEmail email)
         {
-            email = CurrentBRCommon.SaveQueuedEmail(email);
-            return email;
+            return CurrentBRCommon.SaveQueuedEmail(email);
         }
 
         /// <summary>
@@ -641,8 +630,7 @@ namespace Mellelix.BFImplementation
         /// </summary>
         public List<DOEmail> GetQueuedEmails()
         {
-            List<DOEmail> emails = CurrentBRCommon.GetQueuedEmails();
-            return emails;
+            return CurrentBRCommon.GetQueuedEmails();
         }
 
         /// <summary>
@@ -651,8 +639,7 @@ namespace Mellelix.BFImplementation
         /// <param name="email">Email to Send.</param>
         public DOEmail SendQueuedEmail(DOEmail email)
         {
-            email = CurrentBRCommon.SendQueuedEmail(email);
-            return email;
+            return CurrentBRCommon.SendQueuedEmail(email);
         }
 
         /// <summary>
@@ -662,8 +649,7 @@ namespace Mellelix.BFImplementation
         /// <returns>Count of records deleted.</returns>
         public int PurgeSentEmails(DateTime beforeDate)
         {
-            int count = CurrentBRCommon.PurgeSentEmails(beforeDate);
-            return count;
+            return CurrentBRCommon.PurgeSentEmails(beforeDate);
         }
 
         #endregion

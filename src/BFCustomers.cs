@@ -70,29 +70,25 @@ namespace Mellelix.BFImplementation
         {
             // The persist flag is forwarded unchanged. This layer does not decide whether the new
             // customer is stored.
-            DOCustomer customer = CurrentBRCustomers.CreateCustomer(persist);
-            return customer;
+            return CurrentBRCustomers.CreateCustomer(persist);
         }
 
         /// <see cref="IBFCustomers.GetCustomerByCustomerIDFull"/>.
         public DOCustomer GetCustomerByCustomerIDFull(int customerID)
         {
-            DOCustomer customer = CurrentBRCustomers.GetCustomerByCustomerIDFull(customerID);
-            return customer;
+            return CurrentBRCustomers.GetCustomerByCustomerIDFull(customerID);
         }
 
         /// <see cref="IBFCustomers.GetCustomerByCustomerIDLite"/>.
         public DOCustomer GetCustomerByCustomerIDLite(int customerID)
         {
-            DOCustomer customer = CurrentBRCustomers.GetCustomerByCustomerIDLite(customerID);
-            return customer;
+            return CurrentBRCustomers.GetCustomerByCustomerIDLite(customerID);
         }
 
         /// <see cref="IBFCustomers.GetCustomerByCustomerIDNatural"/>.
         public DOCustomer GetCustomerByCustomerIDNatural(string customerIDNatural)
         {
-            DOCustomer customer = CurrentBRCustomers.GetCustomerByCustomerIDNatural(customerIDNatural);
-            return customer;
+            return CurrentBRCustomers.GetCustomerByCustomerIDNatural(customerIDNatural);
         }
 
         /// <see cref="IBFCustomers.SaveCustomer"/>.
@@ -108,8 +104,7 @@ namespace Mellelix.BFImplementation
         {
             // The customerID argument goes along with the code. The business-rules layer receives
             // it so it can take the record being edited into account.
-            bool result = CurrentBRCustomers.IsCustomerCodeUnique(customerCode, customerID);
-            return result;
+            return CurrentBRCustomers.IsCustomerCodeUnique(customerCode, customerID);
         }
 
         /// <see cref="IBFCustomers.GetCustomersPaged"/>.
@@ -118,15 +113,13 @@ namespace Mellelix.BFImplementation
             // totalPageCount is an out parameter filled by the business-rules layer. This method
             // does not check pageIndex or pageSize, so their range rules are whatever that layer
             // enforces.
-            List<DOCustomerResult> customerList = CurrentBRCustomers.GetCustomersPaged(includeActive, includeInactive, filter, pageIndex, pageSize, out totalPageCount);
-            return customerList;
+            return CurrentBRCustomers.GetCustomersPaged(includeActive, includeInactive, filter, pageIndex, pageSize, out totalPageCount);
         }
         
         /// <see cref="IBFCustomers.GetCustomersByRanges"/>.
         public List<DOCustomer> GetCustomersByRanges(bool includeActive, bool includeInactive, int customerIDFrom, int customerIDTo, string customerCodeFrom, string customerCodeTo, int customerGroupFrom, int customerGroupTo, int customerType)
         {
-            List<DOCustomer> customers = CurrentBRCustomers.GetCustomersByRanges(includeActive, includeInactive, customerIDFrom, customerIDTo, customerCodeFrom, customerCodeTo, customerGroupFrom, customerGroupTo, customerType);
-            return customers;
+            return CurrentBRCustomers.GetCustomersByRanges(includeActive, includeInactive, customerIDFrom, customerIDTo, customerCodeFrom, customerCodeTo, customerGroupFrom, customerGroupTo, customerType);
         }
 
         /// <see cref="IBFCustomers.IsCustomerIDNaturalUnique"/>.
@@ -156,8 +149,7 @@ namespace Mellelix.BFImplementation
         /// <see cref="IBFCustomers.GetCustomerByCustomerCode"/>.
         public DOCustomer GetCustomerByCustomerCode(string customerCode)
         {
-            DOCustomer customer = CurrentBRCustomers.GetCustomerByCustomerCode(customerCode);
-            return customer;
+            return CurrentBRCustomers.GetCustomerByCustomerCode(customerCode);
         }
 
         /// <see cref="IBFCustomers.GetCustomerInvoicesPaged"/>.
@@ -165,15 +157,13 @@ namespace Mellelix.BFImplementation
         {
             // Paging, the date range, and the status filter are all passed through unchanged.
             // totalPageCount comes back from the business-rules layer.
-            List<DOCustomerInvoice> invoiceList = CurrentBRCustomers.GetCustomerInvoicesPaged(customerID, includeActive, includeInactive, filter, pageIndex, pageSize, out totalPageCount, dateFrom, dateTo, status);
-            return invoiceList;
+            return CurrentBRCustomers.GetCustomerInvoicesPaged(customerID, includeActive, includeInactive, filter, pageIndex, pageSize, out totalPageCount, dateFrom, dateTo, status);
         }
 
         /// <see cref="IBFCustomers.GetCustomerInvoiceByInvoiceNumber"/>.
         public DOCustomerInvoice GetCustomerInvoiceByInvoiceNumber(string invoiceNumber)
         {
-            DOCustomerInvoice invoice = CurrentBRCustomers.GetCustomerInvoiceByInvoiceNumber(invoiceNumber);
-            return invoice;
+            return CurrentBRCustomers.GetCustomerInvoiceByInvoiceNumber(invoiceNumber);
         }
 
         /// <see cref="BFCustomers.PostCustomerInvoicesAtomic"/>
@@ -198,8 +188,7 @@ namespace Mellelix.BFImplementation
         {
             // The source invoice ID, the target customer ID and the updateCosts flag are forwarded
             // unchanged.
-            DOCustomerInvoice dupInvoice = CurrentBRCustomers.DuplicateCustomerInvoice(invoiceID, customerID, updateCosts);
-            return dupInvoice;
+            return CurrentBRCustomers.DuplicateCustomerInvoice(invoiceID, customerID, updateCosts);
         }
 
         /// <see cref="IBFCustomers.EmailCustomerInvoice"/>.
@@ -219,8 +208,7 @@ namespace Mellelix.BFImplementation
         {
             // The returned invoice comes from the business-rules layer, and callers should
             // continue with it.
-            DOCustomerInvoice tmpInvoice = CurrentBRCustomers.SaveCustomerInvoice(invoice);
-            return tmpInvoice;
+            return CurrentBRCustomers.SaveCustomerInvoice(invoice);
         }
 
         /// <see cref="IBFCustomers.SaveCustomerInvoiceAtomic"/>.
@@ -228,8 +216,7 @@ namespace Mellelix.BFImplementation
         {
             // The invoice, product transaction and both contact details are sent together in one
             // atomic business-rules call.
-            DOCustomerInvoice tmpInvoice = CurrentBRCustomers.SaveCustomerInvoiceAtomic(invoice, tran, chargeTo, deliverTo);
-            return tmpInvoice;
+            return CurrentBRCustomers.SaveCustomerInvoiceAtomic(invoice, tran, chargeTo, deliverTo);
         }
 
         /// <see cref="IBFCustomers.DeleteCustomerPendingInvoice"/>.
@@ -243,8 +230,7 @@ namespace Mellelix.BFImplementation
         {
             // Posting takes the same four arguments as the atomic save above, and they are
             // forwarded in the same order.
-            DOCustomerInvoice tmpInvoice = CurrentBRCustomers.PostCustomerInvoiceAtomic(invoice, tran, chargeTo, deliverTo);
-            return tmpInvoice;
+            return CurrentBRCustomers.PostCustomerInvoiceAtomic(invoice, tran, chargeTo, deliverTo);
         }
 
         /// <see cref="IBFCustomers.GetCustomerInvoicesByCustomerID"/>.
@@ -274,16 +260,14 @@ namespace Mellelix.BFImplementation
         /// <see cref="IBFCustomers.GetCustomerAuditsByCustomerIDTransactionDate"/>.
         public List<DOCustomerAudit> GetCustomerAuditsByCustomerIDTransactionDate(int customerID, DateTime dateFrom, DateTime dateTo)
         {
-            List<DOCustomerAudit> auditList = CurrentBRCustomers.GetCustomerAuditsByCustomerIDTransactionDate(customerID, dateFrom, dateTo);
-            return auditList;
+            return CurrentBRCustomers.GetCustomerAuditsByCustomerIDTransactionDate(customerID, dateFrom, dateTo);
         }
 
         /// <see cref="IBFCustomers.IsInvoiceNumberUnique"/>.
         public bool IsInvoiceNumberUnique(string invoiceNum, int invoiceID)
         {
             // The invoice ID is forwarded along with the number being checked.
-            bool result = CurrentBRCustomers.IsInvoiceNumberUnique(invoiceNum, invoiceID);
-            return result;
+            return CurrentBRCustomers.IsInvoiceNumberUnique(invoiceNum, invoiceID);
         }
 
 
@@ -314,22 +298,19 @@ namespace Mellelix.BFImplementation
         /// <see cref="IBFCustomers.GetCustomerContractRates"/>.
         public List<DOCustomerContractRate> GetCustomerContractRates(int customerID)
         {
-            List<DOCustomerContractRate> contractRateList = CurrentBRCustomers.GetCustomerContractRates(customerID);
-            return contractRateList;
+            return CurrentBRCustomers.GetCustomerContractRates(customerID);
         }
 
         /// <see cref="IBFCustomers.GetCustomerContractRateByContractRateID"/>.
         public DOCustomerContractRate GetCustomerContractRateByContractRateID(int contractRateID)
         {
-            DOCustomerContractRate contractRate = CurrentBRCustomers.GetCustomerContractRateByContractRateID(contractRateID);
-            return contractRate;
+            return CurrentBRCustomers.GetCustomerContractRateByContractRateID(contractRateID);
         }
 
         /// <see cref="IBFCustomers.GetCustomerContractRate"/>.
         public DOCustomerContractRate GetCustomerContractRate(int entityID, ProductPricingLevelType rateType, int customerID)
         {
-            DOCustomerContractRate contractRate = CurrentBRCustomers.GetCustomerContractRate(entityID, rateType, customerID);
-            return contractRate;
+            return CurrentBRCustomers.GetCustomerContractRate(entityID, rateType, customerID);
         }
 
         /// <see cref="IBFCustomers.DeleteCustomerContractRate"/>.
@@ -357,15 +338,13 @@ namespace Mellelix.BFImplementation
         /// <see cref="IBFCustomers.GetPeriodicChargesByEntity"/>.
         public List<DOPeriodicCharge> GetPeriodicChargesByEntity(PeriodicChargeEntityType type, int entityID)
         {
-            List<DOPeriodicCharge> periodicChargeList = CurrentBRCustomers.GetPeriodicChargesByEntity(type, entityID);
-            return periodicChargeList;
+            return CurrentBRCustomers.GetPeriodicChargesByEntity(type, entityID);
         }
 
         /// <see cref="IBFCustomers.GetPeriodicChargeByPeriodicChargeID"/>.
         public DOPeriodicCharge GetPeriodicChargeByPeriodicChargeID(int chargeID)
         {
-            DOPeriodicCharge contractRate = CurrentBRCustomers.GetPeriodicChargeByPeriodicChargeID(chargeID);
-            return contractRate;
+            return CurrentBRCustomers.GetPeriodicChargeByPeriodicChargeID(chargeID);
         }
 
         /// <see cref="IBFCustomers.DeletePeriodicCharge"/>.
@@ -381,8 +360,7 @@ namespace Mellelix.BFImplementation
         /// <see cref="IBFCustomers.GetCustomerProducts"/>.
         public List<DOCustomerProduct> GetCustomerProducts(int customerID)
         {
-            List<DOCustomerProduct> customerProducts = CurrentBRCustomers.GetCustomerProducts(customerID);
-            return customerProducts;
+            return CurrentBRCustomers.GetCustomerProducts(customerID);
         }
 
         /// <see cref="IBFCustomers.GetCustomerProductsPaged"/>.
@@ -390,8 +368,7 @@ namespace Mellelix.BFImplementation
         {
             // The date range, filter and paging arguments are forwarded as given. totalPageCount
             // is set by the business-rules layer.
-            List<DOCustomerProduct> customerProducts = CurrentBRCustomers.GetCustomerProductsPaged(customerID, dateFrom, dateTo, filter, pageIndex, pageSize, out totalPageCount);
-            return customerProducts;
+            return CurrentBRCustomers.GetCustomerProductsPaged(customerID, dateFrom, dateTo, filter, pageIndex, pageSize, out totalPageCount);
         }
 
         #endregion
@@ -405,8 +382,7 @@ namespace Mellelix.BFImplementation
             // NHibernate session, and passes no session. Without the cast, a bare null could match
             // more than one overload and fail to compile. A maintainer who adds a session here
             // changes which unit of work the balance read joins.
-            DOCustomerBalance balance = CurrentBRCustomers.GetCustomerBalanceByYear(customerID, branchID, balanceForYear, (ISession)null);
-            return balance;
+            return CurrentBRCustomers.GetCustomerBalanceByYear(customerID, branchID, balanceForYear, (ISession)null);
         }
 
         #endregion
@@ -416,16 +392,14 @@ namespace Mellelix.BFImplementation
         /// <see cref="IBFCustomers.CreateCustomerQuote"/>.
         public DOCustomerQuote CreateCustomerQuote()
         {
-            DOCustomerQuote quote = CurrentBRCustomers.CreateCustomerQuote();
-            return quote;
+            return CurrentBRCustomers.CreateCustomerQuote();
         }
 
         /// <see cref="IBFCustomers.IsQuoteNumberUnique"/>.
         public bool IsQuoteNumberUnique(string quoteNum, int quoteID)
         {
             // The quote ID is forwarded along with the quote number being checked.
-            bool result = CurrentBRCustomers.IsQuoteNumberUnique(quoteNum, quoteID);
-            return result;
+            return CurrentBRCustomers.IsQuoteNumberUnique(quoteNum, quoteID);
         }
 
         /// <see cref="IBFCustomers.SaveCustomerQuoteAtomic"/>.
@@ -433,36 +407,31 @@ namespace Mellelix.BFImplementation
         {
             // The quote, transaction and both contacts go together in one atomic save, in the same
             // order as the invoice variant.
-            DOCustomerQuote tmpQuote = CurrentBRCustomers.SaveCustomerQuoteAtomic(quote, tran, chargeTo, deliverTo);
-            return tmpQuote;
+            return CurrentBRCustomers.SaveCustomerQuoteAtomic(quote, tran, chargeTo, deliverTo);
         }
 
         /// <see cref="IBFCustomers.GetPendingQuotes"/>.
         public List<DOCustomerQuote> GetPendingQuotes()
         {
-            List<DOCustomerQuote> quotes = CurrentBRCustomers.GetPendingQuotes();
-            return quotes;
+            return CurrentBRCustomers.GetPendingQuotes();
         }
 
         /// <see cref="IBFCustomers.GetCustomerQuoteByQuoteID"/>.
         public DOCustomerQuote GetCustomerQuoteByQuoteID(int quoteID)
         {
-            DOCustomerQuote quote = CurrentBRCustomers.GetCustomerQuoteByQuoteID(quoteID);
-            return quote;
+            return CurrentBRCustomers.GetCustomerQuoteByQuoteID(quoteID);
         }
 
         /// <see cref="IBFCustomers.GetPendingQuotesByCustomerID"/>.
         public List<DOCustomerQuote> GetPendingQuotesByCustomerID(int customerID)
         {
-            List<DOCustomerQuote> quotes = CurrentBRCustomers.GetPendingQuotesByCustomerID(customerID);
-            return quotes;
+            return CurrentBRCustomers.GetPendingQuotesByCustomerID(customerID);
         }
 
         /// <see cref="IBFCustomers.GetCustomerQuoteByQuoteNumber"/>.
         public DOCustomerQuote GetCustomerQuoteByQuoteNumber(string quoteNumber)
         {
-            DOCustomerQuote quote = CurrentBRCustomers.GetCustomerQuoteByQuoteNumber(quoteNumber);
-            return quote;
+            return CurrentBRCustomers.GetCustomerQuoteByQuoteNumber(quoteNumber);
         }
 
         /// <see cref="IBFCustomers.CreateInvoiceFromQuote"/>.
@@ -489,8 +458,7 @@ namespace Mellelix.BFImplementation
         {
             // Paging, the quote status and the quote date range are forwarded unchanged.
             // totalPageCount comes back through the out parameter.
-            List<DOCustomerQuote> quotes = CurrentBRCustomers.GetCustomerQuotesPagedByQuoteStatusID(includeActive, includeInactive, filter, pageIndex, pageSize, out totalPageCount, quoteStatusID, quoteDateFrom, quoteDateTo);
-            return quotes;
+            return CurrentBRCustomers.GetCustomerQuotesPagedByQuoteStatusID(includeActive, includeInactive, filter, pageIndex, pageSize, out totalPageCount, quoteStatusID, quoteDateFrom, quoteDateTo);
         }
 
         /// <see cref="IBFCustomers.DuplicateCustomerQuote"/>.
@@ -517,8 +485,7 @@ namespace Mellelix.BFImplementation
         /// <see cref="IBFCustomers.GetCustomerBackorderByBackorderID"/>.
         public DOCustomerBackorder GetCustomerBackorderByBackorderID(int backorderID)
         {
-            DOCustomerBackorder backorder = CurrentBRCustomers.GetCustomerBackorderByBackorderID(backorderID);
-            return backorder;
+            return CurrentBRCustomers.GetCustomerBackorderByBackorderID(backorderID);
         }
 
         /// <see cref="IBFCustomers.SaveCustomerBackorderLine"/>.
@@ -546,8 +513,7 @@ namespace Mellelix.BFImplementation
         /// <see cref="IBFCustomers.GenerateFillableBackorders"/>.
         public List<DOCustomerBackorder> GenerateFillableBackorders()
         {
-            List<DOCustomerBackorder> filledBackorders = CurrentBRCustomers.GenerateFillableBackorders();
-            return filledBackorders;
+            return CurrentBRCustomers.GenerateFillableBackorders();
         }
 
         /// <see cref="IBFCustomers.GenerateInvoicesFromFilledBackorders"/>.
@@ -565,22 +531,19 @@ namespace Mellelix.BFImplementation
 	    /// <see cref="IBFCustomers.GetCustomerPaymentsOutstanding"/>.
         public List<DOCustomerOpen> GetCustomerPaymentsOutstanding(int customerID)
         {
-            List<DOCustomerOpen> custOpenList = CurrentBRCustomers.GetCustomerPaymentsOutstanding(customerID);
-            return custOpenList;
+            return CurrentBRCustomers.GetCustomerPaymentsOutstanding(customerID);
         }
 
 	    /// <see cref="IBFCustomers.GetCustomerPaymentOutstandingByAuditNumber"/>.
         public DOCustomerOpen GetCustomerPaymentOutstandingByAuditNumber(int customerID, int auditNumber)
         {
-            DOCustomerOpen custOpen = CurrentBRCustomers.GetCustomerPaymentOutstandingByAuditNumber(customerID, auditNumber);
-            return custOpen;
+            return CurrentBRCustomers.GetCustomerPaymentOutstandingByAuditNumber(customerID, auditNumber);
         }
 
 	    /// <see cref="IBFCustomers.GetCustomerOutstandingByCustomerIDTransactionDate"/>.
         public List<DOCustomerOpen> GetCustomerOutstandingByCustomerIDTransactionDate(int customerID, DateTime dateFrom, DateTime dateTo)
         {
-            List<DOCustomerOpen> custOpenList = CurrentBRCustomers.GetCustomerOutstandingByCustomerIDTransactionDate(customerID, dateFrom, dateTo);
-            return custOpenList;
+            return CurrentBRCustomers.GetCustomerOutstandingByCustomerIDTransactionDate(customerID, dateFrom, dateTo);
         }
 
 	    /// <see cref="IBFCustomers.SaveCustomerPayments"/>.
@@ -616,8 +579,7 @@ namespace Mellelix.BFImplementation
         public DOCustomerBalances GetCustomerBalances(int customerID, DateTime currentDate)
         {
             // currentDate is forwarded unchanged. This layer does not read the clock itself.
-            DOCustomerBalances customerBalances = CurrentBRCustomers.GetCustomerBalances(customerID, currentDate);
-	        return customerBalances;
+            return CurrentBRCustomers.GetCustomerBalances(customerID, currentDate);
         }
 
         #endregion
@@ -681,8 +643,7 @@ namespace Mellelix.BFImplementation
         /// <see cref="IBFCustomers.GetCustomerLabels"/>.
         public List<DOCustomer> GetCustomerLabels(IList<DOReportParameter> parameters)
         {
-            List<DOCustomer> customers = CurrentBRCustomers.GetCustomerLabels(parameters);
-            return customers;
+            return CurrentBRCustomers.GetCustomerLabels(parameters);
         }
 
         /// <see cref="IBFCustomers.SaveCustomerLabels"/>.

@@ -79,13 +79,11 @@ namespace Mellelix.BFImplementation
 
         public DOCurrencyRate GetCurrencyRateLatestAvailable(int currencyID, DateTime date)
         {
-            var item = CurrentBRFinancial.GetCurrencyRateLatestAvailable(currencyID, date);
-            return item;
+            return CurrentBRFinancial.GetCurrencyRateLatestAvailable(currencyID, date);
         }
         public List<DOFinAccountGL> GetGLAccounts()
         {
-            var accts = CurrentBRFinancial.GetGLAccounts();
-            return accts;
+            return CurrentBRFinancial.GetGLAccounts();
         }
 
         public DOFinAccountGL GetGLAccount(int accountID)
@@ -324,8 +322,7 @@ namespace Mellelix.BFImplementation
 
         public List<DOFinBankStatementTran> GetBankStatementCurrentByTransactionDateTo(DOFinAccountGL bankAccount, DateTime dateTo)
         {
-            var txs = CurrentBRFinancial.GetBankStatementCurrentByTransactionDateTo(bankAccount, dateTo);
-            return txs;
+            return CurrentBRFinancial.GetBankStatementCurrentByTransactionDateTo(bankAccount, dateTo);
         }
 
         public List<DOFinBankStatementTran> GetBankStatementByDateRange(DOFinAccountGL bankAccount, DateTime filterDateFrom, DateTime filterDateTo)
@@ -369,8 +366,7 @@ namespace Mellelix.BFImplementation
         /// </summary>
         public bool CloseOffBankRec(List<DOFinBankStatementTran> statementLines, DateTime closedDate, out int recAuditNum, string bankStatementReference)
         {
-            var p = CurrentBRFinancial.CloseOffBankRec(statementLines, closedDate, out recAuditNum, bankStatementReference);
-			return p;
+            return CurrentBRFinancial.CloseOffBankRec(statementLines, closedDate, out recAuditNum, bankStatementReference);
         }
 
         public DOFinAccountBank SaveBankAccount(DOFinAccountBank account)
@@ -580,8 +576,7 @@ namespace Mellelix.BFImplementation
         /// </summary>
         public List<DOFinBankStatementImportRule> GetBankStatementImportRulesByParentRuleIDAndBankAccountID(int parentRuleID, int bankAccountID, bool includeAll)
         {
-            var rules = CurrentBRFinancial.GetBankStatementImportRulesByParentRuleIDAndBankAccountID(parentRuleID, bankAccountID, includeAll);
-            return rules;
+            return CurrentBRFinancial.GetBankStatementImportRulesByParentRuleIDAndBankAccountID(parentRuleID, bankAccountID, includeAll);
         }
 
         public bool CloseOffTax(DateTime closeDate)
@@ -671,14 +666,12 @@ namespace Mellelix.BFImplementation
 
         public DOFinTaxRate GetTaxRateByTaxGroupID(int taxGroupID, DateTime transactionDate)
         {
-            var p = CurrentBRFinancial.GetTaxRateByTaxGroupID(taxGroupID, transactionDate);
-            return p; 
+            return CurrentBRFinancial.GetTaxRateByTaxGroupID(taxGroupID, transactionDate);
         }
 
         public DOFinTaxRate GetTaxRateByTaxGroupIDAndTaxRegionID(int taxGroupID, DateTime transactionDate, int regionID)
         {
-            var p = CurrentBRFinancial.GetTaxRateByTaxGroupIDAndTaxRegionID(taxGroupID, transactionDate, regionID);
-            return p;
+            return CurrentBRFinancial.GetTaxRateByTaxGroupIDAndTaxRegionID(taxGroupID, transactionDate, regionID);
         }
 
         /// <summary>
@@ -687,14 +680,12 @@ namespace Mellelix.BFImplementation
         /// </summary>
         public DOFinDailyBanking CreateDailyBanking(DateTime transactionDate, int bankAccountID, int paymentMethodID, int paymentGroupID, int auditNumber, decimal amount, string description, string reference, string notes, string bankRef, string bankBranchRef, string details2)
         {
-            var p = CurrentBRFinancial.CreateDailyBanking(transactionDate, bankAccountID, paymentMethodID, paymentGroupID, auditNumber, amount, description, reference, notes, bankRef, bankBranchRef, 0, 0, details2);
-            return p;
+            return CurrentBRFinancial.CreateDailyBanking(transactionDate, bankAccountID, paymentMethodID, paymentGroupID, auditNumber, amount, description, reference, notes, bankRef, bankBranchRef, 0, 0, details2);
         }
 
         public List<DOFinDailyBanking> GetDailyBankings(int bankAccountID, int paymentGroupID)
         {
-            var p = CurrentBRFinancial.GetDailyBankings(bankAccountID, paymentGroupID);
-            return p;
+            return CurrentBRFinancial.GetDailyBankings(bankAccountID, paymentGroupID);
         }
 
         public void SaveDailyBankings(List<DOFinDailyBanking> dbs)
@@ -712,20 +703,17 @@ namespace Mellelix.BFImplementation
 
         public DOFinPaymentReceiptPayee CreatePaymentReceiptPayee(bool isPayment, int bankAccountID)
         {
-            var p = CurrentBRFinancial.CreatePaymentReceiptPayee(isPayment, bankAccountID);
-            return p;
+            return CurrentBRFinancial.CreatePaymentReceiptPayee(isPayment, bankAccountID);
         }
 
         public List<DOFinPaymentReceiptPayee> GetPaymentReceiptPayees(bool includePayments, bool includeReceipts)
         {
-            var p = CurrentBRFinancial.GetPaymentReceiptPayees(includePayments, includeReceipts); 
-            return p;
+            return CurrentBRFinancial.GetPaymentReceiptPayees(includePayments, includeReceipts);
         }
 
         public DOFinPaymentReceiptPayee SavePaymentReceiptPayee(DOFinPaymentReceiptPayee payee)
         {
-            var p = CurrentBRFinancial.SavePaymentReceiptPayee(payee);
-            return p;
+            return CurrentBRFinancial.SavePaymentReceiptPayee(payee);
         }
 
         public void PostCashbookPaymentReceipt(List<DOFinBankStatementTran> transactions, DOFinPaymentReceiptPayee payee)
@@ -744,8 +732,7 @@ namespace Mellelix.BFImplementation
         /// </summary>
         public bool CanDeleteGLAccount(bool suppressExceptions, int accountID)
         {
-            var p = CurrentBRFinancial.CanDeleteGLAccount(suppressExceptions, accountID);
-            return p;
+            return CurrentBRFinancial.CanDeleteGLAccount(suppressExceptions, accountID);
         }
 
         public void DeleteGLAccount(int accountID)
@@ -777,13 +764,11 @@ namespace Mellelix.BFImplementation
         }
         public DOReportDto CheckGLIntegrity()
         {
-            var p = CurrentBRFinancial.CheckGLIntegrity();
-            return p; 
+            return CurrentBRFinancial.CheckGLIntegrity();
         }
         public List<DOFinReprintReportTransactionAudit> GetReprintReportTransactionsByReprintReportID(int reprintReportID)
         {
-            var p = CurrentBRFinancial.GetReprintReportTransactionsByReprintReportID(reprintReportID); 
-            return p; 
+            return CurrentBRFinancial.GetReprintReportTransactionsByReprintReportID(reprintReportID);
         }
         /// <summary>
         /// The business layer validates the journals before saving them; invalid ones come back as

@@ -422,8 +422,7 @@ namespace Mellelix.BFImplementation
         /// <returns></returns>
         public List<DOFixedAsset> GetFixedAssets(int departmentID, string assetCodeFrom, string assetCodeTo, int typeID, int locationID)
         {
-            var boFixedAssets = CurrentBRFixedAsset.GetFixedAssets(departmentID, assetCodeFrom, assetCodeTo, typeID, locationID);
-            return boFixedAssets;
+            return CurrentBRFixedAsset.GetFixedAssets(departmentID, assetCodeFrom, assetCodeTo, typeID, locationID);
         }
 
         public void SwapDepartments(int sourceDepartmentID, string assetCodeFrom, string assetCodeTo, int typeID, int locationID, int destinationDepartmentID)

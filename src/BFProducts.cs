@@ -585,8 +585,7 @@ namespace Mellelix.BFImplementation
 
         public List<DOProductTransaction> GetProductPostedTransactions(bool isActive, bool isDeleted, int locationID, bool isLocationFrom)
         {
-            var posts = CurrentBRProduct.GetProductPostedTransactions(isActive, isDeleted, locationID, isLocationFrom);
-            return posts;
+            return CurrentBRProduct.GetProductPostedTransactions(isActive, isDeleted, locationID, isLocationFrom);
         }
 
         public DOProductTransaction GetProductTransactionByID(int productTransactionID)
@@ -616,8 +615,7 @@ namespace Mellelix.BFImplementation
 
         public DOProductInfo GetProductInfoByProductID(int productID)
         {
-            var productInfo = CurrentBRProduct.GetProductInfoByProductID(productID);
-            return productInfo;
+            return CurrentBRProduct.GetProductInfoByProductID(productID);
         }
 
         public DOProductInfo SaveProductInfo(DOProductInfo prodInfo)
@@ -864,8 +862,7 @@ namespace Mellelix.BFImplementation
 
         public List<DOProduct> GetProductLabels(IList<DOReportParameter> parameters)
         {
-            var productLabels = CurrentBRProduct.GetProductLabels(parameters);
-            return productLabels;
+            return CurrentBRProduct.GetProductLabels(parameters);
         }
 
         public void SaveProductLabels(IList<DOProduct> products)
@@ -875,21 +872,18 @@ namespace Mellelix.BFImplementation
 
         public IList<DOProductStockSerialResult> SearchProductSerialsPaged(bool includeActive, bool includeInactive, string filter, int pageIndex, int pageSize, out long totalPageCount)
         {
-            var production = CurrentBRProduct.SearchProductSerialsPaged(includeActive, includeInactive, filter, pageIndex, pageSize, out totalPageCount);
-            return production;
+            return CurrentBRProduct.SearchProductSerialsPaged(includeActive, includeInactive, filter, pageIndex, pageSize, out totalPageCount);
         }
 
 
         public List<DOProductSerialHistory> GetProductSerialHistoryList(int productStockSerialID, DateTime minDate, DateTime maxDate)
         {
-            var histories = CurrentBRProduct.GetProductSerialHistoryList(productStockSerialID, minDate, maxDate);
-            return histories;
+            return CurrentBRProduct.GetProductSerialHistoryList(productStockSerialID, minDate, maxDate);
         }
 
         public DOProductBalance GetProductBalanceByProductAndLocation(int productID, int productLocationID)
         {
-            var productBalance = CurrentBRProduct.GetProductBalanceByProductAndLocation(productID, productLocationID);
-            return productBalance;
+            return CurrentBRProduct.GetProductBalanceByProductAndLocation(productID, productLocationID);
         }
 
         public int GetProductsCount(bool showActive, bool showDeleted)
@@ -899,8 +893,7 @@ namespace Mellelix.BFImplementation
 
         public bool PostWriteOffProductAtomic(DOProductTransaction tran)
         {
-            var posted = CurrentBRProduct.PostWriteOffProductAtomic(tran);
-            return posted;
+            return CurrentBRProduct.PostWriteOffProductAtomic(tran);
         }
 
         /// <summary>
@@ -909,8 +902,7 @@ namespace Mellelix.BFImplementation
         /// </summary>
         public DOProductStocktake CreateProductStocktakeLocation()
         {
-            var productStocktake = CurrentBRProduct.CreateProductStocktake();
-            return productStocktake;
+            return CurrentBRProduct.CreateProductStocktake();
         }
 
         /// <summary>
@@ -919,14 +911,12 @@ namespace Mellelix.BFImplementation
         /// </summary>
         public List<DOProductStocktake> GetProductStocktakeLocations(bool includeInactive, bool includeClosedOff)
         {
-            var stocktake = CurrentBRProduct.GetProductStocktakes(includeInactive, includeClosedOff);
-            return stocktake;
+            return CurrentBRProduct.GetProductStocktakes(includeInactive, includeClosedOff);
         }
 
         public DOProductStocktake GetProductStocktakeLocationByID(int stocktakeLocID)
         {
-            var stocktake = CurrentBRProduct.GetProductStocktakeByStocktakeID(stocktakeLocID);
-            return stocktake;
+            return CurrentBRProduct.GetProductStocktakeByStocktakeID(stocktakeLocID);
         }
 
         public DOProductStocktake GetProductStocktakeLocationByProductLocationID(int productLocationID)
@@ -951,14 +941,12 @@ namespace Mellelix.BFImplementation
 
         public List<DOProductStocktakeBatch> GetProductStocktakeBatchesByStocktakeLocationID(int stocktakeLocationID)
         {
-            var batch = CurrentBRProduct.GetProductStocktakeBatchesByStocktakeLocationID(stocktakeLocationID);
-            return batch;
+            return CurrentBRProduct.GetProductStocktakeBatchesByStocktakeLocationID(stocktakeLocationID);
         }
 
         public DOProductStocktakeBatch GetProductStocktakeBatchByID(int batchID)
         {
-            var batch = CurrentBRProduct.GetProductStocktakeBatchByID(batchID);
-            return batch;
+            return CurrentBRProduct.GetProductStocktakeBatchByID(batchID);
         }
 
         public DOProductStocktakeBatch SaveProductStocktakeBatch(DOProductStocktakeBatch stocktakeBatch)
@@ -973,8 +961,7 @@ namespace Mellelix.BFImplementation
 
         public List<DOProductStocktakeProduct> GetProductStocktakeProductsBatchID(int batchID)
         {
-            var stocktake = CurrentBRProduct.GetProductStocktakeProductsBatchID(batchID);
-            return stocktake;
+            return CurrentBRProduct.GetProductStocktakeProductsBatchID(batchID);
         }
 
         /// <summary>
@@ -983,8 +970,7 @@ namespace Mellelix.BFImplementation
         /// </summary>
         public List<DOProductStocktakeProduct> CreateAndSaveProductStocktakeProducts(DOProductStocktakeBatchPrefs prefs)
         {
-            var stocktake = CurrentBRProduct.CreateAndSaveProductStocktakeProducts(prefs);
-            return stocktake;
+            return CurrentBRProduct.CreateAndSaveProductStocktakeProducts(prefs);
         }
 
         public void SaveProductStocktakeProducts(List<DOProductStocktakeProduct> stocktakeProducts)
@@ -999,14 +985,12 @@ namespace Mellelix.BFImplementation
 
         public bool IsProductAllocated(int productID)
         {
-            var allocated = CurrentBRProduct.IsProductAllocated(productID);
-            return allocated;
+            return CurrentBRProduct.IsProductAllocated(productID);
         }
 
         public DOProductQuantityBuildup CreateQuantityBuildup()
         {
-            var quantityBuildup = CurrentBRProduct.CreateQuantityBuildup();
-            return quantityBuildup;
+            return CurrentBRProduct.CreateQuantityBuildup();
         }
 
         public DOProductQuantityBuildup SaveQuantityBuildup(DOProductQuantityBuildup quantityBuildup)
@@ -1021,14 +1005,12 @@ namespace Mellelix.BFImplementation
 
         public List<DOProductQuantityBuildup> GetQuantityBuildups(int productTransactionLineID)
         {
-            var quantityBuildup = CurrentBRProduct.GetQuantityBuildups(productTransactionLineID);
-            return quantityBuildup;
+            return CurrentBRProduct.GetQuantityBuildups(productTransactionLineID);
         }
 
         public DOProduct GetSystemBuildupProduct()
         {
-            var systemBuildup = CurrentBRProduct.GetSystemBuildupProduct();
-            return systemBuildup;
+            return CurrentBRProduct.GetSystemBuildupProduct();
         }
 
 
@@ -1040,14 +1022,12 @@ namespace Mellelix.BFImplementation
         /// </summary>
         public double CalculateMarkupPercentage(double sellingPrice, double costPrice)
         {
-            var markup = CurrentBRProduct.CalculateMarkupPercentage(sellingPrice, costPrice);
-            return markup;
+            return CurrentBRProduct.CalculateMarkupPercentage(sellingPrice, costPrice);
         }
 
         public double CalculateMarginPercentage(double sellingPrice, double costPrice)
         {
-            var margin = CurrentBRProduct.CalculateMarginPercentage(sellingPrice, costPrice);
-            return margin;
+            return CurrentBRProduct.CalculateMarginPercentage(sellingPrice, costPrice);
         }
 
         /// <summary>
@@ -1056,14 +1036,12 @@ namespace Mellelix.BFImplementation
         /// </summary>
         public decimal CalculateSellingPriceExclusiveFromMargin(decimal margin, decimal cost)
         {
-            var selling = CurrentBRProduct.CalculateSellingPriceExclusiveFromMargin(margin, cost);
-            return selling;
+            return CurrentBRProduct.CalculateSellingPriceExclusiveFromMargin(margin, cost);
         }
 
         public decimal CalculateSellingPriceExclusiveFromMarkup(decimal markup, decimal cost)
         {
-            var selling = CurrentBRProduct.CalculateSellingPriceExclusiveFromMarkup(markup, cost);
-            return selling;
+            return CurrentBRProduct.CalculateSellingPriceExclusiveFromMarkup(markup, cost);
         }
     }
 }
