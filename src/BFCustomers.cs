@@ -9,7 +9,6 @@ using Mellelix.DataObjects.Customers;
 using Mellelix.DataObjects.Products;
 using Mellelix.DataObjects.Reporting;
 using System.ServiceModel;
-using NHibernate;
 
 namespace Mellelix.BFImplementation
 {
@@ -378,11 +377,8 @@ namespace Mellelix.BFImplementation
         /// <see cref="IBFCustomers.GetCustomerBalanceByYear"/>.
         public DOCustomerBalance GetCustomerBalanceByYear(int customerID, int branchID, DateTime balanceForYear)
         {
-            // The explicit (ISession)null cast picks the business-rules overload that takes an
-            // NHibernate session, and passes no session. Without the cast, a bare null could match
-            // more than one overload and fail to compile. A maintainer who adds a session here
-            // changes which unit of work the balance read joins.
-            return CurrentBRCustomers.GetCustomerBalanceByYear(customerID, branchID, balanceForYear, (ISession)null);
+            // No session is passed, so the balance read runs in a unit of work of its own.
+            return CurrentBRCustomers.GetCustomerBalanceByYear(customerID, branchID, balanceForYear, null);
         }
 
         #endregion
