@@ -354,10 +354,7 @@ namespace Mellelix.BFImplementation
         /// </summary>
         public bool GetChartCheckExceptions()
         {
-            var dt = CurrentBRFinancial.GetChartCheckExceptions();
-            var isException = dt.Rows.Count > 0;
-            
-            return isException;
+            return CurrentBRFinancial.GetChartCheckExceptions().Rows.Count > 0;
         }
 
         /// <summary>

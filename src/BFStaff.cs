@@ -54,16 +54,9 @@ namespace Mellelix.BFImplementation
             return CurrentBRStaff.GetStaffMember(id);
         }
 
-        /// <summary>
-        /// The result goes through a local variable but is returned unchanged.
-        /// </summary>
         public DOStaffMember GetStaffMemberByUserIDLite(int userID)
         {
-            DOStaffMember staffMember;
-
-            staffMember = CurrentBRStaff.GetStaffMemberByUserIDLite(userID);
-
-            return staffMember;
+            return CurrentBRStaff.GetStaffMemberByUserIDLite(userID);
         }
 
         public DOStaffMember GetStaffMemberByCode(string staffCode)
